@@ -1,0 +1,16 @@
+using System.Drawing.Design;
+using System.Xml.Serialization;
+using BDConfigTepl.PropertyNames;
+using BDConfigTepl;
+using BDConfigTepl.Dictionary;
+
+namespace ConvertorsEdit
+{
+    /// <summary>
+    /// Adds nothing, so its objects show exactly the base converter's rows.
+    /// </summary>
+    public class TypesConnectedConverter : NodeConverterBase
+    {
+        public TypesConnectedConverter() : base() { }        
+    }
+}
