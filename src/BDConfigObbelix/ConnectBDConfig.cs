@@ -3,23 +3,16 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
 
-using BDConfigObbelix.Assessment;
-using BDConfigObbelix.PropertysDevices;
-using BDConfigObbelix.Players;
-using BDConfigObbelix.Settings;
+using BDConfigTepl.Assessment;
+using BDConfigTepl.PropertysDevices;
 using Logging;
 using Npgsql;
 using NpgsqlTypes;
 using Storgs;
 using System.Data;
-using BDConfigObbelix.Archives;
-using BDConfigObbelix.DataBaseConnect;
-using DataBaseSqlConnectings;
-using BDConfigObbelix.AutoReports;
 using System.Linq;
-using Parameters = BDConfigObbelix.Archives.Parameters;
 
-namespace BDConfigObbelix
+namespace BDConfigTepl
 {
     public partial class ConnectBDConfig
     {

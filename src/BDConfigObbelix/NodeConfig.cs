@@ -1,10 +1,9 @@
-namespace BDConfigObbelix
+namespace BDConfigTepl
 {
     using ConvertorsEdit;
     using DeviceWork;
     using Logging;
     using Npgsql;
-    using Pulsar.USPD;
     using Storgs;
     using System;
     using System.Collections.Generic;
@@ -21,11 +20,11 @@ namespace BDConfigObbelix
     public class NodeConfig : ICloneable
     {
         public const bool ReleaseView = true;
-        [ObbelixXmlSerialize]
+        [TeplXmlSerialize]
         protected string displayname;
         protected List<NodeConfig> m_Childs;
         protected bool isChanged;
-        [ObbelixXmlSerialize]
+        [TeplXmlSerialize]
         protected int _id;
         public EventHandler AddChildHandler;
 

@@ -13,51 +13,8 @@ namespace BDConfigTepl
     /// <summary>
     /// —писание структуры, описывающей подключение в базе.
     /// </summary>
-    [Serializable]
-    public class BDConnectPostGre1 : ConnectBDConfig
+    public partial class BDConnectPostGre1 : ConnectBDConfig
     {
-        /// <summary>
-        ///  онтроллер загрузки списка контроллеров
-        /// </summary>
-        NpgsqlDataAdapter adAssesmentPlaces;
-
-        /// <summary>
-        ///  онтроллер загрузки технологии
-        /// </summary>
-        NpgsqlDataAdapter adAssesmentPlace;
-
-
-        /// <summary>
-        ///  онтроллер загрузки параметров технологии
-        /// </summary>
-        NpgsqlDataAdapter adPlaceUserPatterns;
-
-        /// <summary>
-        ///  онтроллер загрузки параметров технологии
-        /// </summary>
-        NpgsqlDataAdapter adGetDbPatterns;
-
-        /// <summary>
-        ///  онтроллер загрузки параметров типа технологии
-        /// </summary>
-        NpgsqlDataAdapter adAssessmentResources;
-
-        /// <summary>
-        ///  онтроллер загрузки архивных параметров
-        /// </summary>
-        NpgsqlDataAdapter adProperTypeConnect;
-
-        /// <summary>
-        ///  онтроллер типа подключени€
-        /// </summary>
-        NpgsqlDataAdapter adTypeConnect;
-
-        /// <summary>
-        /// Holds whichever command a method last chose. Most methods assign it before running, so
-        /// its value between calls says nothing about the next call.
-        /// </summary>
-        NpgsqlCommand command;
-        
         /// <summary>
         /// —охранить свойство типа ѕЋ ” в базе
         /// </summary>

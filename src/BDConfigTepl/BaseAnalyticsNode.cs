@@ -1,5 +1,4 @@
 using System;
-using ActivityObject;
 using DeviceWork;
 using Logging;
 

@@ -6,23 +6,11 @@ using System.Security.Cryptography;
 
 using System.Windows.Forms;
 using BDConfigTepl.Assessment;
-using BDConfigTepl.BDExportexp;
-using BDConfigRM;
-using BDConfigTepl.Configuration;
-using BDConfigTepl.DataExchange;
 using BDConfigTepl.Dictionary;
-using BDConfigTepl.DocFilesSCADA;
-using BDConfigTepl.PatternViews;
 using BDConfigTepl.PropertysDevices;
-using BDConfigTepl.RSPO;
-using BDConfigTepl.Storgs;
-using BDConfigTepl.ReportWriter;
-using BDConfigTepl.Interface;
+using Storgs;
 using SerialTepl;
-using SerialNets.RK_Modules;
-using BDConfigTepl.PropertysDevices.PListMetro203;
 using System.Collections.Generic;
-using BDConfigTepl.PluginsFramework;
 
 namespace BDConfigTepl
 {

@@ -11,7 +11,7 @@ using System.Xml;
 using System.Net;
 using BDConfigTepl.Dictionary;
 using BDConfigTepl.PropertysDevices;
-using BDConfigTepl.ConvertorsEdit;
+using ConvertorsEdit;
 using System.Collections;
 
 namespace BDConfigTepl

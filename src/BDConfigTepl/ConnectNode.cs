@@ -10,9 +10,6 @@ using BDConfigTepl.Assessment;
 using BDConfigTepl.Dictionary;
 using ConvertorsEdit;
 using Storgs;
-using Storgs.ConfigBD;
-using Storgs.DSConnectTableAdapters;
-using Storgs.DSTypePlaceTableAdapters;
 
 namespace BDConfigTepl
 {

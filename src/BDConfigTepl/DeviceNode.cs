@@ -12,7 +12,7 @@ using ConvertorsEdit;
 using BDConfigTepl.Assessment;
 using BDConfigTepl.Dictionary;
 using Storgs;
-using BDConfigTepl.Utils;
+using Utils;
 using BDConfigTepl.PropertysDevices;
 
 namespace BDConfigTepl

@@ -1,5 +1,4 @@
 using System;
-using DataWorks;
 using Logging;
 using System.Xml.Serialization;
 using SerialTepl;

@@ -1,7 +1,5 @@
 using System;
-using Serial;using DeviceWork;
 using System.Xml.Serialization;
-using Bufer;
 
 namespace BDConfigTepl
 {

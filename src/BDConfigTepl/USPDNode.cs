@@ -13,7 +13,7 @@ using BDConfigTepl.Assessment;
 using BDConfigTepl.Dictionary;
 using Storgs;
 using ACommentAttribute = ConvertorsEdit.CommentDescriptAttr;
-using AConvertTypeIntfaceAttr = ConvertorsEdit.PropertyTypeInteface;
+using AConvertTypeIntfaceAttr = ConvertorsEdit.PropertyTypeIntefaceAttribute;
 using ATagetAttribute = ConvertorsEdit.AtrebuteTaget;
 using StructDS = Storgs.DSUSPDcnt;
 using TeplBooleanConverter = ConvertorsEdit.TeplBooleanConverter;

@@ -1,8 +1,6 @@
 using ConvertorsEdit;
 using Logging;
-using Pulsar.Protocols;
 using Pulsar.USPD.ClientsV2;
-using Pulsar.USPD.KrossConect;
 using Pulsar.USPD.OutputV2;
 using Pulsar.USPD.Xml;
 using SerialTepl;

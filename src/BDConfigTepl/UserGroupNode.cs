@@ -1,7 +1,6 @@
 using System.Collections;
 using System.ComponentModel;
 using ConvertorsEdit;
-using SortedByStorage;
 using BDConfigTepl;
 using BDConfigTepl.Assessment;
 using Storgs;

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Linq;
 using ConvertorsEdit;
-using SortedByStorage;
 using BDConfigTepl;
 using BDConfigTepl.Assessment;
 

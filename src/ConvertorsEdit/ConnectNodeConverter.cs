@@ -1,8 +1,4 @@
-using BDClass;
 using DeviceWork;
-using DeviceWork.PropertysDevices;
-using PlanEdit;
-using Pulsar.USPD;
 using System;
 using System.Collections;
 using System.Collections.Generic;

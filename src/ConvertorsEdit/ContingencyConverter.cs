@@ -1,4 +1,3 @@
-using DeviceDataSchema;
 using DeviceWork;
 using System.Collections.Generic;
 using System.ComponentModel;

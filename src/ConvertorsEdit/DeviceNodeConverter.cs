@@ -1,6 +1,3 @@
-using BDClass;
-using DeviceWork.PropertysDevices;
-using PlanEdit;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,3 @@
-using BDClass;
-using DeviceDataSchema;
 using DeviceWork;
 using System;
 using System.Collections.Generic;

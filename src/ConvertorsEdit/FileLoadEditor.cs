@@ -1,4 +1,3 @@
-using BDClass;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 
 using ConvertorsEdit;
 
-using TeplXmlSerializeLib;
 
 using Logging;
 

@@ -7,7 +7,7 @@ using System.Xml;
 using System.Linq;
 
 using BDConfigTepl.Dictionary;
-using BDConfigTepl.Utils;
+using Utils;
 
 namespace BDConfigTepl.Assessment
 {
@@ -63,7 +63,7 @@ namespace BDConfigTepl.Assessment
 
 
     [TypeConverter(typeof(ConvertorsEdit.ResourseConverter))]
-    public class Resource : NodeConfig, Assessment.IconNodeConfig.IFriendlyIconConfig, NodeConfig.IMoveable
+    public class Resource : NodeConfig, IconNodeConfig.IFriendlyIconConfig, NodeConfig.IMoveable
     {
 
 
@@ -283,7 +283,7 @@ namespace BDConfigTepl.Assessment
 
 
     [TypeConverter(typeof(ConvertorsEdit.ResourceGroupConverter))]
-    public class ResourceGroup : NodeConfig, IMoveable
+    public class ResourceGroup : NodeConfig, NodeConfig.IMoveable
     {
         [TeplXmlSerialize]
         TypeResourceGroup typegroup;
@@ -430,7 +430,7 @@ namespace BDConfigTepl.Assessment
 
     [TypeConverter(typeof(ConvertorsEdit.ResourceParameterConverter))]
     [System.ComponentModel.Category("\rОсновные свойства")]
-    public class ResourceParameter : NodeConfig, IMoveable
+    public class ResourceParameter : NodeConfig, NodeConfig.IMoveable
     {
         [TeplXmlSerialize]
         TypeResourceParameter typeresourceparameter;

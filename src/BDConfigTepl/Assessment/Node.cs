@@ -6,27 +6,26 @@ using System.Text;
 using System.Xml;
 using ConvertorsEdit;
 using BDConfigTepl.Dictionary;
-using IconNodeConfig;
-using Storgs.DSResPlc;
-using Storgs.DSPlacePostGr;
-using Storgs.DSUSPDcnt;
+using static Storgs.DSResPlc;
+using static Storgs.DSPlacePostGr;
+using static Storgs.DSUSPDcnt;
 using Storgs;
 using Logging;
 using MainConfig;
 using BDConfigTepl.PropertysDevices;
 using System.Xml.Serialization;
-using Storgs.DSTask;
+using static Storgs.DSTask;
 using System.Linq;
 using BDConfigTepl.AutoReports;
 using System.Data;
-using Storgs.DSSensor_Property;
-using Storgs.DSContingencies;
+using static Storgs.DSSensor_Property;
+using static Storgs.DSContingencies;
 
 namespace BDConfigTepl.Assessment
 {
 #region помошь пользователю
 [TypeConverter(typeof(NodeConverter))]
-public class Node : NodeConfig, IFriendlyIconConfig, NodeConfig.IMoveable
+public class Node : NodeConfig, IconNodeConfig.IFriendlyIconConfig, NodeConfig.IMoveable
 {
   #region .ctor
 
@@ -431,7 +430,7 @@ public class Node : NodeConfig, IFriendlyIconConfig, NodeConfig.IMoveable
     return pl;
   }
 
-  public IconNodeConfig.IconNodeConfig GetIconConfig()
+  public IconNodeConfig GetIconConfig()
   {
     return this.TypePlace;
   }

@@ -69,7 +69,7 @@ namespace BDConfigTepl.Dictionary
             return nobj;
         }
 
-        public TypePlaceAdditionProperty NewPropertyTypePlace(int _idprop, string name, string comment, string defaultvalue, ConvertorsEdit.TypeValueBD typevalue, bool canwrite)
+        public TypePlaceAdditionProperty NewPropertyTypePlace(int _idprop, string name, string comment, string defaultvalue, BDConfigTepl.TypeValueBD typevalue, bool canwrite)
         {
             TypePlaceAdditionProperty nobj = new TypePlaceAdditionProperty(_idprop, name, comment, defaultvalue, typevalue, canwrite);
             AddChild(nobj);

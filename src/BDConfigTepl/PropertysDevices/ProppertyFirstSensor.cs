@@ -1,9 +1,7 @@
 using BDConfigTepl;
 
 using System.Xml.Serialization;
-using BDConfigTepl.Devices;
 using SerialTepl;
-using Modbus;
 
 namespace BDConfigTepl.PropertysDevices
 {

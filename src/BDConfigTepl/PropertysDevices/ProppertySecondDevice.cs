@@ -1,5 +1,3 @@
-using BDConfigTepl.Devices;
-using Modbus;
 using SerialTepl;
 
 namespace BDConfigTepl.PropertysDevices
