@@ -13,6 +13,7 @@ using Storgs;
 
 namespace BDConfigTepl
 {
+	using Utils = Storgs.Utils;
 	public partial class BDConnectPostGre1 : ConnectBDConfig
 	{
         /// <summary>

@@ -8,6 +8,7 @@ using Logging;
 
 namespace BDConfigTepl
 {
+    using Utils = Storgs.Utils;
     public partial class BDConnectPostGre1 : ConnectBDConfig
     {
         #region doptreb

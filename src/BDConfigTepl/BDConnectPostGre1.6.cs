@@ -6,6 +6,7 @@ using Logging;
 
 namespace BDConfigTepl
 {
+    using Utils = Storgs.Utils;
 
     public partial class BDConnectPostGre1 : ConnectBDConfig
     {

@@ -10,6 +10,7 @@ using System.Globalization;
 
 namespace BDConfigTepl
 {
+    using Utils = Storgs.Utils;
     public partial class BDConnectPostGre1 : ConnectBDConfig
     {
         #region Архивы
