@@ -295,7 +295,7 @@ namespace OpenStreetMap
             if (System.IO.Path.GetFileNameWithoutExtension(System.Reflection.Assembly.GetEntryAssembly().CodeBase).ToLower() == "plugincontrol")
                 cacheDirectory += @"\..\..";
 
-            SetDataProvider(DataProvider, cacheDirectory + @"\Temp\TileCache");
+            SetDataProvider(DataProviders.OpenStreetMap, cacheDirectory + @"\Temp\TileCache");
         }
 
         /// <summary>
