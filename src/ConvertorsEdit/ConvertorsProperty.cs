@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using BDConfigTepl;
+using PropertyNames = BDConfigTepl.PropertyNames;
 using BDConfigTepl.PropertysDevices;
 
 namespace ConvertorsEdit

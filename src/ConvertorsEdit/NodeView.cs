@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Linq;
 
 using BDConfigTepl;
+using PropertyNames = BDConfigTepl.PropertyNames;
 using BDConfigTepl.Dictionary;
 using BDConfigTepl.Assessment;
 

@@ -1,4 +1,5 @@
 using BDConfigTepl;
+using PropertyNames = BDConfigTepl.PropertyNames;
 using BDConfigTepl.Dictionary;
 using System;
 using System.Collections;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using BDConfigTepl;
+using PropertyNames = BDConfigTepl.PropertyNames;
 using BDConfigTepl.Dictionary;
 using BDConfigTepl.PropertyNames;
 
