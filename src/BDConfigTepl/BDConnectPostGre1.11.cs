@@ -46,10 +46,10 @@ namespace BDConfigTepl
                         // command is a shared field, so it is set and its parameters filled only
                         // while ArhLocker is held.
                         command = (NpgsqlCommand)cmInsert_Iot_cache_message;
-                        command.Parameters[cFtansIp].Value = transiv;
-                        command.Parameters[cFKeyIp].Value = reciv;
-                        command.Parameters[cFtime_storageTeg].Value = dt_str;
-                        command.Parameters[cFMSGTeg].Value = mes_str;
+                        command.Parameters[StringDecryptor.GetString(-1711331109)].Value = transiv;
+                        command.Parameters[StringDecryptor.GetString(-1711331115)].Value = reciv;
+                        command.Parameters[StringDecryptor.GetString(-1711331135)].Value = dt_str;
+                        command.Parameters[StringDecryptor.GetString(-1711331088)].Value = mes_str;
                         // The query's single result is cast to bool. A null or non-bool result
                         // throws, and that counts as a failed attempt.
                         bool res = (bool)command.ExecuteScalar();
@@ -90,9 +90,9 @@ namespace BDConfigTepl
                     try
                     {
                         command = (NpgsqlCommand)cmClear_Iot_cache;
-                        command.Parameters[cFtansIp].Value = transiv_Str;
-                        command.Parameters[cFKeyIp].Value = reciv_Str;
-                        command.Parameters[cFtime_storageTeg].Value = dt_Str;
+                        command.Parameters[StringDecryptor.GetString(-1711331109)].Value = transiv_Str;
+                        command.Parameters[StringDecryptor.GetString(-1711331115)].Value = reciv_Str;
+                        command.Parameters[StringDecryptor.GetString(-1711331135)].Value = dt_Str;
                         bool res = (bool)command.ExecuteScalar();
                         return res;
                     }
@@ -126,7 +126,7 @@ namespace BDConfigTepl
                     try
                     {
                         command = (NpgsqlCommand)cmGet_IoT_reciver_cache;
-                        command.Parameters[cFtansIp].Value = (int)transiv; // IoT шлюз
+                        command.Parameters[StringDecryptor.GetString(-1711331109)].Value = (int)transiv; // IoT шлюз
                         DataTable res = new DataTable();
                         adIoT_reciver_cache.Fill(res);
                         return res;

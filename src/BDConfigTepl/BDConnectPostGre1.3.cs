@@ -145,7 +145,7 @@ namespace BDConfigTepl
 					// shared command field before executing.
 					command = (NpgsqlCommand)cmUpdateTypeDevice;
 					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711340484)]).Value = pName;
-					((DbParameter)command.Parameters["@comment"]).Value = pComment;
+					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711339202)]).Value = pComment;
 					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711340504)]).Value = pAdditionInfo;
 					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711340068)]).Value = pdev_typ_id;
 					// Success means ExecuteNonQuery did not throw. The affected-row count is not
@@ -187,7 +187,7 @@ namespace BDConfigTepl
 					// single-row update above.
 					command = (NpgsqlCommand)cmUpdateTypeParametrDevice;
 					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711340484)]).Value = pName;
-					((DbParameter)command.Parameters["@comment"]).Value = pComment;
+					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711339202)]).Value = pComment;
 					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711340134)]).Value = pgr_typ_id;
 					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711340151)]).Value = ptyp_dat_Curr;
 					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711340099)]).Value = ptyp_dat_Arh;
@@ -264,7 +264,7 @@ namespace BDConfigTepl
 				{
 					command = (NpgsqlCommand)cmUpdateTypeSensor;
 					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711340484)]).Value = name;
-					((DbParameter)command.Parameters["@comment"]).Value = comment;
+					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711339202)]).Value = comment;
 					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711340811)]).Value = a;
 					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711340820)]).Value = b;
 					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711340901)]).Value = c;
@@ -308,7 +308,7 @@ namespace BDConfigTepl
 				{
 					command = (NpgsqlCommand)cmInsertTypeSensor;
 					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711340484)]).Value = name;
-					((DbParameter)command.Parameters["@comment"]).Value = comment;
+					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711339202)]).Value = comment;
 					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711340811)]).Value = a;
 					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711340820)]).Value = b;
 					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711340901)]).Value = c;
@@ -397,7 +397,7 @@ namespace BDConfigTepl
 					command = (NpgsqlCommand)cmInsertSensor;
 					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711340910)]).Value = text;
 					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711341031)]).Value = text2;
-					((DbParameter)command.Parameters["@comment"]).Value = text3;
+					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711339202)]).Value = text3;
 					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711339730)]).Value = text4;
 					// The command answers with one string that Utils.StringToArray turns back into
 					// ids. A non-string result fails the cast with InvalidCastException, which is
@@ -447,7 +447,7 @@ namespace BDConfigTepl
 					command = (NpgsqlCommand)cmUpdateSensor;
 					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711340910)]).Value = text;
 					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711341031)]).Value = text2;
-					((DbParameter)command.Parameters["@comment"]).Value = text3;
+					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711339202)]).Value = text3;
 					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711341004)]).Value = text4;
 					// The scalar must be a boxed bool; the cast throws on DBNull.
 					object obj = cmUpdateSensor.ExecuteScalar();
@@ -558,7 +558,7 @@ namespace BDConfigTepl
 			// values.
 			command = (NpgsqlCommand)cmGetTypesResource;
 			((DbParameter)command.Parameters[StringDecryptor.GetString(-1711340571)]).Value = -1;
-			((DbParameter)command.Parameters[StringDecryptor.GetString(-1711339249)]).Value = string.Empty;
+			((DbParameter)command.Parameters[StringDecryptor.GetString(-1711340649)]).Value = string.Empty;
 			int num = 0;
 			DataTable dataTable;
 			DataTable result;
@@ -603,9 +603,9 @@ namespace BDConfigTepl
 				{
 					command = (NpgsqlCommand)cmUpdateResourse;
 					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711340484)]).Value = name;
-					((DbParameter)command.Parameters["@comment"]).Value = comment;
+					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711339202)]).Value = comment;
 					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711340571)]).Value = res_id;
-					((DbParameter)command.Parameters["@icon_data"]).Value = icon_data;
+					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711340640)]).Value = icon_data;
 					// The scalar must be a boxed bool; DBNull makes the cast throw.
 					object obj = cmUpdateResourse.ExecuteScalar();
 					result = (bool)obj;
@@ -646,11 +646,11 @@ namespace BDConfigTepl
 					// for it here.
 					if (comment != null)
 					{
-						((DbParameter)command.Parameters["@comment"]).Value = comment;
+						((DbParameter)command.Parameters[StringDecryptor.GetString(-1711339202)]).Value = comment;
 					}
 					else
 					{
-						((DbParameter)command.Parameters["@comment"]).Value = DBNull.Value;
+						((DbParameter)command.Parameters[StringDecryptor.GetString(-1711339202)]).Value = DBNull.Value;
 					}
 					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711339249)]).Value = NameGroup;
 					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711339238)]).Value = ParamRes_id;
@@ -724,16 +724,16 @@ namespace BDConfigTepl
 				{
 					command = (NpgsqlCommand)cmUpdateTypesPlace;
 					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711340737)]).Value = id;
-					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711340484)]).Value = name;
-					((DbParameter)command.Parameters["@comment"]).Value = comment;
+					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711340759)]).Value = name;
+					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711340763)]).Value = comment;
 					// A null icon becomes DBNull.Value so that it is sent as SQL NULL.
 					if (icon_data != null)
 					{
-						((DbParameter)command.Parameters["@icon_data"]).Value = icon_data;
+						((DbParameter)command.Parameters[StringDecryptor.GetString(-1711340640)]).Value = icon_data;
 					}
 					else
 					{
-						((DbParameter)command.Parameters["@icon_data"]).Value = DBNull.Value;
+						((DbParameter)command.Parameters[StringDecryptor.GetString(-1711340640)]).Value = DBNull.Value;
 					}
 					// The scalar must be a boxed bool; the cast throws on DBNull.
 					object obj = cmUpdateTypesPlace.ExecuteScalar();
@@ -770,17 +770,17 @@ namespace BDConfigTepl
 				try
 				{
 					command = (NpgsqlCommand)cmInsertTypePlace;
-					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711340484)]).Value = name;
-					((DbParameter)command.Parameters["@comment"]).Value = comment;
-					((DbParameter)command.Parameters["@icon_data"]).Value = icon_data;
+					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711340759)]).Value = name;
+					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711340763)]).Value = comment;
+					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711340640)]).Value = icon_data;
 					// A null icon becomes DBNull.Value so that it is sent as SQL NULL.
 					if (icon_data != null)
 					{
-						((DbParameter)command.Parameters["@icon_data"]).Value = icon_data;
+						((DbParameter)command.Parameters[StringDecryptor.GetString(-1711340640)]).Value = icon_data;
 					}
 					else
 					{
-						((DbParameter)command.Parameters["@icon_data"]).Value = DBNull.Value;
+						((DbParameter)command.Parameters[StringDecryptor.GetString(-1711340640)]).Value = DBNull.Value;
 					}
 					// The new id comes back as a boxed int; -1 is the failure value.
 					object obj = cmInsertTypePlace.ExecuteScalar();
@@ -924,12 +924,12 @@ namespace BDConfigTepl
 					// This command is bound by literal parameter names. Every attempt writes all
 					// six values again.
 					command = (NpgsqlCommand)cmInsertPropertyTypePlace;
-					((DbParameter)command.Parameters["@name"]).Value = text;
-					((DbParameter)command.Parameters["@comment"]).Value = text4;
-					((DbParameter)command.Parameters["@typevalue"]).Value = text2;
-					((DbParameter)command.Parameters["@defaultvalue"]).Value = text3;
-					((DbParameter)command.Parameters["@typ_plc_id"]).Value = typplc;
-					((DbParameter)command.Parameters["@a_write"]).Value = text5;
+					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711339423)]).Value = text;
+					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711339492)]).Value = text4;
+					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711341492)]).Value = text2;
+					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711341525)]).Value = text3;
+					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711341090)]).Value = typplc;
+					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711341465)]).Value = text5;
 					object obj = command.ExecuteScalar();
 					// The command answers with one string that Utils.StringToArray turns into the
 					// new ids. A non-string result fails the cast and is not caught.

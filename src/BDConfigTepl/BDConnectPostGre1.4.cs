@@ -66,10 +66,10 @@ namespace BDConfigTepl
                         // sets them again on the command.
                         command = cmUpdatePropertyTypePlace;
                         command.Parameters[StringDecryptor.GetString(-1711340399)].Value = Ids;
-                        command.Parameters[StringDecryptor.GetString(-1711331206)].Value = rNames;
-                        command.Parameters[StringDecryptor.GetString(-1711331211)].Value = rComments;
-                        command.Parameters[StringDecryptor.GetString(-1711331227)].Value = rTypeValues;
-                        command.Parameters[StringDecryptor.GetString(-1711331317)].Value = rdefaultVals;
+                        command.Parameters[StringDecryptor.GetString(-1711339423)].Value = rNames;
+                        command.Parameters[StringDecryptor.GetString(-1711339492)].Value = rComments;
+                        command.Parameters[StringDecryptor.GetString(-1711341492)].Value = rTypeValues;
+                        command.Parameters[StringDecryptor.GetString(-1711341454)].Value = rdefaultVals;
                         command.Parameters[StringDecryptor.GetString(-1711341465)].Value = rcws;
 
                         // The unboxing cast needs the scalar to be a boolean. Any other result,
@@ -381,10 +381,10 @@ namespace BDConfigTepl
             // same command object with those values.
             command = cmUpdateAssesmentPlaces;
             command.Parameters[StringDecryptor.GetString(-1711339408)].Value = Ids;
-            command.Parameters[StringDecryptor.GetString(-1711331206)].Value = rNames;
-            command.Parameters[StringDecryptor.GetString(-1711331211)].Value = rComments;
+            command.Parameters[StringDecryptor.GetString(-1711339423)].Value = rNames;
+            command.Parameters[StringDecryptor.GetString(-1711339492)].Value = rComments;
             command.Parameters[StringDecryptor.GetString(-1711339508)].Value = rTypes;
-            command.Parameters[StringDecryptor.GetString(-1711331272)].Value = rCodes;
+            command.Parameters[StringDecryptor.GetString(-1711339459)].Value = rCodes;
             command.Parameters[StringDecryptor.GetString(-1711339475)].Value = rParents;
             int i = 0;
             do
@@ -475,10 +475,10 @@ namespace BDConfigTepl
                 try
                 {
                     command = cmInsertPlace;
-                    command.Parameters[StringDecryptor.GetString(-1711331206)].Value = rNames;
-                    command.Parameters[StringDecryptor.GetString(-1711331211)].Value = rComments;
+                    command.Parameters[StringDecryptor.GetString(-1711339423)].Value = rNames;
+                    command.Parameters[StringDecryptor.GetString(-1711339492)].Value = rComments;
                     command.Parameters[StringDecryptor.GetString(-1711339508)].Value = rTypes;
-                    command.Parameters[StringDecryptor.GetString(-1711331272)].Value = rCodes;
+                    command.Parameters[StringDecryptor.GetString(-1711339459)].Value = rCodes;
                     command.Parameters[StringDecryptor.GetString(-1711339475)].Value = rParents;
                     // The cast needs a string scalar, and StringToArray turns it into the ids. The
                     // command runs through cmInsertPlace directly, the same object just stored in

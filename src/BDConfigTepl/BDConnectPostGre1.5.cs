@@ -24,7 +24,7 @@ namespace BDConfigTepl
             // A new DataSet on each call keeps rows from earlier calls out of the result, because
             // Fill appends to whatever rows a table already holds.
             DSResPlc dsResPlc = new DSResPlc();
-            ((NpgsqlParameter)((NpgsqlCommand)cmGetAdditionPlaceProperties).Parameters["pplc_id"]).Value = parentId;
+            ((NpgsqlParameter)((NpgsqlCommand)cmGetAdditionPlaceProperties).Parameters[StringDecryptor.GetString(-1711339191)]).Value = parentId;
 
             //заполняем датасет запроса
             {
@@ -114,8 +114,8 @@ namespace BDConfigTepl
 
                         command = (NpgsqlCommand)cmUpdateAdditionPlaceProperties;
 
-                        ((NpgsqlParameter)command.Parameters["_dop_req_id"]).Value = _ids;
-                        ((NpgsqlParameter)command.Parameters["_values"]).Value = _values;
+                        ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711339677)]).Value = _ids;
+                        ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711339747)]).Value = _values;
 
                         //обновляем датасет
                         {
@@ -163,8 +163,8 @@ namespace BDConfigTepl
 
                         command = (NpgsqlCommand)cmUpdate_data_tab;
 
-                        ((NpgsqlParameter)command.Parameters["_dt_dt_id"]).Value = pr_id.ToString();
-                        ((NpgsqlParameter)command.Parameters["data"]).Value = data_base64;
+                        ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711340294)]).Value = pr_id.ToString();
+                        ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711340382)]).Value = data_base64;
 
                         //обновляем датасет
                         {
@@ -212,9 +212,9 @@ namespace BDConfigTepl
                 // the prepared command.
                 command = (NpgsqlCommand)cmInsertAdditionPlaceProperties;
 
-                ((NpgsqlParameter)command.Parameters["pplc_id"]).Value = parentId;
-                ((NpgsqlParameter)command.Parameters["_values"]).Value = _values;
-                ((NpgsqlParameter)command.Parameters["_property_ids"]).Value = _ids;
+                ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711339191)]).Value = parentId;
+                ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711339747)]).Value = _values;
+                ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711340399)]).Value = _ids;
 
                 //обновляем датасет
                 for (int i = 0; ; )
@@ -269,7 +269,7 @@ namespace BDConfigTepl
 
                         command = (NpgsqlCommand)cmDeleteAdditionPlaceProperties;
 
-                        ((NpgsqlParameter)command.Parameters["_dop_req_id"]).Value = _ids;
+                        ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711339730)]).Value = _ids;
 
 
                         //обновляем датасет
@@ -316,7 +316,7 @@ namespace BDConfigTepl
 
                     command = (NpgsqlCommand)cmDelete_data_tab;
 
-                    ((NpgsqlParameter)command.Parameters["_dt_dt_id"]).Value = pr_id.ToString();
+                    ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711340294)]).Value = pr_id.ToString();
 
 
                     //обновляем датасет
@@ -365,8 +365,8 @@ namespace BDConfigTepl
                 {
                     try
                     {
-                        ((NpgsqlParameter)command.Parameters["pplc_id"]).Value = pplc_id;
-                        ((NpgsqlParameter)command.Parameters["starter_id"]).Value = starter_id;
+                        ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711339191)]).Value = pplc_id;
+                        ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711341191)]).Value = starter_id;
 
                         DataTable ret = new DataTable();
                         adConnect.Fill(ret);
@@ -410,12 +410,12 @@ namespace BDConfigTepl
                 {
 
                     command = (NpgsqlCommand)cmInsertConnect;
-                    ((NpgsqlParameter)command.Parameters["pcon_name"]).Value = name;
-                    ((NpgsqlParameter)command.Parameters["pcon_comment"]).Value = comment;
-                    ((NpgsqlParameter)command.Parameters["pcon_type"]).Value = type;
-                    ((NpgsqlParameter)command.Parameters["pplc_id"]).Value = assessmentId;
-                    ((NpgsqlParameter)command.Parameters["mobile"]).Value = mobile;
-                    ((NpgsqlParameter)command.Parameters["pstarter_id"]).Value = starter_id;
+                    ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711340759)]).Value = name;
+                    ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711340763)]).Value = comment;
+                    ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711341302)]).Value = type;
+                    ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711339191)]).Value = assessmentId;
+                    ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711341305)]).Value = mobile;
+                    ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711341262)]).Value = starter_id;
 
                     // The scalar runs on the cmInsertConnect field itself rather than on command.
                     // The two are the same object only because command was assigned from that
@@ -451,7 +451,7 @@ namespace BDConfigTepl
                 try
                 {
                     command = (NpgsqlCommand)cmDeleteConnect;
-                    ((NpgsqlParameter)command.Parameters["pcon_id"]).Value = id;
+                    ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711325491)]).Value = id;
 
                     return (bool)command.ExecuteScalar();
                 }
@@ -486,13 +486,13 @@ namespace BDConfigTepl
                 {
                     command = (NpgsqlCommand)cmUpdateConnect;
 
-                    ((NpgsqlParameter)command.Parameters["pcon_id"]).Value = id;
-                    ((NpgsqlParameter)command.Parameters["pplc_id"]).Value = assessmentId;
-                    ((NpgsqlParameter)command.Parameters["pcon_type"]).Value = type;
-                    ((NpgsqlParameter)command.Parameters["pconf_comment"]).Value = comment;
-                    ((NpgsqlParameter)command.Parameters["pconf_name"]).Value = name;
-                    ((NpgsqlParameter)command.Parameters["mobile"]).Value = mobile;
-                    ((NpgsqlParameter)command.Parameters["pstarter_id"]).Value = starter_id;
+                    ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711325491)]).Value = id;
+                    ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711339191)]).Value = assessmentId;
+                    ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711341302)]).Value = type;
+                    ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711340763)]).Value = comment;
+                    ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711340759)]).Value = name;
+                    ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711341305)]).Value = mobile;
+                    ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711341262)]).Value = starter_id;
                     // As in InsertConnect, execution goes through the field and not through the
                     // just-assigned command variable.
                     Object oj = cmUpdateConnect.ExecuteScalar();
@@ -533,7 +533,7 @@ namespace BDConfigTepl
                     try
                     {
 
-                        ((NpgsqlParameter)command.Parameters["pcon_id"]).Value = pcon_id;
+                        ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711325491)]).Value = pcon_id;
 
                         //заполняем датасет
                         {
@@ -583,9 +583,9 @@ namespace BDConfigTepl
                     {
                         command = (NpgsqlCommand)cmInsertConfigConnect;
 
-                        ((NpgsqlParameter)command.Parameters["pcon_id"]).Value = _parentIds;
-                        ((NpgsqlParameter)command.Parameters["pconf_name"]).Value = _names;
-                        ((NpgsqlParameter)command.Parameters["pconf_comment"]).Value = _comments;
+                        ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711325491)]).Value = _parentIds;
+                        ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711340759)]).Value = _names;
+                        ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711340763)]).Value = _comments;
                         object value = command.ExecuteScalar();
                         string res = (string)value;
                         int[] ret = Utils.StringToArray(res);
@@ -620,7 +620,7 @@ namespace BDConfigTepl
                 {
                     command = (NpgsqlCommand)cmDeleteConfigConnect;
 
-                    ((NpgsqlParameter)command.Parameters["pconf_id"]).Value = id;
+                    ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711325584)]).Value = id;
 
                     return (bool)command.ExecuteScalar();
                 }
@@ -655,7 +655,7 @@ namespace BDConfigTepl
                 {
                     command = (NpgsqlCommand)cmDeletePropConfConnect;
 
-                    ((NpgsqlParameter)command.Parameters["pcprop_id"]).Value = id;
+                    ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711325692)]).Value = id;
 
                     return (bool)command.ExecuteScalar();
                 }
@@ -700,9 +700,9 @@ namespace BDConfigTepl
 
                         command = (NpgsqlCommand)cmUpdateConfigConnect;
 
-                        ((NpgsqlParameter)command.Parameters["pconf_id"]).Value = _ids;
-                        ((NpgsqlParameter)command.Parameters["pconf_name"]).Value = _names;
-                        ((NpgsqlParameter)command.Parameters["pconf_comment"]).Value = _comments;
+                        ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711325584)]).Value = _ids;
+                        ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711340759)]).Value = _names;
+                        ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711340763)]).Value = _comments;
 
 
                         //обновляем датасет
@@ -743,8 +743,8 @@ namespace BDConfigTepl
                 {
                     command = (NpgsqlCommand)cmMoveConfigConnect;
 
-                    ((NpgsqlParameter)command.Parameters["pconf_id"]).Value = pConf_id;
-                    ((NpgsqlParameter)command.Parameters["pcon_id"]).Value = pcon_id;
+                    ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711325692)]).Value = pConf_id;
+                    ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711325491)]).Value = pcon_id;
 
                     return (bool)command.ExecuteScalar();
                 }
@@ -788,9 +788,9 @@ namespace BDConfigTepl
 
                         command = (NpgsqlCommand)cmInsertProperConnect;
 
-                        ((NpgsqlParameter)command.Parameters["pconf_id"]).Value = _parents;
-                        ((NpgsqlParameter)command.Parameters["pcprop_value"]).Value = _values;
-                        ((NpgsqlParameter)command.Parameters["pcprop_type"]).Value = _types;
+                        ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711325584)]).Value = _parents;
+                        ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711325202)]).Value = _values;
+                        ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711340737)]).Value = _types;
 
 
                         //обновляем датасет
@@ -838,8 +838,8 @@ namespace BDConfigTepl
 
                         command = (NpgsqlCommand)cmUpdateProperConnect;
 
-                        ((NpgsqlParameter)command.Parameters["pcprop_id"]).Value = _ids;
-                        ((NpgsqlParameter)command.Parameters["pcprop_value"]).Value = _values;
+                        ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711339730)]).Value = _ids;
+                        ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711325202)]).Value = _values;
 
                         //обновляем датасет
                         {
@@ -879,8 +879,8 @@ namespace BDConfigTepl
                     try
                     {
 
-                        ((NpgsqlParameter)command.Parameters["pplc_id"]).Value = pplc_id;
-                        ((NpgsqlParameter)command.Parameters["pconf_id"]).Value = pConf_id;
+                        ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711339191)]).Value = pplc_id;
+                        ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711325584)]).Value = pConf_id;
 
                         //заполняем датасет
                         {
@@ -962,7 +962,7 @@ namespace BDConfigTepl
                     {
                         command = (NpgsqlCommand)cmGetSensorPlc;
 
-                        ((NpgsqlParameter)command.Parameters["pplc_id"]).Value = plc_id;
+                        ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711339191)]).Value = plc_id;
 
                         //заполняем датасет
                         adSensorPlc.Fill(dt);
@@ -1011,11 +1011,11 @@ namespace BDConfigTepl
 
                         command = (NpgsqlCommand)cmInsertDevice;
 
-                        ((NpgsqlParameter)command.Parameters["dev_code"]).Value = _types;
-                        ((NpgsqlParameter)command.Parameters["pconf_id"]).Value = _configurations;
-                        ((NpgsqlParameter)command.Parameters["address"]).Value = _netAddresses;
-                        ((NpgsqlParameter)command.Parameters["pconf_comment"]).Value = _commnets;
-                        ((NpgsqlParameter)command.Parameters["pplc_id"]).Value = _assessments;
+                        ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711340068)]).Value = _types;
+                        ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711325584)]).Value = _configurations;
+                        ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711325340)]).Value = _netAddresses;
+                        ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711340763)]).Value = _commnets;
+                        ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711339191)]).Value = _assessments;
 
                         //обновляем датасет
                         {
@@ -1060,9 +1060,9 @@ namespace BDConfigTepl
                     try
                     {
                         command = (NpgsqlCommand)cmInsertDeviceTimeDiff;
-                        command.Parameters["devid"].Value = dev_id;
-                        command.Parameters["Ldevtime"].Value = dev_time;
-                        command.Parameters["Lservertime"].Value = server_time;
+                        command.Parameters[StringDecryptor.GetString(-1711325389)].Value = dev_id;
+                        command.Parameters[StringDecryptor.GetString(-1711326071)].Value = dev_time;
+                        command.Parameters[StringDecryptor.GetString(-1711326023)].Value = server_time;
                         command.ExecuteNonQuery();
                         return;
                     }

@@ -36,18 +36,18 @@ namespace BDConfigTepl
                         // The prepared command is reused for every call, so each parameter is set
                         // again on each attempt and no value carries over from an earlier call.
                         command = (NpgsqlCommand)cmInsertDeviceContingencyArhiv;
-                        command.Parameters["@typ_arh"].Value = typ_arh;
-                        command.Parameters["@pr_id"].Value = pr_id;
-                        command.Parameters["@time_start"].Value = time_start;
-                        command.Parameters["@time_end"].Value = time_end;
-                        command.Parameters["@codeNS"].Value = codeNS;
-                        command.Parameters["@stringNS"].Value = stringNS;
-                        command.Parameters["@double_param"].Value = double_param;
-                        command.Parameters["@string_param"].Value = string_param;
+                        command.Parameters[StringDecryptor.GetString(-1711326193)].Value = typ_arh;
+                        command.Parameters[StringDecryptor.GetString(-1711339730)].Value = pr_id;
+                        command.Parameters[StringDecryptor.GetString(-1711326152)].Value = time_start;
+                        command.Parameters[StringDecryptor.GetString(-1711326162)].Value = time_end;
+                        command.Parameters[StringDecryptor.GetString(-1711325730)].Value = codeNS;
+                        command.Parameters[StringDecryptor.GetString(-1711325752)].Value = stringNS;
+                        command.Parameters[StringDecryptor.GetString(-1711325704)].Value = double_param;
+                        command.Parameters[StringDecryptor.GetString(-1711325716)].Value = string_param;
                         // A null string_param is sent as an empty string, so the column never gets
                         // NULL from this method.
-                        if (string_param != null) command.Parameters["@string_param"].Value = string_param;
-                        else command.Parameters["@string_param"].Value = string.Empty;
+                        if (string_param != null) command.Parameters[StringDecryptor.GetString(-1711325716)].Value = string_param;
+                        else command.Parameters[StringDecryptor.GetString(-1711325716)].Value = string.Empty;
 
                         command.ExecuteNonQuery();
 
@@ -82,21 +82,21 @@ namespace BDConfigTepl
                     try
                     {
                         command = (NpgsqlCommand)cmInsertJournal;
-                        command.Parameters["@typ_jrn"].Value = typ_jrn;
-                        command.Parameters["@name_jrn"].Value = name_jrn;
-                        command.Parameters["@pr_id"].Value = pr_id;
-                        command.Parameters["@time_start"].Value = time_start;
-                        command.Parameters["@time_end"].Value = time_end;
-                        command.Parameters["@string_desc"].Value = stringDesc;
-                        command.Parameters["@double_desc"].Value = doubledesc;
+                        command.Parameters[StringDecryptor.GetString(-1711325773)].Value = typ_jrn;
+                        command.Parameters[StringDecryptor.GetString(-1711325780)].Value = name_jrn;
+                        command.Parameters[StringDecryptor.GetString(-1711339730)].Value = pr_id;
+                        command.Parameters[StringDecryptor.GetString(-1711326152)].Value = time_start;
+                        command.Parameters[StringDecryptor.GetString(-1711326162)].Value = time_end;
+                        command.Parameters[StringDecryptor.GetString(-1711325860)].Value = stringDesc;
+                        command.Parameters[StringDecryptor.GetString(-1711325885)].Value = doubledesc;
                         // A null description becomes an empty string, but a null number becomes
                         // DBNull, so the journal can tell a missing value from zero.
-                        if (stringDesc != null) command.Parameters["@string_desc"].Value = stringDesc;
-                        else command.Parameters["@string_desc"].Value = string.Empty;
+                        if (stringDesc != null) command.Parameters[StringDecryptor.GetString(-1711325860)].Value = stringDesc;
+                        else command.Parameters[StringDecryptor.GetString(-1711325860)].Value = string.Empty;
                         // The cast unwraps the nullable, so Npgsql gets a plain double and not a
                         // boxed Nullable.
-                        if (doubledesc != null) command.Parameters["@double_desc"].Value = (double)doubledesc;
-                        else command.Parameters["@double_desc"].Value = DBNull.Value;
+                        if (doubledesc != null) command.Parameters[StringDecryptor.GetString(-1711325885)].Value = (double)doubledesc;
+                        else command.Parameters[StringDecryptor.GetString(-1711325885)].Value = DBNull.Value;
 
                         command.ExecuteNonQuery();
 
@@ -129,7 +129,7 @@ namespace BDConfigTepl
                 try
                 {
                     command = (NpgsqlCommand)cmDeleteDevice;
-                    command.Parameters["@arrIds"].Value = sIds;
+                    command.Parameters[StringDecryptor.GetString(-1711325389)].Value = sIds;
 
                     // The direct cast needs the command to return a boolean. Any other scalar
                     // type, or a null, throws InvalidCastException or NullReferenceException.
@@ -164,7 +164,7 @@ namespace BDConfigTepl
         public override bool DeleteDeviceTimeDiff(DateTime max_time)
         {
             NpgsqlCommand deleteCommand = (NpgsqlCommand)cmDeleteDeviceTimeDiff;
-            deleteCommand.Parameters["@pmax_time"].Value = max_time;
+            deleteCommand.Parameters[StringDecryptor.GetString(-1711326142)].Value = max_time;
             int sql_err_c = 0;
             do
             {
@@ -218,13 +218,13 @@ namespace BDConfigTepl
                 try
                 {
                     command = (NpgsqlCommand)cmUpdateDevice;
-                    command.Parameters["@parrIds"].Value = sIds;
-                    command.Parameters["@parrTypes"].Value = sTypes;
-                    command.Parameters["@parrConfigurations"].Value = sConfigs;
-                    command.Parameters["@parrNetAddresses"].Value = sNetAddresses;
-                    command.Parameters["@parrComments"].Value = sComments;
+                    command.Parameters[StringDecryptor.GetString(-1711325389)].Value = sIds;
+                    command.Parameters[StringDecryptor.GetString(-1711340068)].Value = sTypes;
+                    command.Parameters[StringDecryptor.GetString(-1711325584)].Value = sConfigs;
+                    command.Parameters[StringDecryptor.GetString(-1711325340)].Value = sNetAddresses;
+                    command.Parameters[StringDecryptor.GetString(-1711340763)].Value = sComments;
                      // The assessments array is sent through the parrGroup parameter.
-                     command.Parameters["@parrGroup"].Value = sAssessments;
+                     command.Parameters[StringDecryptor.GetString(-1711339191)].Value = sAssessments;
 
                     // Parsing the scalar's text accepts either a boolean or a string such as
                     // "True". A null scalar throws NullReferenceException, which this catch does
@@ -264,7 +264,7 @@ namespace BDConfigTepl
             {
                 try
                 {
-                    command.Parameters["@conf_id"].Value = pConf_id;
+                    command.Parameters[StringDecryptor.GetString(-1711325584)].Value = pConf_id;
 
                     // A new DataSet is made on each attempt, so a failed Fill leaves no partial
                     // rows in the table that is returned.
@@ -303,7 +303,7 @@ namespace BDConfigTepl
             {
                 try
                 {
-                    command.Parameters["@conf_id"].Value = pConf_id;
+                    command.Parameters[StringDecryptor.GetString(-1711325584)].Value = pConf_id;
 
                     DSPointRead2 dsPointRead = new DSPointRead2();
                     adPointRead2.Fill(dsPointRead.PoitRead);
@@ -375,7 +375,7 @@ namespace BDConfigTepl
                 try
                 {
                     command = (NpgsqlCommand)cmDeletePointRead;
-                    command.Parameters["@pr_id"].Value = sIds;
+                    command.Parameters[StringDecryptor.GetString(-1711339730)].Value = sIds;
 
                     return (bool)command.ExecuteScalar();
                 }
@@ -411,7 +411,7 @@ namespace BDConfigTepl
                 try
                 {
                     command = (NpgsqlCommand)cmDeletePointReadByParamRes;
-                    command.Parameters["@arrIds"].Value = sIds;
+                    command.Parameters[StringDecryptor.GetString(-1711339794)].Value = sIds;
 
                     return (bool)command.ExecuteScalar();
                 }
@@ -449,9 +449,9 @@ namespace BDConfigTepl
                 try
                 {
                     command = (NpgsqlCommand)cmInsertPointRead;
-                    command.Parameters["@parrdevices"].Value = sDevices;
-                    command.Parameters["@parrParameterTypes"].Value = sParameterTypes;
-                    command.Parameters["@parrResourceParameters"].Value = sResourceParameters;
+                    command.Parameters[StringDecryptor.GetString(-1711325389)].Value = sDevices;
+                    command.Parameters[StringDecryptor.GetString(-1711340223)].Value = sParameterTypes;
+                    command.Parameters[StringDecryptor.GetString(-1711339794)].Value = sResourceParameters;
 
                     // The cast needs the command to return text. A non-string scalar throws
                     // InvalidCastException, which this catch does not handle.
@@ -494,10 +494,10 @@ namespace BDConfigTepl
                 try
                 {
                     command = (NpgsqlCommand)cmUpdatePointRead;
-                    command.Parameters["@parrid"].Value = sIds;
-                    command.Parameters["@parrdevices"].Value = sDevices;
-                    command.Parameters["@parrParameterTypes"].Value = sParameterTypes;
-                    command.Parameters["@parrResourceParameters"].Value = sResourceParameters;
+                    command.Parameters[StringDecryptor.GetString(-1711339730)].Value = sIds;
+                    command.Parameters[StringDecryptor.GetString(-1711325389)].Value = sDevices;
+                    command.Parameters[StringDecryptor.GetString(-1711340223)].Value = sParameterTypes;
+                    command.Parameters[StringDecryptor.GetString(-1711339794)].Value = sResourceParameters;
 
                     return bool.Parse((command.ExecuteScalar()).ToString());
                 }
@@ -537,8 +537,8 @@ namespace BDConfigTepl
                 {
                     try
                     {
-                        command.Parameters["@ptsk_typ"].Value = ptsk_typ;
-                        command.Parameters["@paktiv_tsk"].Value = pAktiv_tsk;
+                        command.Parameters[StringDecryptor.GetString(-1711326662)].Value = ptsk_typ;
+                        command.Parameters[StringDecryptor.GetString(-1711326677)].Value = pAktiv_tsk;
 
                         System.Data.DataTable dt = new System.Data.DataTable();
 
@@ -606,7 +606,7 @@ namespace BDConfigTepl
                         else
                         {
                             command = (NpgsqlCommand)cmGetTaskViaPlaceId;
-                            command.Parameters["@placeIds"].Value = placeIds;
+                            command.Parameters[StringDecryptor.GetString(-1711339191)].Value = placeIds;
                             adTaskViaPlaceId.Fill(dt);
                             return dt;
                         }
@@ -669,7 +669,7 @@ namespace BDConfigTepl
                         else
                         {
                             command = (NpgsqlCommand)cmGetAutoReportTaskViaPlaceId;
-                            command.Parameters["@placeIds"].Value = placeIds;
+                            command.Parameters[StringDecryptor.GetString(-1711339191)].Value = placeIds;
                             adAutoReportTaskViaPlaceId.Fill(dt);
                             return dt;
                         }
@@ -733,14 +733,14 @@ namespace BDConfigTepl
                 try
                 {
                     command = (NpgsqlCommand)cmInsertTasks;
-                    command.Parameters["@parrParameterIds"].Value = sParameterIds;
-                    command.Parameters["@parrTaskTypes"].Value = sTaskTypes;
-                    command.Parameters["@parrTaskParameters"].Value = sTaskParameters;
-                    command.Parameters["@parrTaskActiveStates"].Value = sTaskActiveStates;
-                    command.Parameters["@parrDateStarts"].Value = sDateStarts;
-                    command.Parameters["@parrPeriods"].Value = sPeriods;
-                    command.Parameters["@parrMagnetTests"].Value = sMagnetTests;
-                    command.Parameters["@parrOneDays"].Value = sOneDays;
+                    command.Parameters[StringDecryptor.GetString(-1711339794)].Value = sParameterIds;
+                    command.Parameters[StringDecryptor.GetString(-1711326662)].Value = sTaskTypes;
+                    command.Parameters[StringDecryptor.GetString(-1711326334)].Value = sTaskParameters;
+                    command.Parameters[StringDecryptor.GetString(-1711326677)].Value = sTaskActiveStates;
+                    command.Parameters[StringDecryptor.GetString(-1711326282)].Value = sDateStarts;
+                    command.Parameters[StringDecryptor.GetString(-1711326299)].Value = sPeriods;
+                    command.Parameters[StringDecryptor.GetString(-1711326377)].Value = sMagnetTests;
+                    command.Parameters[StringDecryptor.GetString(-1711326395)].Value = sOneDays;
 
                     string ss = (string)command.ExecuteScalar();
                     int[] ids = Utils.StringToArray(ss);
@@ -820,16 +820,16 @@ namespace BDConfigTepl
                 try
                 {
                     command = (NpgsqlCommand)cmInsertAutoReportTasks;
-                    command.Parameters["@parrPlaceIds"].Value = sPlcIds;
-                    command.Parameters["@parrArhids"].Value = sRepIds;
-                    command.Parameters["@parrArhTyps"].Value = sTypeArhs;
-                    command.Parameters["@parrDirs"].Value = sDirectories;
-                    command.Parameters["@parrEmails"].Value = sEmails;
-                    command.Parameters["@parrDateStarts"].Value = sDateStarts;
-                    command.Parameters["@parrFirstDates"].Value = sFirstDates;
-                    command.Parameters["@parrLastDates"].Value = sLastDates;
-                    command.Parameters["@parrDoDates"].Value = sDoDates;
-                    command.Parameters["@parrPeriods"].Value = sPeriod;
+                    command.Parameters[StringDecryptor.GetString(-1711339191)].Value = sPlcIds;
+                    command.Parameters[StringDecryptor.GetString(-1711326453)].Value = sRepIds;
+                    command.Parameters[StringDecryptor.GetString(-1711326193)].Value = sTypeArhs;
+                    command.Parameters[StringDecryptor.GetString(-1711326459)].Value = sDirectories;
+                    command.Parameters[StringDecryptor.GetString(-1711326422)].Value = sEmails;
+                    command.Parameters[StringDecryptor.GetString(-1711326428)].Value = sDateStarts;
+                    command.Parameters[StringDecryptor.GetString(-1711327030)].Value = sFirstDates;
+                    command.Parameters[StringDecryptor.GetString(-1711326984)].Value = sLastDates;
+                    command.Parameters[StringDecryptor.GetString(-1711326993)].Value = sDoDates;
+                    command.Parameters[StringDecryptor.GetString(-1711326299)].Value = sPeriod;
 
                     string ss = (string)command.ExecuteScalar();
                     int[] ids = Utils.StringToArray(ss);
@@ -875,13 +875,13 @@ namespace BDConfigTepl
                 try
                 {
                     command = (NpgsqlCommand)cmUpdateTasks;
-                    command.Parameters["@parrIds"].Value = sIds;
-                    command.Parameters["@parrTaskParameters"].Value = sTaskParameters;
-                    command.Parameters["@parrTaskActiveStates"].Value = sTaskActiveStates;
-                    command.Parameters["@parrDateStarts"].Value = sDateStarts;
-                    command.Parameters["@parrPeriods"].Value = sPeriods;
-                    command.Parameters["@parrMagnetTests"].Value = sMagnetTests;
-                    command.Parameters["@parrOneDays"].Value = sOneDays;
+                    command.Parameters[StringDecryptor.GetString(-1711327158)].Value = sIds;
+                    command.Parameters[StringDecryptor.GetString(-1711326334)].Value = sTaskParameters;
+                    command.Parameters[StringDecryptor.GetString(-1711327164)].Value = sTaskActiveStates;
+                    command.Parameters[StringDecryptor.GetString(-1711326282)].Value = sDateStarts;
+                    command.Parameters[StringDecryptor.GetString(-1711326299)].Value = sPeriods;
+                    command.Parameters[StringDecryptor.GetString(-1711326377)].Value = sMagnetTests;
+                    command.Parameters[StringDecryptor.GetString(-1711326395)].Value = sOneDays;
 
                     return bool.Parse((command.ExecuteScalar()).ToString());
                 }
@@ -917,7 +917,7 @@ namespace BDConfigTepl
                 try
                 {
                     command = (NpgsqlCommand)cmDeleteAutoReportTask;
-                    command.Parameters["@parrIds"].Value = sIds;
+                    command.Parameters[StringDecryptor.GetString(-1711327053)].Value = sIds;
 
                     return (bool)command.ExecuteScalar();
                 }

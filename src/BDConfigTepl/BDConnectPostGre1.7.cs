@@ -202,8 +202,8 @@ namespace BDConfigTepl
                 // The whole id array travels as one string parameter built by Utils.ArrayToString.
                 command.Parameters[StringDecryptor.GetString(-1711339730)].Value = tstr;
                 command.Parameters[StringDecryptor.GetString(-1711336441)].Value = typ_arh;
-                command.Parameters[StringDecryptor.GetString(-1711332042)].Value = dateBegin;
-                command.Parameters[StringDecryptor.GetString(-1711332062)].Value = dateEnd;
+                command.Parameters[StringDecryptor.GetString(-1711326820)].Value = dateBegin;
+                command.Parameters[StringDecryptor.GetString(-1711326840)].Value = dateEnd;
                 NpgsqlDataAdapter da = new NpgsqlDataAdapter(command);
                 DSParamValMany ds = new DSParamValMany();
                 int i = 0;

@@ -49,13 +49,13 @@ namespace BDConfigTepl
                         string propertiesNames = Utils.ArrayToString(names);
                         string propertiesDescriptions = Utils.ArrayToString(descriptions);
                         string propertiesValues = Utils.ArrayToString(values);
-                        command.Parameters["property_names"].Value = propertiesNames;
-                        command.Parameters["property_comments"].Value = propertiesDescriptions;
-                        command.Parameters["property_values"].Value = propertiesValues;
-                        command.Parameters["property_value_type_codes"].Value = propertiesValueTypeCodes;
+                        command.Parameters[StringDecryptor.GetString(-1711328164)].Value = propertiesNames;
+                        command.Parameters[StringDecryptor.GetString(-1711328192)].Value = propertiesDescriptions;
+                        command.Parameters[StringDecryptor.GetString(-1711328152)].Value = propertiesValues;
+                        command.Parameters[StringDecryptor.GetString(-1711328237)].Value = propertiesValueTypeCodes;
                         // Here p_ids takes a single device id as an integer. UpdateUspdProperty
                         // sets the same parameter name to a list string.
-                        command.Parameters["p_ids"].Value = uspdId;
+                        command.Parameters[StringDecryptor.GetString(-1711328011)].Value = uspdId;
                         // A NULL result arrives as DBNull, and this cast then throws
                         // InvalidCastException. The NpgsqlException handler below does not catch
                         // it.
@@ -119,11 +119,11 @@ namespace BDConfigTepl
                     // uspdId is an array here, unlike in InsertUspdProperty, and goes to p_ids as
                     // one list string.
                     string propertiesIDs = Utils.ArrayToString(uspdId);
-                    command.Parameters["property_names"].Value = propertiesNames;
-                    command.Parameters["property_comments"].Value = propertiesDescriptions;
-                    command.Parameters["property_values"].Value = propertiesValues;
-                    command.Parameters["property_value_type_codes"].Value = propertiesValueTypeCodes;
-                    command.Parameters["p_ids"].Value = propertiesIDs;
+                    command.Parameters[StringDecryptor.GetString(-1711328164)].Value = propertiesNames;
+                    command.Parameters[StringDecryptor.GetString(-1711328192)].Value = propertiesDescriptions;
+                    command.Parameters[StringDecryptor.GetString(-1711328152)].Value = propertiesValues;
+                    command.Parameters[StringDecryptor.GetString(-1711328237)].Value = propertiesValueTypeCodes;
+                    command.Parameters[StringDecryptor.GetString(-1711328011)].Value = propertiesIDs;
                     // The result is read as text, so any value whose text is "True" or "False", in
                     // any case, parses. A NULL result becomes an empty string, and bool.Parse then
                     // throws FormatException, which is not caught.
@@ -174,8 +174,8 @@ namespace BDConfigTepl
                     try
                     {
                         command = (NpgsqlCommand)cmGetUSPDConnect;
-                        command.Parameters["p_uspd_id"].Value = puspd_id;
-                        command.Parameters["p_starter_id"].Value = pstarter_id;
+                        command.Parameters[StringDecryptor.GetString(-1711328115)].Value = puspd_id;
+                        command.Parameters[StringDecryptor.GetString(-1711341191)].Value = pstarter_id;
                         // A new table on each attempt, so rows from a failed fill are not
                         // returned.
                         DataTable t = new DataTable();
@@ -219,12 +219,12 @@ namespace BDConfigTepl
                     // Parameter names appear both with and without the "@" prefix. Each must match
                     // the name the parameter was given when the command was built, or the indexer
                     // throws.
-                    command.Parameters["@p_name"].Value = name;
-                    command.Parameters["@p_comment"].Value = comment;
-                    command.Parameters["@p_type"].Value = type;
-                    command.Parameters["@p_assessmentid"].Value = assessmentId;
-                    command.Parameters["p_uspd_id"].Value = USPD_Id;
-                    command.Parameters["p_starter_id"].Value = starter_id;
+                    command.Parameters[StringDecryptor.GetString(-1711340759)].Value = name;
+                    command.Parameters[StringDecryptor.GetString(-1711340763)].Value = comment;
+                    command.Parameters[StringDecryptor.GetString(-1711341302)].Value = type;
+                    command.Parameters[StringDecryptor.GetString(-1711339191)].Value = assessmentId;
+                    command.Parameters[StringDecryptor.GetString(-1711328115)].Value = USPD_Id;
+                    command.Parameters[StringDecryptor.GetString(-1711327853)].Value = starter_id;
                     // Runs cmInsertUSPDConnect directly. The command field was set to the same
                     // object above.
                     var objRet = cmInsertUSPDConnect.ExecuteScalar();
@@ -263,15 +263,15 @@ namespace BDConfigTepl
                 try
                 {
                     command = (NpgsqlCommand)cmUpdateUSPDConnect;
-                    command.Parameters["@p_name"].Value = name;
-                    command.Parameters["@p_comment"].Value = comment;
-                    command.Parameters["@p_type"].Value = type;
-                    command.Parameters["@p_assessmentid"].Value = assessmentId;
+                    command.Parameters[StringDecryptor.GetString(-1711340759)].Value = name;
+                    command.Parameters[StringDecryptor.GetString(-1711340763)].Value = comment;
+                    command.Parameters[StringDecryptor.GetString(-1711341302)].Value = type;
+                    command.Parameters[StringDecryptor.GetString(-1711339191)].Value = assessmentId;
                     // id goes to @Original_ID, while the other row fields go to the same
                     // parameters the insert uses.
-                    command.Parameters["@Original_ID"].Value = id;
-                    command.Parameters["p_uspd_id"].Value = USPD_Id;
-                    command.Parameters["p_starter_id"].Value = pstarter_id;
+                    command.Parameters[StringDecryptor.GetString(-1711325491)].Value = id;
+                    command.Parameters[StringDecryptor.GetString(-1711328115)].Value = USPD_Id;
+                    command.Parameters[StringDecryptor.GetString(-1711327853)].Value = pstarter_id;
                     var boolString = command.ExecuteScalar();
                     bool isUpdate = bool.Parse(boolString.ToString());
                     return isUpdate;
@@ -391,14 +391,14 @@ namespace BDConfigTepl
                     string patternContingenciesAccidentComments = Utils.ArrayToString(accidentComments);
                     string patternContingenciesNormComments = Utils.ArrayToString(normComments);
                     string patternContingenciesCheckingIntervals = Utils.ArrayToString(checkingIntervals);
-                    command.Parameters["@pname"].Value = patternContingenciesNames;
-                    command.Parameters["@pcomment"].Value = patternContingenciesComments;
-                    command.Parameters["@paction"].Value = patternContingenciesActionValues;
-                    command.Parameters["@p_isaccidentcomment"].Value = patternContingenciesAccidentComments;
-                    command.Parameters["@p_isnormcomment"].Value = patternContingenciesNormComments;
+                    command.Parameters[StringDecryptor.GetString(-1711340484)].Value = patternContingenciesNames;
+                    command.Parameters[StringDecryptor.GetString(-1711339202)].Value = patternContingenciesComments;
+                    command.Parameters[StringDecryptor.GetString(-1711327899)].Value = patternContingenciesActionValues;
+                    command.Parameters[StringDecryptor.GetString(-1711327978)].Value = patternContingenciesAccidentComments;
+                    command.Parameters[StringDecryptor.GetString(-1711327942)].Value = patternContingenciesNormComments;
                     // This parameter is named without the "@" prefix, unlike its neighbours. The
                     // lookup must use the name exactly as it was built.
-                    command.Parameters["p_checking_intervals"].Value = patternContingenciesCheckingIntervals;
+                    command.Parameters[StringDecryptor.GetString(-1711326299)].Value = patternContingenciesCheckingIntervals;
                     string s = (string)command.ExecuteScalar();
                     int[] ints = Utils.StringToArray(s);
                     return ints;
@@ -437,7 +437,7 @@ namespace BDConfigTepl
                 {
                     command = (NpgsqlCommand)cmDeletePatternContingencies;
                     string assessmenIDs = Utils.ArrayToString(ids);
-                    command.Parameters["@p_patternids"].Value = assessmenIDs;
+                    command.Parameters[StringDecryptor.GetString(-1711327617)].Value = assessmenIDs;
                     command.ExecuteScalar();
                     return true;
                 }
@@ -489,13 +489,13 @@ namespace BDConfigTepl
                     string patternContingenciesAccidentComments = Utils.ArrayToString(accidentComments);
                     string patternContingenciesNormComments = Utils.ArrayToString(normComments);
                     string patternContingenciesCheckingIntervals = Utils.ArrayToString(checkingIntervals);
-                    command.Parameters["@pname"].Value = patternContingenciesNames;
-                    command.Parameters["@pcomment"].Value = patternContingenciesComments;
-                    command.Parameters["@paction"].Value = patternContingenciesActionValues;
-                    command.Parameters["@p_isaccidentcomment"].Value = patternContingenciesAccidentComments;
-                    command.Parameters["@p_isnormcomment"].Value = patternContingenciesNormComments;
-                    command.Parameters["p_checking_intervals"].Value = patternContingenciesCheckingIntervals;
-                    command.Parameters["@p_patternids"].Value = patternContingenciesIDs;
+                    command.Parameters[StringDecryptor.GetString(-1711340484)].Value = patternContingenciesNames;
+                    command.Parameters[StringDecryptor.GetString(-1711339202)].Value = patternContingenciesComments;
+                    command.Parameters[StringDecryptor.GetString(-1711327899)].Value = patternContingenciesActionValues;
+                    command.Parameters[StringDecryptor.GetString(-1711327978)].Value = patternContingenciesAccidentComments;
+                    command.Parameters[StringDecryptor.GetString(-1711327942)].Value = patternContingenciesNormComments;
+                    command.Parameters[StringDecryptor.GetString(-1711326299)].Value = patternContingenciesCheckingIntervals;
+                    command.Parameters[StringDecryptor.GetString(-1711327617)].Value = patternContingenciesIDs;
                     var boolString = command.ExecuteScalar();
                     bool isUpdate = bool.Parse(boolString.ToString());
                     return isUpdate;
@@ -597,10 +597,10 @@ namespace BDConfigTepl
                     string patternContingenciesComments = Utils.ArrayToString(comments);
                     string patternContingenciesAccidentComments = Utils.ArrayToString(accidentComments);
                     string patternContingenciesNormComments = Utils.ArrayToString(normComments);
-                    command.Parameters["@pname"].Value = patternContingenciesNames;
-                    command.Parameters["@pcomment"].Value = patternContingenciesComments;
-                    command.Parameters["@p_isaccidentcomment"].Value = patternContingenciesAccidentComments;
-                    command.Parameters["@p_isnormcomment"].Value = patternContingenciesNormComments;
+                    command.Parameters[StringDecryptor.GetString(-1711340484)].Value = patternContingenciesNames;
+                    command.Parameters[StringDecryptor.GetString(-1711339202)].Value = patternContingenciesComments;
+                    command.Parameters[StringDecryptor.GetString(-1711327978)].Value = patternContingenciesAccidentComments;
+                    command.Parameters[StringDecryptor.GetString(-1711327942)].Value = patternContingenciesNormComments;
                     string s = (string)command.ExecuteScalar();
                     int[] ints = Utils.StringToArray(s);
                     return ints;
@@ -636,7 +636,7 @@ namespace BDConfigTepl
                 {
                     command = (NpgsqlCommand)cmDeleteDevicePatternContingencies;
                     string assessmenIDs = Utils.ArrayToString(ids);
-                    command.Parameters["@Original_p_id"].Value = assessmenIDs;
+                    command.Parameters[StringDecryptor.GetString(-1711328655)].Value = assessmenIDs;
                     command.ExecuteScalar();
                     return true;
                 }
@@ -687,12 +687,12 @@ namespace BDConfigTepl
                     string patternContingenciesComments = Utils.ArrayToString(comments);
                     string patternContingenciesAccidentComments = Utils.ArrayToString(accidentComments);
                     string patternContingenciesNormComments = Utils.ArrayToString(normComments);
-                    command.Parameters["@pname"].Value = patternContingenciesNames;
-                    command.Parameters["@pcomment"].Value = patternContingenciesComments;
-                    command.Parameters["@p_isaccidentcomment"].Value = patternContingenciesAccidentComments;
-                    command.Parameters["@p_isnormcomment"].Value = patternContingenciesNormComments;
+                    command.Parameters[StringDecryptor.GetString(-1711340484)].Value = patternContingenciesNames;
+                    command.Parameters[StringDecryptor.GetString(-1711339202)].Value = patternContingenciesComments;
+                    command.Parameters[StringDecryptor.GetString(-1711327978)].Value = patternContingenciesAccidentComments;
+                    command.Parameters[StringDecryptor.GetString(-1711327942)].Value = patternContingenciesNormComments;
                     // The ids share @Original_p_id with the delete command's parameter name.
-                    command.Parameters["@Original_p_id"].Value = patternContingenciesIDs;
+                    command.Parameters[StringDecryptor.GetString(-1711328655)].Value = patternContingenciesIDs;
                     var boolString = command.ExecuteScalar();
                     bool isUpdate = bool.Parse(boolString.ToString());
                     return isUpdate;
@@ -739,7 +739,7 @@ namespace BDConfigTepl
                     try
                     {
                         command = (NpgsqlCommand)cmGetContingencies;
-                        command.Parameters["p_assessmentids"].Value = assessmentIdsToString;
+                        command.Parameters[StringDecryptor.GetString(-1711339730)].Value = assessmentIdsToString;
                         Storgs.DSContingencies ds = new Storgs.DSContingencies();
 
                         this.adContingencies.TableMappings.Clear();
@@ -796,11 +796,11 @@ namespace BDConfigTepl
                     string contingenciesComments = Utils.ArrayToString(comments);
                     string contingenciesIsAutoStarts = Utils.ArrayToString(isAutoStarts);
                     string contingenciesIsLoggings = Utils.ArrayToString(isLoggings);
-                    command.Parameters["@p_patternids"].Value = contingenciesPatternIds;
-                    command.Parameters["@p_assessmentids"].Value = contingenciesAssessmentIds;
-                    command.Parameters["@pcomment"].Value = contingenciesComments;
-                    command.Parameters["@p_isautostart"].Value = contingenciesIsAutoStarts;
-                    command.Parameters["@p_islogging"].Value = contingenciesIsLoggings;
+                    command.Parameters[StringDecryptor.GetString(-1711327617)].Value = contingenciesPatternIds;
+                    command.Parameters[StringDecryptor.GetString(-1711339794)].Value = contingenciesAssessmentIds;
+                    command.Parameters[StringDecryptor.GetString(-1711339202)].Value = contingenciesComments;
+                    command.Parameters[StringDecryptor.GetString(-1711328318)].Value = contingenciesIsAutoStarts;
+                    command.Parameters[StringDecryptor.GetString(-1711328271)].Value = contingenciesIsLoggings;
                     string s = (string)command.ExecuteScalar();
                     int[] ints = Utils.StringToArray(s);
                     return ints;
@@ -850,11 +850,11 @@ namespace BDConfigTepl
                     string contingenciesComments = Utils.ArrayToString(comments);
                     string contingenciesIsAutoStarts = Utils.ArrayToString(isAutoStarts);
                     string contingenciesIsLoggings = Utils.ArrayToString(isLoggings);
-                    command.Parameters["@p_ids"].Value = contingenciesIds;
-                    command.Parameters["@p_patternids"].Value = contingenciesPatternIds;
-                    command.Parameters["@pcomment"].Value = contingenciesComments;
-                    command.Parameters["@p_isautostart"].Value = contingenciesIsAutoStarts;
-                    command.Parameters["@p_islogging"].Value = contingenciesIsLoggings;
+                    command.Parameters[StringDecryptor.GetString(-1711328370)].Value = contingenciesIds;
+                    command.Parameters[StringDecryptor.GetString(-1711327617)].Value = contingenciesPatternIds;
+                    command.Parameters[StringDecryptor.GetString(-1711339202)].Value = contingenciesComments;
+                    command.Parameters[StringDecryptor.GetString(-1711328318)].Value = contingenciesIsAutoStarts;
+                    command.Parameters[StringDecryptor.GetString(-1711328271)].Value = contingenciesIsLoggings;
                     var boolString = command.ExecuteScalar();
                     bool isUpdate = bool.Parse(boolString.ToString());
                     return isUpdate;
@@ -892,7 +892,7 @@ namespace BDConfigTepl
                 {
                     command = (NpgsqlCommand)cmDeleteContingencies;
                     string contingenciesIds = Utils.ArrayToString(ids);
-                    command.Parameters["@p_ids"].Value = contingenciesIds;
+                    command.Parameters[StringDecryptor.GetString(-1711328370)].Value = contingenciesIds;
                     command.ExecuteScalar();
                     return true;
                 }
@@ -977,8 +977,8 @@ namespace BDConfigTepl
                     command = (NpgsqlCommand)cmRefreshPropertyBD;
                     string cmRefreshPropertyBDNames = Utils.ArrayToString(names);
                     string cmRefreshPropertyBDValues = Utils.ArrayToString(values);
-                    command.Parameters["property_names"].Value = cmRefreshPropertyBDNames;
-                    command.Parameters["property_values"].Value = cmRefreshPropertyBDValues;
+                    command.Parameters[StringDecryptor.GetString(-1711328164)].Value = cmRefreshPropertyBDNames;
+                    command.Parameters[StringDecryptor.GetString(-1711328152)].Value = cmRefreshPropertyBDValues;
                     var boolString = command.ExecuteScalar();
                     bool isUpdate = bool.Parse(boolString.ToString());
                     return isUpdate;

@@ -84,7 +84,7 @@ namespace BDConfigTepl
 				{
 					DSTaskArhivUSPD Tasks = new DSTaskArhivUSPD();
 					this.command = cmGetTaskArhivUSPD;
-					this.command.Parameters["@pusp_id"].Value = uspd_id;
+					this.command.Parameters[StringDecryptor.GetString(-1711329263)].Value = uspd_id;
 					this.adGetTaskArhivUSPD.Fill(Tasks.TaskArhUSPD);
 					return Tasks.TaskArhUSPD;
 				}
@@ -124,7 +124,7 @@ namespace BDConfigTepl
 				try 
 				{
 					this.command = cmGetTaskArhivUSPDViaPlaceId;
-					this.command.Parameters["@pmrs_ids"].Value = Ids;
+					this.command.Parameters[StringDecryptor.GetString(-1711339191)].Value = Ids;
 					DSTask Tasks = new DSTask();
 					this.adTaskArhivUSPDViaPlaceId.Fill(Tasks.Tasks);
 					return Tasks.Tasks;
@@ -159,7 +159,7 @@ namespace BDConfigTepl
 				try 
 				{
 					this.command = cmDeleteTaskArhivUSPD;
-					this.command.Parameters["@ptasks_place_id"].Value = prp_id;				
+					this.command.Parameters[StringDecryptor.GetString(-1711339794)].Value = prp_id;				
 					// A NULL scalar makes this cast throw. Only NpgsqlException is caught, so that
 					// exception reaches the caller instead of giving false.
 					bool b= (bool)this.command.ExecuteScalar();
@@ -207,11 +207,11 @@ namespace BDConfigTepl
 				try 
 				{
 					command = cmInsertTaskArhivUSPD;
-					command.Parameters["@ptasks_place_id"].Value = prmsIds;
-					command.Parameters["@ptype_ids"].Value = ttIds;
-					command.Parameters["@ptasks_params"].Value = taskPrms;
-					command.Parameters["@ptasks_states"].Value = taskActStates;
-					command.Parameters["@popers"].Value = owns;
+					command.Parameters[StringDecryptor.GetString(-1711339794)].Value = prmsIds;
+					command.Parameters[StringDecryptor.GetString(-1711326662)].Value = ttIds;
+					command.Parameters[StringDecryptor.GetString(-1711326334)].Value = taskPrms;
+					command.Parameters[StringDecryptor.GetString(-1711326677)].Value = taskActStates;
+					command.Parameters[StringDecryptor.GetString(-1711328800)].Value = owns;
 
 					string Ids = (string)command.ExecuteScalar(); 
 					int[] ids = Utils.StringToArray(Ids);				
@@ -257,9 +257,9 @@ namespace BDConfigTepl
 				try 
 				{
 					command = cmUpdateTaskArhivUSPD;
-					command.Parameters["@ptask_id"].Value = Ids;
-					command.Parameters["@ptasks_params"].Value = prms;
-					command.Parameters["@ptask_state"].Value = taskActStates;
+					command.Parameters[StringDecryptor.GetString(-1711327158)].Value = Ids;
+					command.Parameters[StringDecryptor.GetString(-1711326334)].Value = prms;
+					command.Parameters[StringDecryptor.GetString(-1711327164)].Value = taskActStates;
 					object o = command.ExecuteScalar();
 					// bool.Parse on the text form accepts "True" or "true", so the result parses
 					// whether the scalar is a boolean or text. A DBNull result throws
@@ -296,7 +296,7 @@ namespace BDConfigTepl
 			// the same value.
 			this.command = cmGetSensorProperty;
 			string ids= Utils.ArrayToString(psen_id);
-			this.command.Parameters["@psen_id"].Value = ids;
+			this.command.Parameters[StringDecryptor.GetString(-1711340910)].Value = ids;
 
 			int iter = 0;
 			do
@@ -345,9 +345,9 @@ namespace BDConfigTepl
 				try
 				{
 					command = cmInsertPropSensor;
-					command.Parameters["@psen_id"].Value = id;
-					command.Parameters["@pval"].Value = Value;
-					command.Parameters["@prop_id_typs"].Value = idTyp;
+					command.Parameters[StringDecryptor.GetString(-1711341004)].Value = id;
+					command.Parameters[StringDecryptor.GetString(-1711329067)].Value = Value;
+					command.Parameters[StringDecryptor.GetString(-1711329088)].Value = idTyp;
 					object o = command.ExecuteScalar();
 					string prpIds= (string)o; 
 					int[] ids = Utils.StringToArray(prpIds);				
@@ -389,8 +389,8 @@ namespace BDConfigTepl
 				try 
 				{
 					command = cmUpdateSensorProp;
-					command.Parameters["@psp_id"].Value = id;				
-					command.Parameters["@pval"].Value = value;
+					command.Parameters[StringDecryptor.GetString(-1711341080)].Value = id;				
+					command.Parameters[StringDecryptor.GetString(-1711329067)].Value = value;
 					object o = command.ExecuteScalar();
 					bool result = (bool)o; 
 					return result;
@@ -429,7 +429,7 @@ namespace BDConfigTepl
 					DSDeviceProp Properties = new DSDeviceProp();
 					this.command = cmGetDeviceProperty;
 					string Ids = Utils.ArrayToString(pDev_id);
-					this.command.Parameters["@pidPns"].Value = Ids;
+					this.command.Parameters[StringDecryptor.GetString(-1711328453)].Value = Ids;
 					this.adGetDeviceProperty.Fill(Properties.DEVPROP);
 					return Properties.DEVPROP;				
 				}
@@ -465,9 +465,9 @@ namespace BDConfigTepl
 			string id = Utils.ArrayToString(pdev_id); 
 			string Value = Utils.ArrayToString(pValue);
 			string idTyp  = Utils.ArrayToString(pid_typ);
-			this.command.Parameters["@idPns"].Value = id;
-			this.command.Parameters["@pval"].Value = Value;
-			this.command.Parameters["@prop_id_typs"].Value = idTyp;
+			this.command.Parameters[StringDecryptor.GetString(-1711325389)].Value = id;
+			this.command.Parameters[StringDecryptor.GetString(-1711329067)].Value = Value;
+			this.command.Parameters[StringDecryptor.GetString(-1711329088)].Value = idTyp;
 			
 			int iter = 0;
 			do 
@@ -510,8 +510,8 @@ namespace BDConfigTepl
 			for(int i=0; i<pValue.Length; i++) if(pValue[i] == string.Empty) pValue[i] = "NULL";
 			string id = Utils.ArrayToString(pprop_id);
 			string value = Utils.ArrayToString(pValue);
-			this.command.Parameters["@psp_id"].Value = id;				
-			this.command.Parameters["@pval"].Value = value;
+			this.command.Parameters[StringDecryptor.GetString(-1711341080)].Value = id;				
+			this.command.Parameters[StringDecryptor.GetString(-1711329067)].Value = value;
 
 			int iter = 0;
 			do 
@@ -582,13 +582,13 @@ namespace BDConfigTepl
 		{
 			// Parameters are bound before the loop, so every attempt sends the same user data.
 			command = cmInsertUser;
-			this.command.Parameters["@pus_login"].Value = pLogin;
-			this.command.Parameters["@pus_passw"].Value = pPassword;
-			this.command.Parameters["@pus_sname"].Value = pSurName;
-			this.command.Parameters["@pus_pname"].Value = pPatronName;
-			this.command.Parameters["@pcomment"].Value = pComment;
-			this.command.Parameters["@pprof_id"].Value = pprof_id;
-			this.command.Parameters["@ppriv"].Value = pPrivelegies;
+			this.command.Parameters[StringDecryptor.GetString(-1711328903)].Value = pLogin;
+			this.command.Parameters[StringDecryptor.GetString(-1711328908)].Value = pPassword;
+			this.command.Parameters[StringDecryptor.GetString(-1711328924)].Value = pSurName;
+			this.command.Parameters[StringDecryptor.GetString(-1711329003)].Value = pPatronName;
+			this.command.Parameters[StringDecryptor.GetString(-1711339202)].Value = pComment;
+			this.command.Parameters[StringDecryptor.GetString(-1711328965)].Value = pprof_id;
+			this.command.Parameters[StringDecryptor.GetString(-1711328972)].Value = pPrivelegies;
 
 			int iter = 0;
 			do 
@@ -635,14 +635,14 @@ namespace BDConfigTepl
 				try
 				{
 					command = cmUpdateUser;
-					this.command.Parameters["@pus_login"].Value = pLogin;
-					this.command.Parameters["@pus_passw"].Value = pPassword;
-					this.command.Parameters["@pus_sname"].Value = pSurName;
-					this.command.Parameters["@pus_pname"].Value = pPatronName;
-					this.command.Parameters["@pcomment"].Value = pComment;
-					this.command.Parameters["@pprof_id"].Value = pprof_id;
-					this.command.Parameters["@pprivileges"].Value = pPrivileges;
-					this.command.Parameters["@pus_id"].Value = pusr_id;
+					this.command.Parameters[StringDecryptor.GetString(-1711328903)].Value = pLogin;
+					this.command.Parameters[StringDecryptor.GetString(-1711328908)].Value = pPassword;
+					this.command.Parameters[StringDecryptor.GetString(-1711328924)].Value = pSurName;
+					this.command.Parameters[StringDecryptor.GetString(-1711329003)].Value = pPatronName;
+					this.command.Parameters[StringDecryptor.GetString(-1711339202)].Value = pComment;
+					this.command.Parameters[StringDecryptor.GetString(-1711328965)].Value = pprof_id;
+					this.command.Parameters[StringDecryptor.GetString(-1711329541)].Value = pPrivileges;
+					this.command.Parameters[StringDecryptor.GetString(-1711329559)].Value = pusr_id;
 					// The scalar is discarded. true only means no NpgsqlException was raised, not
 					// that a row changed.
 					command.ExecuteScalar();
@@ -679,7 +679,7 @@ namespace BDConfigTepl
 				try 
 				{
 					command = cmDeleteUser;
-					this.command.Parameters["@pus_id"].Value = pusr_id;
+					this.command.Parameters[StringDecryptor.GetString(-1711329559)].Value = pusr_id;
 					// As in UpdateUser, true only means the command ran without an exception.
 					command.ExecuteScalar();
 					return true;
@@ -715,7 +715,7 @@ namespace BDConfigTepl
 				try 
 				{
 					command = cmGetGroupsForUser;
-					this.command.Parameters["@pus_id"].Value = usr_id;
+					this.command.Parameters[StringDecryptor.GetString(-1711329559)].Value = usr_id;
 					// This executes cmGetGroupsForUser directly. It is the same object just stored
 					// in command.
 					object o = cmGetGroupsForUser.ExecuteScalar();
@@ -756,8 +756,8 @@ namespace BDConfigTepl
 				try 
 				{
 					command = cmUpdateGroupsForUser;
-					this.command.Parameters["@pus_id"].Value = usr_id;
-					this.command.Parameters["@pgrps_ids"].Value = grpIds;
+					this.command.Parameters[StringDecryptor.GetString(-1711329559)].Value = usr_id;
+					this.command.Parameters[StringDecryptor.GetString(-1711329670)].Value = grpIds;
 					// The result is ignored, so true means only that no exception occurred.
 					command.ExecuteScalar();
 					return true;				
@@ -799,9 +799,9 @@ namespace BDConfigTepl
 				try 
 				{
 					this.command = cmInsertUserProperty;
-					this.command.Parameters["@pprop_ids"].Value = pType;
-					this.command.Parameters["@pvalues"].Value = Value;
-					this.command.Parameters["@pus_id"].Value = userId;
+					this.command.Parameters[StringDecryptor.GetString(-1711329783)].Value = pType;
+					this.command.Parameters[StringDecryptor.GetString(-1711328152)].Value = Value;
+					this.command.Parameters[StringDecryptor.GetString(-1711329559)].Value = userId;
 					string ids = (string)command.ExecuteScalar();
 					int[] grpIds = Utils.StringToArray(ids);				
 					return grpIds;
@@ -844,9 +844,9 @@ namespace BDConfigTepl
 				try 
 				{
 					command = cmUpdateUserProperty;
-					command.Parameters["@pprop_ids"].Value = pType;
-					command.Parameters["@pvalues"].Value = Value;
-					command.Parameters["@pus_id"].Value = uIds;
+					command.Parameters[StringDecryptor.GetString(-1711329783)].Value = pType;
+					command.Parameters[StringDecryptor.GetString(-1711328152)].Value = Value;
+					command.Parameters[StringDecryptor.GetString(-1711329559)].Value = uIds;
 					object o = command.ExecuteScalar();
 					// Parsed from text for the same reason as in UpdateTasksArhivUSPD, and with
 					// the same behaviour on a NULL result.
@@ -880,7 +880,7 @@ namespace BDConfigTepl
 		{
 			// The DataSet is created once, so every attempt fills the same table.
 			this.command = cmGetUserProperties;
-			this.command.Parameters["@pus_id"].Value = pusr_id;
+			this.command.Parameters[StringDecryptor.GetString(-1711329559)].Value = pusr_id;
 			DSUserProp DSUserProperties = new DSUserProp();
 				
 			int iter = 0;
@@ -955,16 +955,16 @@ namespace BDConfigTepl
 				try 
 				{
 					command = cmInsertUserGroup;
-					this.command.Parameters["@pgrp_name"].Value = pName;
+					this.command.Parameters[StringDecryptor.GetString(-1711340484)].Value = pName;
 					// A C# null would leave the parameter with no value. DBNull.Value sends SQL
 					// NULL for a missing comment.
 					if(pComment !=null)												
 					{
-						this.command.Parameters["@pcomment"].Value = pComment;
+						this.command.Parameters[StringDecryptor.GetString(-1711339202)].Value = pComment;
 					}
 					else
 					{
-						this.command.Parameters["@pcomment"].Value = DBNull.Value;
+						this.command.Parameters[StringDecryptor.GetString(-1711339202)].Value = DBNull.Value;
 					}
 					object o = command.ExecuteScalar();
 					// As in InsertUser, the scalar must be a boxed int for this cast.
