@@ -921,8 +921,7 @@ namespace BDConfigTepl
 			{
 				try
 				{
-					// This command is bound by literal parameter names. Every attempt writes all
-					// six values again.
+					// Every attempt writes all six values again.
 					command = (NpgsqlCommand)cmInsertPropertyTypePlace;
 					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711339423)]).Value = text;
 					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711339492)]).Value = text4;

@@ -216,9 +216,8 @@ namespace BDConfigTepl
                 try
                 {
                     command = (NpgsqlCommand)cmInsertUSPDConnect;
-                    // Parameter names appear both with and without the "@" prefix. Each must match
-                    // the name the parameter was given when the command was built, or the indexer
-                    // throws.
+                    // Each name must match the name the parameter was given when the command was
+                    // built, or the indexer throws.
                     command.Parameters[StringDecryptor.GetString(-1711340759)].Value = name;
                     command.Parameters[StringDecryptor.GetString(-1711340763)].Value = comment;
                     command.Parameters[StringDecryptor.GetString(-1711341302)].Value = type;
@@ -396,8 +395,6 @@ namespace BDConfigTepl
                     command.Parameters[StringDecryptor.GetString(-1711327899)].Value = patternContingenciesActionValues;
                     command.Parameters[StringDecryptor.GetString(-1711327978)].Value = patternContingenciesAccidentComments;
                     command.Parameters[StringDecryptor.GetString(-1711327942)].Value = patternContingenciesNormComments;
-                    // This parameter is named without the "@" prefix, unlike its neighbours. The
-                    // lookup must use the name exactly as it was built.
                     command.Parameters[StringDecryptor.GetString(-1711326299)].Value = patternContingenciesCheckingIntervals;
                     string s = (string)command.ExecuteScalar();
                     int[] ints = Utils.StringToArray(s);
