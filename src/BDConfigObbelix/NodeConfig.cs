@@ -54,6 +54,19 @@ namespace BDConfigTepl
 
         public TypeNodeConfig NodeType { get; protected set; }
 
+        /// <summary>
+        /// Прежнее имя NodeType.
+        /// </summary>
+        public TypeNodeConfig typ { get => NodeType; protected set => NodeType = value; }
+
+        /// <summary>
+        /// Сбрасывает идентификатор: узел снова считается новым и вставляется при сохранении.
+        /// </summary>
+        public void ClearID()
+        {
+            id = -1;
+        }
+
         public object GuiNode { get; set; }
 
         /// <summary>

@@ -64,7 +64,7 @@ namespace BDConfigTepl
                     {
                         // Parameters are assigned inside the try, so every attempt after ReConnect
                         // sets them again on the command.
-                        command = cmUpdatePropertyTypePlace;
+                        command = (NpgsqlCommand)cmUpdatePropertyTypePlace;
                         command.Parameters[StringDecryptor.GetString(-1711340399)].Value = Ids;
                         command.Parameters[StringDecryptor.GetString(-1711339423)].Value = rNames;
                         command.Parameters[StringDecryptor.GetString(-1711339492)].Value = rComments;
@@ -109,7 +109,7 @@ namespace BDConfigTepl
         public override DSPropPlc.PropPlcDataTable GetProperTypeConnect()
         {
             // Null means the read failed. An empty table means the query returned no rows.
-            command = cmGetProperTypeConnect;
+            command = (NpgsqlCommand)cmGetProperTypeConnect;
             int i = 0;
             do
             {
@@ -178,7 +178,7 @@ namespace BDConfigTepl
         /// <returns></returns>
         public override DsTypeArh.TypeArhivDataTable GetTypeConnect()
         {
-            command = cmGetTypeConnect;
+            command = (NpgsqlCommand)cmGetTypeConnect;
             int i = 0;
             do
             {
@@ -216,7 +216,7 @@ namespace BDConfigTepl
             var ds = new DSPlacePostGr();
             // parentId is set once before the loop, and every attempt reuses it. A parent with no
             // children gives an empty table, while null means the read failed.
-            cmGetAssesmentPlaces.Parameters[StringDecryptor.GetString(-1711339303)].Value = parentId;
+            ((NpgsqlCommand)cmGetAssesmentPlaces).Parameters[StringDecryptor.GetString(-1711339303)].Value = parentId;
             int i = 0;
             do
             {
@@ -253,7 +253,7 @@ namespace BDConfigTepl
             var ds = new DSPlacePostGr();
             // Id is set once before the loop. An unknown Id gives an empty table, while null means
             // the read failed.
-            cmGetAssesmentPlace.Parameters[StringDecryptor.GetString(-1711339287)].Value = Id;
+            ((NpgsqlCommand)cmGetAssesmentPlace).Parameters[StringDecryptor.GetString(-1711339287)].Value = Id;
             int i = 0;
             do
             {
@@ -291,7 +291,7 @@ namespace BDConfigTepl
             // from a typed dataset.
             var ds = new System.Data.DataTable();
             // Id is set once before the loop and reused by every attempt.
-            cmGetPlaceUserPatterns.Parameters[StringDecryptor.GetString(-1711339336)].Value = Id;
+            ((NpgsqlCommand)cmGetPlaceUserPatterns).Parameters[StringDecryptor.GetString(-1711339336)].Value = Id;
             int i = 0;
             do
             {
@@ -379,7 +379,7 @@ namespace BDConfigTepl
             var rParents = Storgs.Utils.ArrayToString(parents);
             // The command and its parameters are set once before the loop. Later attempts run the
             // same command object with those values.
-            command = cmUpdateAssesmentPlaces;
+            command = (NpgsqlCommand)cmUpdateAssesmentPlaces;
             command.Parameters[StringDecryptor.GetString(-1711339408)].Value = Ids;
             command.Parameters[StringDecryptor.GetString(-1711339423)].Value = rNames;
             command.Parameters[StringDecryptor.GetString(-1711339492)].Value = rComments;
@@ -422,7 +422,7 @@ namespace BDConfigTepl
         {
             // pat_ids is sent exactly as given. It is neither passed through ReplaceBlankEntries
             // nor joined here.
-            command = cmUpdatePlaceUserPatterns;
+            command = (NpgsqlCommand)cmUpdatePlaceUserPatterns;
             command.Parameters[StringDecryptor.GetString(-1711339336)].Value = place_id;
             command.Parameters[StringDecryptor.GetString(-1711339019)].Value = pat_ids;
             int i = 0;
@@ -474,7 +474,7 @@ namespace BDConfigTepl
             {
                 try
                 {
-                    command = cmInsertPlace;
+                    command = (NpgsqlCommand)cmInsertPlace;
                     command.Parameters[StringDecryptor.GetString(-1711339423)].Value = rNames;
                     command.Parameters[StringDecryptor.GetString(-1711339492)].Value = rComments;
                     command.Parameters[StringDecryptor.GetString(-1711339508)].Value = rTypes;
@@ -519,7 +519,7 @@ namespace BDConfigTepl
             {
                 try
                 {
-                    command = cmDeleteAssessmentPlace;
+                    command = (NpgsqlCommand)cmDeleteAssessmentPlace;
                     this.command.Parameters[StringDecryptor.GetString(-1711339408)].Value = rIds;
                     // The unboxing cast needs a boolean scalar. Any other type throws
                     // InvalidCastException, which is not caught here.
@@ -573,7 +573,7 @@ namespace BDConfigTepl
                 DSResPlc ds = new DSResPlc();
                 // The id is set once before the loop. radd counts retries the same way i does in
                 // the other methods.
-                this.cmGetAssessmentParameters.Parameters[StringDecryptor.GetString(-1711339191)].Value = assessmentId;
+                ((NpgsqlCommand)this.cmGetAssessmentParameters).Parameters[StringDecryptor.GetString(-1711339191)].Value = assessmentId;
                 int radd = 0;
                 do
                 {
@@ -628,7 +628,7 @@ namespace BDConfigTepl
             {
                 try
                 {
-                    this.command = this.cmInsertAssessmentParameters;
+                    this.command = (NpgsqlCommand)this.cmInsertAssessmentParameters;
                     this.command.Parameters[StringDecryptor.GetString(-1711339191)].Value = rassessmentsIds;
                     this.command.Parameters[StringDecryptor.GetString(-1711339238)].Value = rtypesIds;
                     this.command.Parameters[StringDecryptor.GetString(-1711339249)].Value = rgroupsNames;
@@ -673,7 +673,7 @@ namespace BDConfigTepl
             {
                 try
                 {
-                    command = cmDeleteAssessmentParameters;
+                    command = (NpgsqlCommand)cmDeleteAssessmentParameters;
                     this.command.Parameters[StringDecryptor.GetString(-1711339794)].Value = rIds;
                     // The unboxing cast needs a boolean scalar. Any other type throws
                     // InvalidCastException, which is not caught here.
@@ -720,7 +720,7 @@ namespace BDConfigTepl
             string rranges = Storgs.Utils.ArrayToString(ranges);
             // All seven parameters are set once before the loop, and every attempt reuses them.
             // The ids go last, which is harmless because parameters are found by name.
-            this.command = this.cmUpdateAssessmentParameters;
+            this.command = (NpgsqlCommand)this.cmUpdateAssessmentParameters;
             this.command.Parameters[StringDecryptor.GetString(-1711339191)].Value = rassessmentsIds;
             this.command.Parameters[StringDecryptor.GetString(-1711339238)].Value = rtypesIds;
             this.command.Parameters[StringDecryptor.GetString(-1711339249)].Value = rgroupsNames;
@@ -768,7 +768,7 @@ namespace BDConfigTepl
             {
                 try
                 {
-                    command = cmGetMasterRelationAssessmentParameters;
+                    command = (NpgsqlCommand)cmGetMasterRelationAssessmentParameters;
                     // No parameters are set. The scalar must be a string, and StringToArray turns
                     // it into the ids.
                     object oo = cmGetMasterRelationAssessmentParameters.ExecuteScalar();
@@ -863,7 +863,7 @@ namespace BDConfigTepl
             {
                 try
                 {
-                    this.command = this.cmInsertRelationAssessmentParameters;
+                    this.command = (NpgsqlCommand)this.cmInsertRelationAssessmentParameters;
                     // The parameters are set inside the try, so each attempt after ReConnect
                     // assigns them again.
                     this.command.Parameters[StringDecryptor.GetString(-1711339963)].Value = master_id;
@@ -906,7 +906,7 @@ namespace BDConfigTepl
             {
                 try
                 {
-                    this.command = this.cmDeleteMasterRelationsAssessmentParameters;
+                    this.command = (NpgsqlCommand)this.cmDeleteMasterRelationsAssessmentParameters;
                     this.command.Parameters[StringDecryptor.GetString(-1711339622)].Value = rIds;
                     // The scalar is ignored. true means only that the command ran without an
                     // exception.
@@ -942,7 +942,7 @@ namespace BDConfigTepl
             {
                 try
                 {
-                    this.command = this.cmDeleteMasterRelationAssessmentParameters;
+                    this.command = (NpgsqlCommand)this.cmDeleteMasterRelationAssessmentParameters;
                     this.command.Parameters[StringDecryptor.GetString(-1711339565)].Value = id;
                     // The scalar is ignored. true is returned even if no relation matched this id.
                     command.ExecuteScalar();
@@ -977,7 +977,7 @@ namespace BDConfigTepl
             {
                 try
                 {
-                    this.command = this.cmDeleteDependRelationAssessmentParameters;
+                    this.command = (NpgsqlCommand)this.cmDeleteDependRelationAssessmentParameters;
                     this.command.Parameters[StringDecryptor.GetString(-1711339927)].Value = id;
                     // The scalar is ignored. true is returned even if no relation matched this id.
                     command.ExecuteScalar();
@@ -1012,7 +1012,7 @@ namespace BDConfigTepl
             {
                 try
                 {
-                    this.command = this.cmUpdateRelationAssessmentParameters;
+                    this.command = (NpgsqlCommand)this.cmUpdateRelationAssessmentParameters;
                     // The scalar below is ignored. true means only that the command ran, not that
                     // an existing relation was found and changed.
                     this.command.Parameters[StringDecryptor.GetString(-1711339963)].Value = master_id;

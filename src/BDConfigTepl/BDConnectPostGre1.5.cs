@@ -76,7 +76,7 @@ namespace BDConfigTepl
             // The id is an int, so formatting it into the SQL text can only produce digits and a
             // sign.
             string upd_q = String.Format(@"select data from tab_device_tab where dt_id = {0} limit 1", pr_id);
-            NpgsqlCommand cm = new NpgsqlCommand(upd_q, BDConnection);
+            NpgsqlCommand cm = new NpgsqlCommand(upd_q, (NpgsqlConnection)BDConnection);
             cm.CommandTimeout = 1024;
             //заполняем датасет запроса
             {
@@ -94,14 +94,14 @@ namespace BDConfigTepl
             }
         }
         /// <summary>
-        /// Updates extra properties in one round trip. Both arrays are converted by ArrayToDBarray
+        /// Updates extra properties in one round trip. Both arrays are converted by ReplaceBlankEntries
         /// and then packed into single strings, so ids[k] pairs with values[k] only if the two
         /// arrays have equal length and order.
         /// </summary>
         public override bool UpdateAdditionPlaceProperties(string[] ids, string[] values)
         {
-            ArrayToDBarray(ref ids);
-            ArrayToDBarray(ref values);
+            ReplaceBlankEntries(ref ids);
+            ReplaceBlankEntries(ref values);
             string _ids = Utils.ArrayToString(ids);
             string _values = Utils.ArrayToString(values);
 
@@ -202,8 +202,8 @@ namespace BDConfigTepl
         {
             try
             {
-                ArrayToDBarray(ref propertyIds);
-                ArrayToDBarray(ref propertyValues);
+                ReplaceBlankEntries(ref propertyIds);
+                ReplaceBlankEntries(ref propertyValues);
 
                 string _ids = Utils.ArrayToString(propertyIds);
                 string _values = Utils.ArrayToString(propertyValues);
@@ -254,7 +254,7 @@ namespace BDConfigTepl
             return null;
         }
         /// <summary>
-        /// Unlike the update methods, the ids are packed without ArrayToDBarray, so they go to the
+        /// Unlike the update methods, the ids are packed without ReplaceBlankEntries, so they go to the
         /// database unconverted.
         /// </summary>
         public override bool DelelteAdditionPlaceProperties(string[] ids)
@@ -569,8 +569,8 @@ namespace BDConfigTepl
         /// </summary>
         public override int[] InsertConfigConnect(int[] parentIds, string[] names, string[] comments)
         {
-            ArrayToDBarray(ref names);
-            ArrayToDBarray(ref comments);
+            ReplaceBlankEntries(ref names);
+            ReplaceBlankEntries(ref comments);
 
             string _parentIds = Utils.ArrayToString(parentIds);
             string _names = Utils.ArrayToString(names);
@@ -685,8 +685,8 @@ namespace BDConfigTepl
         /// </summary>
         public override bool UpdateConfigConnect(int[] ids, string[] names, string[] comments)
         {
-            ArrayToDBarray(ref names);
-            ArrayToDBarray(ref comments);
+            ReplaceBlankEntries(ref names);
+            ReplaceBlankEntries(ref comments);
 
             string _ids = Utils.ArrayToString(ids);
             string _names = Utils.ArrayToString(names);
@@ -769,12 +769,12 @@ namespace BDConfigTepl
         }
 
         /// <summary>
-        /// Only values go through ArrayToDBarray. Parents and types are int arrays and are packed
+        /// Only values go through ReplaceBlankEntries. Parents and types are int arrays and are packed
         /// straight away.
         /// </summary>
         public override int[] InsertConfigConnectProperties(int[] parents, string[] values, int[] types)
         {
-            ArrayToDBarray(ref values);
+            ReplaceBlankEntries(ref values);
 
             string _parents = Utils.ArrayToString(parents);
             string _values = Utils.ArrayToString(values);
@@ -825,7 +825,7 @@ namespace BDConfigTepl
 
         public override bool UpdateConfigConnectProperties(int[] ids, string[] values)
         {
-            ArrayToDBarray(ref values);
+            ReplaceBlankEntries(ref values);
 
             string _ids = Utils.ArrayToString(ids);
             string _values = Utils.ArrayToString(values);
@@ -949,7 +949,7 @@ namespace BDConfigTepl
                         sb.AppendLine(@"left join tab_oivk_systems_link_pa on tre.plc_id= tab_oivk_systems_link_pa.plc_id");
                         // The command built here replaces the shared command field, so any later
                         // code that reads that field gets this ad hoc query.
-                        command = new NpgsqlCommand(sb.ToString(), BDConnection);
+                        command = new NpgsqlCommand(sb.ToString(), (NpgsqlConnection)BDConnection);
                         // The unfiltered query can be slow, so the timeout is raised to 1024
                         // seconds.
                         command.CommandTimeout = 1024;
@@ -995,8 +995,8 @@ namespace BDConfigTepl
         /// </summary>
         public override int[] InsertDevice(int[] types, int[] configurations, string[] netAddresses, string[] commnets, int[] assessments)
         {
-            ArrayToDBarray(ref netAddresses);
-            ArrayToDBarray(ref commnets);
+            ReplaceBlankEntries(ref netAddresses);
+            ReplaceBlankEntries(ref commnets);
 
             string _types = Utils.ArrayToString(types);
             string _configurations = Utils.ArrayToString(configurations);

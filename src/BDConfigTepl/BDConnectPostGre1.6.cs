@@ -202,10 +202,10 @@ namespace BDConfigTepl
         public override bool UpdateDevice(int[] ids, string[] types, string[] configurations,
             string[] netAddresses, string[] commnets, string[] assessments)
         {
-            // hi is applied to the net address and comment arrays before they are joined, so the
+            // ReplaceBlankEntries is applied to the net address and comment arrays before they are joined, so the
             // joined strings hold its output and not the raw input.
-            hi(ref netAddresses);
-            hi(ref commnets);
+            ReplaceBlankEntries(ref netAddresses);
+            ReplaceBlankEntries(ref commnets);
             string sIds = Utils.ArrayToString(ids);
             string sTypes = Utils.ArrayToString(types);
             string sConfigs = Utils.ArrayToString(configurations);
@@ -798,10 +798,10 @@ namespace BDConfigTepl
                     DoDates[i] = DateTime.Now;
             }
 
-            // hi is applied to the three text arrays before they are joined.
-            hi(ref directories);
-            hi(ref emails);
-            hi(ref period);
+            // ReplaceBlankEntries is applied to the three text arrays before they are joined.
+            ReplaceBlankEntries(ref directories);
+            ReplaceBlankEntries(ref emails);
+            ReplaceBlankEntries(ref period);
 
             string sPlcIds = Utils.ArrayToString(plcIds);
             string sRepIds = Utils.ArrayToString(repIds);

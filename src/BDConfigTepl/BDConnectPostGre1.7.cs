@@ -27,7 +27,7 @@ namespace BDConfigTepl
                     // cmd is a shared field. It is assigned and executed while ArhLocker is held,
                     // so another archive call in this class cannot rebind its parameters in
                     // between.
-                    cmd = cmInsertArh;
+                    cmd = (NpgsqlCommand)cmInsertArh;
                     cmd.Parameters[StringDecryptor.GetString(-1711327214)].Value = pdatevalue;
                     cmd.Parameters[StringDecryptor.GetString(-1711327231)].Value = pdatavalue;
                     cmd.Parameters[StringDecryptor.GetString(-1711326193)].Value = ptyp_arh;
@@ -61,7 +61,7 @@ namespace BDConfigTepl
                     int r = 0;
                     // A new command is built on every call because the SQL text carries the
                     // values. It does not go through the shared prepared commands.
-                    NpgsqlCommand cmd = new NpgsqlCommand(s, dbConnection);
+                    NpgsqlCommand cmd = new NpgsqlCommand(s, (NpgsqlConnection)dbConnection);
                     // The loop runs at most three times. Each lost-connection failure adds one to
                     // r, so after the third failure r is 3 and the loop ends. It also ends early
                     // if ReConnect does not leave the connection open.
@@ -122,7 +122,7 @@ namespace BDConfigTepl
                 {
                     try
                     {
-                        cmd = cmInsertArhs;
+                        cmd = (NpgsqlCommand)cmInsertArhs;
                         cmd.Parameters[StringDecryptor.GetString(-1711326756)].Value = tstr;
                         cmd.Parameters[StringDecryptor.GetString(-1711326769)].Value = par;
                         cmd.Parameters[StringDecryptor.GetString(-1711326193)].Value = ptyp_arh;
@@ -163,7 +163,7 @@ namespace BDConfigTepl
                 {
                     try
                     {
-                        cmd = cmUpdateArchives;
+                        cmd = (NpgsqlCommand)cmUpdateArchives;
                         cmd.Parameters[StringDecryptor.GetString(-1711326810)].Value = tstr;
                         cmd.Parameters[StringDecryptor.GetString(-1711326892)].Value = par;
                         cmd.Parameters[StringDecryptor.GetString(-1711326855)].Value = ptyp_arh;
@@ -198,7 +198,7 @@ namespace BDConfigTepl
             lock (ArhLocker)
             {
                 string tstr = Utils.ArrayToString(prp_ids);
-                command = cmGetArhivMany;
+                command = (NpgsqlCommand)cmGetArhivMany;
                 // The whole id array travels as one string parameter built by Utils.ArrayToString.
                 command.Parameters[StringDecryptor.GetString(-1711339730)].Value = tstr;
                 command.Parameters[StringDecryptor.GetString(-1711336441)].Value = typ_arh;
@@ -244,7 +244,7 @@ namespace BDConfigTepl
             lock (ArhLocker)
             {
                 string tstr = Utils.ArrayToString(prp_ids);
-                command = cmGetJournal;
+                command = (NpgsqlCommand)cmGetJournal;
                 command.Parameters[StringDecryptor.GetString(-1711339730)].Value = tstr;
                 command.Parameters[StringDecryptor.GetString(-1711326152)].Value = dateBegin;
                 command.Parameters[StringDecryptor.GetString(-1711326162)].Value = dateEnd;
@@ -292,8 +292,8 @@ namespace BDConfigTepl
                 // The cmGetArhiv field is replaced by a new command on every call because the SQL
                 // text is built from the arguments. Both dates use the same format pattern as
                 // InsertArhiv.
-                cmGetArhiv = new NpgsqlCommand(ss, dbConnection);
-                NpgsqlDataAdapter da = new NpgsqlDataAdapter(cmGetArhiv);
+                cmGetArhiv = new NpgsqlCommand(ss, (NpgsqlConnection)dbConnection);
+                NpgsqlDataAdapter da = new NpgsqlDataAdapter((NpgsqlCommand)cmGetArhiv);
                 DataTable ds = new DataTable();
                 int i = 0;
                 do
@@ -334,7 +334,7 @@ namespace BDConfigTepl
             {
                 string arr_prp = Utils.ArrayToString(prp_ids);
                 string arr_typ = Utils.ArrayToString(typ_arh);
-                command = cmDeleteArhivs;
+                command = (NpgsqlCommand)cmDeleteArhivs;
                 command.Parameters[StringDecryptor.GetString(-1711326915)].Value = arr_prp;
                 command.Parameters[StringDecryptor.GetString(-1711326941)].Value = arr_typ;
                 command.Parameters[StringDecryptor.GetString(-1711327529)].Value = dateBegin;
@@ -371,7 +371,7 @@ namespace BDConfigTepl
         {
             lock (ArhLocker)
             {
-                command = cmCorrectArhivs;
+                command = (NpgsqlCommand)cmCorrectArhivs;
                 command.Parameters[StringDecryptor.GetString(-1711336200)].Value = prp_id;
                 command.Parameters[StringDecryptor.GetString(-1711327598)].Value = dateStart;
                 command.Parameters[StringDecryptor.GetString(-1711327614)].Value = delta;
@@ -484,7 +484,7 @@ namespace BDConfigTepl
             {
                 try
                 {
-                    cmd = cmGetLastDataJrn;
+                    cmd = (NpgsqlCommand)cmGetLastDataJrn;
                     cmd.Parameters[StringDecryptor.GetString(-1711325773)].Value = ptyp_jrn;
                     cmd.Parameters[StringDecryptor.GetString(-1711339730)].Value = ppr_id;
                     object value = cmd.ExecuteScalar();
@@ -562,7 +562,7 @@ namespace BDConfigTepl
                 {
                     try
                     {
-                        cm = cmInsertArhContingency;
+                        cm = (NpgsqlCommand)cmInsertArhContingency;
                         cm.Parameters[StringDecryptor.GetString(-1711339794)].Value = pointId;
                         cm.Parameters[StringDecryptor.GetString(-1711327617)].Value = patternId;
                         cm.Parameters[StringDecryptor.GetString(-1711327634)].Value = remote_time;
@@ -594,7 +594,7 @@ namespace BDConfigTepl
                 {
                     try
                     {
-                        command = cmInsertContingencyComment;
+                        command = (NpgsqlCommand)cmInsertContingencyComment;
                         command.Parameters[StringDecryptor.GetString(-1711339794)].Value = pointId;
                         // This parameter takes this machine's local clock at call time, not a
                         // value supplied by the caller.
@@ -636,7 +636,7 @@ namespace BDConfigTepl
                 ReplaceBlankEntries(ref pointIds);
 
                 string pmArr = Utils.ArrayToString(pointIds);
-                command = cmGetContingencyComments;
+                command = (NpgsqlCommand)cmGetContingencyComments;
                 int i = 0;
                 do
                 {
@@ -684,7 +684,7 @@ namespace BDConfigTepl
                 {
                     try
                     {
-                        cmd = cmInsertArhivErrorRead;
+                        cmd = (NpgsqlCommand)cmInsertArhivErrorRead;
                         cmd.Parameters[StringDecryptor.GetString(-1711327158)].Value = taskId;
                         cmd.Parameters[StringDecryptor.GetString(-1711327411)].Value = time;
                         cmd.Parameters[StringDecryptor.GetString(-1711327730)].Value = Qualit;
@@ -714,7 +714,7 @@ namespace BDConfigTepl
                         // leaves nothing behind.
                         Hashtable ht = new Hashtable();
                         DataSet ds = new DataSet();
-                        NpgsqlCommand cmd = new NpgsqlCommand(StringDecryptor.GetString(-1711332510), dbConnection);
+                        NpgsqlCommand cmd = new NpgsqlCommand(StringDecryptor.GetString(-1711332510), (NpgsqlConnection)dbConnection);
                         cmd.CommandType = CommandType.StoredProcedure;
                         NpgsqlDataAdapter da = new NpgsqlDataAdapter(cmd);
                         da.Fill(ds);
@@ -759,7 +759,7 @@ namespace BDConfigTepl
                 {
                     try
                     {
-                        command = cmDeleteOldArhivErrorRead;
+                        command = (NpgsqlCommand)cmDeleteOldArhivErrorRead;
                         command.Parameters[StringDecryptor.GetString(-1711327458)].Value = minDate;
                         command.ExecuteNonQuery();
                         return true;
@@ -785,7 +785,7 @@ namespace BDConfigTepl
         #region USPD
         public override DSUSPDcnt.USPDDataTable GetUspd(int pplc_id)
         {
-            command = cmGetUSPD;
+            command = (NpgsqlCommand)cmGetUSPD;
             command.Parameters[StringDecryptor.GetString(-1711339191)].Value = pplc_id;
             DSUSPDcnt ds = new DSUSPDcnt();
             int i = 0;
@@ -821,7 +821,7 @@ namespace BDConfigTepl
             {
                 try
                 {
-                    command = cmInsertUSPD;
+                    command = (NpgsqlCommand)cmInsertUSPD;
                     command.Parameters[StringDecryptor.GetString(-1711328033)].Value = discription;
                     command.Parameters[StringDecryptor.GetString(-1711339191)].Value = assessmentId;
                     // The scalar is taken as the id of the new row. -1 is returned when the insert
@@ -851,7 +851,7 @@ namespace BDConfigTepl
             {
                 try
                 {
-                    command = cmDeleteUSPD;
+                    command = (NpgsqlCommand)cmDeleteUSPD;
                     command.Parameters[StringDecryptor.GetString(-1711328011)].Value = id;
                     // The stored function's result is returned as is. To the caller, false from
                     // the function and false from a failure look the same.
@@ -880,7 +880,7 @@ namespace BDConfigTepl
             {
                 try
                 {
-                    command = cmUpdateUSPD;
+                    command = (NpgsqlCommand)cmUpdateUSPD;
                     command.Parameters[StringDecryptor.GetString(-1711328115)].Value = id;
                     command.Parameters[StringDecryptor.GetString(-1711328033)].Value = discription;
                     command.Parameters[StringDecryptor.GetString(-1711339191)].Value = assessmentId;

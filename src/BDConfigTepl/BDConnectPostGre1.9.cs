@@ -83,7 +83,7 @@ namespace BDConfigTepl
 				try 
 				{
 					DSTaskArhivUSPD Tasks = new DSTaskArhivUSPD();
-					this.command = cmGetTaskArhivUSPD;
+					this.command = (NpgsqlCommand)cmGetTaskArhivUSPD;
 					this.command.Parameters[StringDecryptor.GetString(-1711329263)].Value = uspd_id;
 					this.adGetTaskArhivUSPD.Fill(Tasks.TaskArhUSPD);
 					return Tasks.TaskArhUSPD;
@@ -123,7 +123,7 @@ namespace BDConfigTepl
 			{
 				try 
 				{
-					this.command = cmGetTaskArhivUSPDViaPlaceId;
+					this.command = (NpgsqlCommand)cmGetTaskArhivUSPDViaPlaceId;
 					this.command.Parameters[StringDecryptor.GetString(-1711339191)].Value = Ids;
 					DSTask Tasks = new DSTask();
 					this.adTaskArhivUSPDViaPlaceId.Fill(Tasks.Tasks);
@@ -158,7 +158,7 @@ namespace BDConfigTepl
 			{
 				try 
 				{
-					this.command = cmDeleteTaskArhivUSPD;
+					this.command = (NpgsqlCommand)cmDeleteTaskArhivUSPD;
 					this.command.Parameters[StringDecryptor.GetString(-1711339794)].Value = prp_id;				
 					// A NULL scalar makes this cast throw. Only NpgsqlException is caught, so that
 					// exception reaches the caller instead of giving false.
@@ -206,7 +206,7 @@ namespace BDConfigTepl
 			{
 				try 
 				{
-					command = cmInsertTaskArhivUSPD;
+					command = (NpgsqlCommand)cmInsertTaskArhivUSPD;
 					command.Parameters[StringDecryptor.GetString(-1711339794)].Value = prmsIds;
 					command.Parameters[StringDecryptor.GetString(-1711326662)].Value = ttIds;
 					command.Parameters[StringDecryptor.GetString(-1711326334)].Value = taskPrms;
@@ -256,7 +256,7 @@ namespace BDConfigTepl
 			{
 				try 
 				{
-					command = cmUpdateTaskArhivUSPD;
+					command = (NpgsqlCommand)cmUpdateTaskArhivUSPD;
 					command.Parameters[StringDecryptor.GetString(-1711327158)].Value = Ids;
 					command.Parameters[StringDecryptor.GetString(-1711326334)].Value = prms;
 					command.Parameters[StringDecryptor.GetString(-1711327164)].Value = taskActStates;
@@ -294,7 +294,7 @@ namespace BDConfigTepl
 		{
 			// Here the parameter is bound before the loop, so a retry only repeats the Fill with
 			// the same value.
-			this.command = cmGetSensorProperty;
+			this.command = (NpgsqlCommand)cmGetSensorProperty;
 			string ids= Utils.ArrayToString(psen_id);
 			this.command.Parameters[StringDecryptor.GetString(-1711340910)].Value = ids;
 
@@ -344,7 +344,7 @@ namespace BDConfigTepl
 			{
 				try
 				{
-					command = cmInsertPropSensor;
+					command = (NpgsqlCommand)cmInsertPropSensor;
 					command.Parameters[StringDecryptor.GetString(-1711341004)].Value = id;
 					command.Parameters[StringDecryptor.GetString(-1711329067)].Value = Value;
 					command.Parameters[StringDecryptor.GetString(-1711329088)].Value = idTyp;
@@ -388,7 +388,7 @@ namespace BDConfigTepl
 			{
 				try 
 				{
-					command = cmUpdateSensorProp;
+					command = (NpgsqlCommand)cmUpdateSensorProp;
 					command.Parameters[StringDecryptor.GetString(-1711341080)].Value = id;				
 					command.Parameters[StringDecryptor.GetString(-1711329067)].Value = value;
 					object o = command.ExecuteScalar();
@@ -427,7 +427,7 @@ namespace BDConfigTepl
 				try 
 				{
 					DSDeviceProp Properties = new DSDeviceProp();
-					this.command = cmGetDeviceProperty;
+					this.command = (NpgsqlCommand)cmGetDeviceProperty;
 					string Ids = Utils.ArrayToString(pDev_id);
 					this.command.Parameters[StringDecryptor.GetString(-1711328453)].Value = Ids;
 					this.adGetDeviceProperty.Fill(Properties.DEVPROP);
@@ -458,7 +458,7 @@ namespace BDConfigTepl
 		public override int[] InsertPropDevice(int[] pdev_id, string[] pValue, int[] pid_typ)
 		{
 			// The command and its parameters are set once. Retries only execute it again.
-			command = cmInsertPropDevice;
+			command = (NpgsqlCommand)cmInsertPropDevice;
 			// Empty values become the text NULL in the caller's array before joining.
 			for(int i=0; i<pValue.Length; i++) if(pValue[i] == string.Empty) pValue[i] = "NULL";
 
@@ -505,7 +505,7 @@ namespace BDConfigTepl
 		public override bool UpdateDeviceProp(int[] pprop_id, string[] pValue)
 		{
 			// Bound once before the loop. Each retry re-executes with the same joined strings.
-			command = cmUpdateDeviceProp;
+			command = (NpgsqlCommand)cmUpdateDeviceProp;
 			// Empty values become the text NULL in place, before the parameters are bound.
 			for(int i=0; i<pValue.Length; i++) if(pValue[i] == string.Empty) pValue[i] = "NULL";
 			string id = Utils.ArrayToString(pprop_id);
@@ -581,7 +581,7 @@ namespace BDConfigTepl
 			string pComment, int pprof_id, int pPrivelegies)
 		{
 			// Parameters are bound before the loop, so every attempt sends the same user data.
-			command = cmInsertUser;
+			command = (NpgsqlCommand)cmInsertUser;
 			this.command.Parameters[StringDecryptor.GetString(-1711328903)].Value = pLogin;
 			this.command.Parameters[StringDecryptor.GetString(-1711328908)].Value = pPassword;
 			this.command.Parameters[StringDecryptor.GetString(-1711328924)].Value = pSurName;
@@ -634,7 +634,7 @@ namespace BDConfigTepl
 			{
 				try
 				{
-					command = cmUpdateUser;
+					command = (NpgsqlCommand)cmUpdateUser;
 					this.command.Parameters[StringDecryptor.GetString(-1711328903)].Value = pLogin;
 					this.command.Parameters[StringDecryptor.GetString(-1711328908)].Value = pPassword;
 					this.command.Parameters[StringDecryptor.GetString(-1711328924)].Value = pSurName;
@@ -678,7 +678,7 @@ namespace BDConfigTepl
 			{
 				try 
 				{
-					command = cmDeleteUser;
+					command = (NpgsqlCommand)cmDeleteUser;
 					this.command.Parameters[StringDecryptor.GetString(-1711329559)].Value = pusr_id;
 					// As in UpdateUser, true only means the command ran without an exception.
 					command.ExecuteScalar();
@@ -714,7 +714,7 @@ namespace BDConfigTepl
 			{
 				try 
 				{
-					command = cmGetGroupsForUser;
+					command = (NpgsqlCommand)cmGetGroupsForUser;
 					this.command.Parameters[StringDecryptor.GetString(-1711329559)].Value = usr_id;
 					// This executes cmGetGroupsForUser directly. It is the same object just stored
 					// in command.
@@ -755,7 +755,7 @@ namespace BDConfigTepl
 			{
 				try 
 				{
-					command = cmUpdateGroupsForUser;
+					command = (NpgsqlCommand)cmUpdateGroupsForUser;
 					this.command.Parameters[StringDecryptor.GetString(-1711329559)].Value = usr_id;
 					this.command.Parameters[StringDecryptor.GetString(-1711329670)].Value = grpIds;
 					// The result is ignored, so true means only that no exception occurred.
@@ -798,7 +798,7 @@ namespace BDConfigTepl
 			{
 				try 
 				{
-					this.command = cmInsertUserProperty;
+					this.command = (NpgsqlCommand)cmInsertUserProperty;
 					this.command.Parameters[StringDecryptor.GetString(-1711329783)].Value = pType;
 					this.command.Parameters[StringDecryptor.GetString(-1711328152)].Value = Value;
 					this.command.Parameters[StringDecryptor.GetString(-1711329559)].Value = userId;
@@ -843,7 +843,7 @@ namespace BDConfigTepl
 			{
 				try 
 				{
-					command = cmUpdateUserProperty;
+					command = (NpgsqlCommand)cmUpdateUserProperty;
 					command.Parameters[StringDecryptor.GetString(-1711329783)].Value = pType;
 					command.Parameters[StringDecryptor.GetString(-1711328152)].Value = Value;
 					command.Parameters[StringDecryptor.GetString(-1711329559)].Value = uIds;
@@ -879,7 +879,7 @@ namespace BDConfigTepl
 		public override DSUserProp.DSUserPropDataTable GetUserProperties(int pusr_id)
 		{
 			// The DataSet is created once, so every attempt fills the same table.
-			this.command = cmGetUserProperties;
+			this.command = (NpgsqlCommand)cmGetUserProperties;
 			this.command.Parameters[StringDecryptor.GetString(-1711329559)].Value = pusr_id;
 			DSUserProp DSUserProperties = new DSUserProp();
 				
@@ -954,7 +954,7 @@ namespace BDConfigTepl
 			{
 				try 
 				{
-					command = cmInsertUserGroup;
+					command = (NpgsqlCommand)cmInsertUserGroup;
 					this.command.Parameters[StringDecryptor.GetString(-1711340484)].Value = pName;
 					// A C# null would leave the parameter with no value. DBNull.Value sends SQL
 					// NULL for a missing comment.

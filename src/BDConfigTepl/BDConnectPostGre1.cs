@@ -119,6 +119,22 @@ namespace BDConfigTepl
         public object ArhLocker = new object();
 
         /// <summary>
+        /// Таблицы и колонки регистрации сервера опроса (pid_unit, pid_table в схеме базы).
+        /// </summary>
+        private readonly string field_pid_unit = "pid_unit";
+        private readonly string field_pid_table = "pid_table";
+        private const string set_clear_pid_table = "m_ip";
+        private const string set_clear_pid_table_1 = "m_pid_name";
+        private const string cntPID = "count";
+        private const string dateSyncPID = "max";
+        private const string dateNow = "max";
+
+        /// <summary>
+        /// Пустое значение в массивах, передаваемых в базу (функции схемы читают его как NULL).
+        /// </summary>
+        private const string value0 = "NULL";
+
+        /// <summary>
         /// Конструктор класса с установкой значений по умолчанию
         /// Вызывается в случае если в классе определенны поля или свойства 
         /// (так как если их не определенны, то вызывается конструктор по умолчанию предоставляемый языком).
@@ -149,9 +165,9 @@ namespace BDConfigTepl
                 {
                     string StringCommand;
 
-                    StringCommand = "insert into " + this.field_pid_unit + "(m_starter_id, m_pid_name)  values (" + this.BDConnection.ProcessID.ToString() + ", " + _starter_id.ToString() + ");";
+                    StringCommand = "insert into " + this.field_pid_unit + "(m_starter_id, m_pid_name)  values (" + _starter_id.ToString() + ", " + ((NpgsqlConnection)this.BDConnection).ProcessID.ToString() + ");";
 
-                    NpgsqlCommand cm1 = new NpgsqlCommand(StringCommand, dbConnection);
+                    NpgsqlCommand cm1 = new NpgsqlCommand(StringCommand, (NpgsqlConnection)dbConnection);
                     // The timeout is in seconds, so a blocked statement holds the lock for up to
                     // about 17 minutes.
                     cm1.CommandTimeout = 1024;
@@ -181,7 +197,7 @@ namespace BDConfigTepl
                     string StringCommand;
                     StringCommand = "select " + field_pid_name + " from " + field_pid_unit + " where m_starter_id= " + _starter_id.ToString() + ";";
 
-                    NpgsqlCommand cm1 = new NpgsqlCommand(StringCommand, BDConnection);
+                    NpgsqlCommand cm1 = new NpgsqlCommand(StringCommand, (NpgsqlConnection)BDConnection);
                     cm1.CommandTimeout = 1024;
 
                     object res = cm1.ExecuteScalar();
@@ -226,7 +242,7 @@ namespace BDConfigTepl
                     // statement, so only rows registered under that process are released.
                     StringCommand = "update " + field_pid_table + " set m_starter_id= null where m_starter_id= pg_backend_pid();";
 
-                    NpgsqlCommand cm1 = new NpgsqlCommand(StringCommand, BDConnection);
+                    NpgsqlCommand cm1 = new NpgsqlCommand(StringCommand, (NpgsqlConnection)BDConnection);
                     cm1.CommandTimeout = 1024;
 
                     object res = cm1.ExecuteScalar();
@@ -248,7 +264,7 @@ namespace BDConfigTepl
                     // IN is never true, so nothing is deleted.
                     string StringCommand = "delete from " + field_pid_unit + " where " + field_pid_name + " not in (select " + field_pid_name + "  from " + field_pid_table + " where stat_online=true ) ;";
 
-                    NpgsqlCommand cm2 = new NpgsqlCommand(StringCommand, BDConnection);
+                    NpgsqlCommand cm2 = new NpgsqlCommand(StringCommand, (NpgsqlConnection)BDConnection);
                     cm2.CommandTimeout = 1024;
                     cm2.ExecuteNonQuery();
                 }
@@ -286,7 +302,7 @@ namespace BDConfigTepl
 
                 try
                 {
-                    NpgsqlCommand cmSearch = new NpgsqlCommand(stringSearch, BDConnection);
+                    NpgsqlCommand cmSearch = new NpgsqlCommand(stringSearch, (NpgsqlConnection)BDConnection);
                     cmSearch.Parameters.Add(UntypedParameter("value", PropertyValue));
 
                     NpgsqlDataAdapter dalog = new NpgsqlDataAdapter(cmSearch);
@@ -345,7 +361,7 @@ namespace BDConfigTepl
 
                 try
                 {
-                    NpgsqlCommand cmSearch = new NpgsqlCommand(stringSearch, BDConnection);
+                    NpgsqlCommand cmSearch = new NpgsqlCommand(stringSearch, (NpgsqlConnection)BDConnection);
                     cmSearch.Parameters.Add(UntypedParameter("value", PropertyValue));
 
                     NpgsqlDataAdapter dalog = new NpgsqlDataAdapter(cmSearch);
@@ -395,7 +411,7 @@ namespace BDConfigTepl
 
                 try
                 {
-                    NpgsqlCommand cmSearch = new NpgsqlCommand(stringSearch, BDConnection);
+                    NpgsqlCommand cmSearch = new NpgsqlCommand(stringSearch, (NpgsqlConnection)BDConnection);
                     cmSearch.Parameters.Add(UntypedParameter("value", PropertyValue));
 
                     NpgsqlDataAdapter dalog = new NpgsqlDataAdapter(cmSearch);
@@ -439,7 +455,7 @@ namespace BDConfigTepl
                     s = "select count(" + this.field_pid_name + "), max(datasync_pid_table)  from " + this.field_pid_table + " where stat_online= true and start_contr_pid_table >= now() - interval '15 seconds';";
 
 
-                    NpgsqlCommand cm1 = new NpgsqlCommand(s, BDConnection);
+                    NpgsqlCommand cm1 = new NpgsqlCommand(s, (NpgsqlConnection)BDConnection);
                     cm1.CommandTimeout = 1024;
 
                     NpgsqlDataAdapter gg1 = new NpgsqlDataAdapter(cm1);
@@ -547,11 +563,11 @@ namespace BDConfigTepl
 
             // ClearPool runs after base.Close and drops the idle physical connections for that
             // string. A later Connect with other credentials then opens new sessions.
-            NpgsqlConnection.ClearPool(dbConnection);
+            NpgsqlConnection.ClearPool((NpgsqlConnection)dbConnection);
 
             // The insert connection is cleared separately because it has its own connection
             // object.
-            NpgsqlConnection.ClearPool(dbInsertConnection);
+            NpgsqlConnection.ClearPool((NpgsqlConnection)dbInsertConnection);
         }
 
         /// <summary>

@@ -481,7 +481,7 @@ namespace BDConfigTepl
                 // delegate returns false on the match.
                 Utils.Navigator.ReqursiveLoop(devnod, delegate (NodeConfig node)
                 {
-                    if (node.nodeconfigtype == NodeConfig.TypeNodeConfig.DeviceParam)
+                    if (node.NodeType == NodeConfig.TypeNodeConfig.ParametrDevice)
                     {
                         DeviceParametr _cdp = (DeviceParametr)node;
                         if (_cdp.NumberParametr == numbvar)

@@ -3927,7 +3927,7 @@ namespace BDConfigTepl
             // not the target connect, are left alone.
             Utils.Navigator.ReqursiveLoop (this, (cfg) =>
                 {
-                    if (cfg.NodeType != NodeConfig.TypeNodeConfig.DeviceConfig)
+                    if (cfg.NodeType != NodeConfig.TypeNodeConfig.Device)
                         return;
                     if (((DeviceNode)cfg).Parent != connect)
                         return;

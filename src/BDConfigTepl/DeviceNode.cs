@@ -352,6 +352,16 @@ namespace BDConfigTepl
             }
         }
 
+        /// <summary>
+        /// Соединение, в конфигурации которого стоит прибор.
+        /// </summary>
+        public ConnectNode Parent => ParentConfigNode?.ParentNode as ConnectNode;
+
+        /// <summary>
+        /// Сетевой адрес (прежнее имя Numbe).
+        /// </summary>
+        public string AddrNet { get => Numbe; set => Numbe = value; }
+
         string Freename()
         {
             // The {0:D5} format pads to five digits, so this always yields "00000".
@@ -513,7 +523,7 @@ namespace BDConfigTepl
                            this,
                            (node) =>
                            {
-                               node.deviceConfig = newParent;
+                               if (node is DeviceNode device) device.configurationNode = newParent as ConnectConfigNode;
                            });
         }
 
@@ -628,6 +638,11 @@ namespace BDConfigTepl
         {
             get { return readonlyTypeParameterProperty; }
         }
+
+        /// <summary>
+        /// Номер параметра прибора: id его типа (так он хранится в точке чтения).
+        /// </summary>
+        public int NumberParametr => id;
 
         /// <summary>
         /// Родительская группа данного параметра

@@ -61,6 +61,11 @@ namespace BDConfigTepl
 
 
         public Dictionary<TaskTypes, TaskItem> Tasks{ get; private set; }
+
+        /// <summary>
+        /// Прежнее имя Tasks.
+        /// </summary>
+        public Dictionary<TaskTypes, TaskItem> tsk => Tasks;
         
         public override string DisplayName
         {

@@ -19,6 +19,11 @@ namespace BDConfigTepl
         /// <summary>
         /// The descriptions are user-facing text, read by EnumHelper.FriendlyName.
         /// </summary>
-        [Description("Журнал")] Journal =7
+        [Description("Журнал")] Journal =7,
+        [Description("Немедленный опрос")] Immediate = 8,
+        [Description("Установка даты и времени")] SetDateTime = 9,
+        [Description("Сдвиг даты")] SetDateOffset = 10,
+        [Description("Сдвиг времени")] SetTimeOffset = 11,
+        [Description("Сдвиг даты и времени")] SetDatetimeOffset = 12
     }
 }

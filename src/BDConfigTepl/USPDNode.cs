@@ -1390,7 +1390,7 @@ namespace BDConfigTepl
 			toCopyUSPD.APNLogin = this.APNLogin;
 			toCopyUSPD.APNPassword = this.APNPassword;
 			toCopyUSPD.AutoLoad = this.AutoLoad;
-			toCopyUSPD.DisplayName = this.DisplayName;
+			toCopyUSPD.Name = this.Name;
 			toCopyUSPD.ETH1_Gate = this.ETH1_Gate;
 			toCopyUSPD.ETH1_IPAddress = this.ETH1_IPAddress;
 			toCopyUSPD.ETH1_IPServer = this.ETH1_IPServer;
@@ -1448,6 +1448,11 @@ namespace BDConfigTepl
 		{
 			public ChildSortComparer()
 			{
+			}
+
+			public int Compare(NodeConfig x, NodeConfig y)
+			{
+				return x.CompareTo(y);
 			}
 		}
 

@@ -122,7 +122,7 @@ namespace ConvertorsEdit
         /// whose id matches. PropertyDescriptorCollection.Sort puts the named descriptors first,
         /// then the rest alphabetically.
         /// </summary>
-        protected virtual PropertyDescriptorCollection SortFromEnum(PropertyDescriptorCollection pdc,NameProperty[] props)
+        protected virtual PropertyDescriptorCollection SortFromEnum(PropertyDescriptorCollection pdc,params NameProperty[] props)
         {
             ArrayList lst = new ArrayList();
             foreach (NameProperty np in props)

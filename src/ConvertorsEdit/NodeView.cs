@@ -285,6 +285,11 @@ namespace ConvertorsEdit
                     return this.readOnly;
                 }
             }
+
+            public void SetReadOnly(bool value)
+            {
+                this.readOnly = value;
+            }
         }
 
         /// <summary>
@@ -447,6 +452,21 @@ namespace ConvertorsEdit
         {
             public List<string> Names;
             public List<object> Values;
+
+            /// <summary>
+            /// Параметр типа прибора, идентификатор чтения которого после первого символа - номер
+            /// канала, становится вариантом канала теста магнита.
+            /// </summary>
+            public void AddChannel(NodeConfig node)
+            {
+                TypeDeviceParameter parameter = node as TypeDeviceParameter;
+                if (parameter != null && parameter.ReaderId != null && parameter.ReaderId.Length > 1 &&
+                    byte.TryParse(parameter.ReaderId.Substring(1), out byte channel))
+                {
+                    Names.Add(parameter.DisplayName);
+                    Values.Add(channel);
+                }
+            }
         }
     }
     /// <summary>

@@ -24,7 +24,7 @@ namespace ConvertorsEdit
             // The value must be an RGFirstSensor; any other type leaves rg_sen null and throws on
             // the next line.
             RGFirstSensor rg_sen = value as RGFirstSensor;
-            return GetCollection(rg_sen.fs);
+            return GetCollection(rg_sen.sensor);
 
         }
         /// <summary>

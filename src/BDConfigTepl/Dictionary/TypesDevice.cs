@@ -607,7 +607,7 @@ namespace BDConfigTepl.Dictionary
                                 // A group's records are read only if its header carries the parent
                                 // device id and the group id. Otherwise nothing for that group or
                                 // its subgroups is applied.
-                                if (arrstr.Length > 1 && int.Parse(arrstr[0]) == ((TypeDeviceParameterGroup)x).ParentTypeDevice.id
+                                if (arrstr.Length > 1 && int.Parse(arrstr[0]) == ((TypeDeviceParameterGroup)x).ParentDeviceType.id
                                     && int.Parse(arrstr[1]) == x.id)
                                 {
                                     while (true)
@@ -696,7 +696,7 @@ namespace BDConfigTepl.Dictionary
                             if (null != nulacttion)
                                 nulacttion();
                             _InsertScript("INSERT INTO typ_property(id, typ_dev, nam, fiz, grp, can, val_3, typA) VALUES ( {0}, {1}, '{2}', '{3}',  {4}, '{5}', {6}, {7});", false,
-                                param.id, DevIndex, SqlText(param.DisplayName), SqlText(Convert.ToString(param.ReaderId)), groupid > 0 ? groupid.ToString() : "NULL", SqlText(param.Comment), param.SupportDataInfo, param.TypeValueInArhivData);
+                                param.id, DevIndex, SqlText(param.DisplayName), SqlText(Convert.ToString(param.ReaderId)), groupid > 0 ? groupid.ToString() : "NULL", SqlText(param.Comment), param.SupportDataInfo, param.SortOrder);
                         }
                         else
                         {
@@ -705,7 +705,7 @@ namespace BDConfigTepl.Dictionary
                                 if (null != nulacttion)
                                     nulacttion();
                                 _InsertScript("UPDATE typ_property SET nam = '{0}', can = '{1}', val_3 = {2}, typA = {3}, fiz='{4}', grp={5} WHERE id = {6} AND typ_dev = {7}", false,
-                                    SqlText(param.DisplayName), SqlText(param.Comment), param.SupportDataInfo, param.TypeValueInArhivData, SqlText(Convert.ToString(param.ReaderId)),
+                                    SqlText(param.DisplayName), SqlText(param.Comment), param.SupportDataInfo, param.SortOrder, SqlText(Convert.ToString(param.ReaderId)),
                                     groupid > 0 ? groupid.ToString() : "NULL", param.id, DevIndex);
                             }
                         }
@@ -906,7 +906,7 @@ namespace BDConfigTepl.Dictionary
                 // kind. For example, ids 3, 5 and 9 give 10, and no matching node gives 1.
                 Utils.Navigator.ReqursiveLoopFix(_Devices, node =>
                 {
-                    if (node.typenodeconfig == source)
+                    if (node.NodeType == source)
                     {
                         int id = node.id;
                         if (id > result)

@@ -1,0 +1,10 @@
+namespace BDConfigTepl
+{
+    public static class Constants
+    {
+        /// <summary>
+        /// Разделитель сообщений в строке, передаваемой в кэш IoT.
+        /// </summary>
+        public const string cSPLitTegCache = ";";
+    }
+}
