@@ -162,8 +162,8 @@ namespace BDConfigTepl
             }
             catch (Exception er)
             {
-                Logger.AddMessage("Ошибка при сохранении файла" + er.Message);
-                return new InfoProject();
+                Logger.AddMessage("Ошибка при загрузке файла" + er.Message);
+                return null;
 
             }
         }
