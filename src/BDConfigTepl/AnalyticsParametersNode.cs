@@ -42,18 +42,18 @@ namespace BDConfigTepl
     {
       this._BDConnect = bdconnect;
       this.contractValuesNode = new ContractValuesNode();
-      this.AddChild((BaseConfig) this.contractValuesNode);
+      this.AddChild(this.contractValuesNode);
       StorageResponce nodeBase = this.contractValuesNode.GetNodeBase(bdconnect);
       if (nodeBase == StorageResponce.GOOD)
       {
         this.userValuesNode = new UserValuesNode();
-        this.AddChild((BaseConfig) this.userValuesNode);
+        this.AddChild(this.userValuesNode);
         nodeBase = this.userValuesNode.GetNodeBase(bdconnect);
       }
       if (nodeBase == StorageResponce.GOOD)
       {
         this.metrologicalValuesNode = new MetrologicalValuesNode();
-        this.AddChild((BaseConfig) this.metrologicalValuesNode);
+        this.AddChild(this.metrologicalValuesNode);
         nodeBase = this.metrologicalValuesNode.GetNodeBase(bdconnect);
       }
       this.CreateCache();

@@ -1,0 +1,38 @@
+using Storgs;
+using System;
+using ConvertorsEdit;
+
+namespace BDConfigTepl
+{
+    /// <summary>
+    /// Узел с договорными диапазонами
+    /// </summary>
+    [Serializable()]
+    [System.ComponentModel.TypeConverter(typeof(NodeConverterBase))]
+    public class ContractValuesNode : NodeConfig
+    {
+        public ContractValuesNode()
+            : base(TypeNodeConfig.ContractValues)
+        {
+            id = 0;
+        }
+
+        /// <summary>
+        /// Читает диапазоны своего типа из конфигурационной БД; Ok и при пустой таблице.
+        /// </summary>
+        public override StorageResponce GetNodeBase(ConnectBDConfig bdconnect)
+        {
+            _BDConnect = bdconnect;
+            DSAnalytics.AnalyticRangesDataTable tt = _BDConnect.GetAnalyticRanges();
+            if (tt != null)
+            {
+                foreach (DSAnalytics.AnalyticRangesRow tr in tt)
+                {
+                    if (tr.range_typ == (int)TypeAnalyticRange.Contract)
+                        AddChild(new ContractValueNode(tr.range_id, tr.Name, tr.Minimum, tr.Maximum));
+                }
+            }
+            return StorageResponce.Ok;
+        }
+    }
+}
