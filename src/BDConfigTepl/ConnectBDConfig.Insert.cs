@@ -34,7 +34,8 @@ namespace BDConfigTepl
                 case NodeConfig.TypeNodeConfig.Place:
                     foreach (AdditionProperty item in ((Node)config).AdditionalPropertys)
                     {
-                        if (item.IsNew)
+                        // Свойство, ещё не записанное в базу, имеет id 0.
+                        if (item.id <= 0)
                             InsertList.Add(new AdditionPropertyConfig(item));
                     }
                     break;

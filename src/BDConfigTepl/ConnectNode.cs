@@ -382,7 +382,7 @@ namespace BDConfigTepl
                 devPar.Add(param.Type.id, param);
             }
 
-            PlaceNode plc = USPD.ParentPlaceNode.NewPlace();
+            Assessment.Node plc = USPD.ParentPlaceNode.NewPlace();
             plc.TypePlace = _dictionaries.TypesPlace.CacheTypePlace(14);
             plc.NamePlace = StringDecryptor.GetString(-1711320190);
 

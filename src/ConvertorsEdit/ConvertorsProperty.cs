@@ -34,7 +34,7 @@ namespace ConvertorsEdit
                 .ParentTypesResource.ParentDictonary.TypesSensor.ChildNod)
             {
                 lsName.Add(target.DisplayName);
-                lsTag.Add(target);
+                lsTag.Add((BDConfigTepl.Dictionary.TypeSensor)target);
             }
 
             // Names and tags stay parallel by index, so the pick list shows a display name and

@@ -17,5 +17,10 @@ namespace BDConfigTepl.AutoReports
 		public DateTime last_date;
 		public DateTime do_date;
 		public string Sending_period;
+
+		/// <summary>
+		/// Задание без id базы (-1) ещё не записано.
+		/// </summary>
+		public DataStateSave stateWrite => id == -1 ? DataStateSave.InsertTask : DataStateSave.NoChange;
 	}
 	}
