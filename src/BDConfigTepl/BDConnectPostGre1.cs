@@ -518,7 +518,7 @@ namespace BDConfigTepl
             {
                 // Pooling is on, and Timeout is the connect timeout in seconds. Both connections
                 // get the same string and so draw from the same pool.
-                string ConnString = string.Format("User ID={0};Password={1}; Host={2};Port={3};Database={4}; Protocol=3; SSL=false; Pooling=true; Timeout={5};",
+                string ConnString = string.Format("User ID={0};Password={1}; Host={2};Port={3};Database={4}; SSL Mode=Disable; Pooling=true; Timeout={5};",
                     _ConnectInfo.LoginAdmin, _ConnectInfo.PasswordAdm, _ConnectInfo.Host,
                     _ConnectInfo.Port, _ConnectInfo.BDName, "360");
 

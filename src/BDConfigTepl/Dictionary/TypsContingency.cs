@@ -283,9 +283,8 @@ namespace BDConfigTepl.Dictionary
                             NewDevicePatternContingency(item);
                         }
                     }
-                    // Once a table is returned the status is Error, even when the table is empty
-                    // or every row loaded.
-                    result = StorageResponce.Error;
+                    // Once a table is returned the load is complete, even when the table is empty.
+                    result = StorageResponce.OK;
                 }
             }
             return result;

@@ -1,0 +1,56 @@
+using System;
+using System.IO;
+using BDConfigTepl;
+using Npgsql;
+using Xunit;
+
+namespace BDConfigTepl.Tests
+{
+    /// <summary>
+    /// A fresh database of the project's schema (db/schema.sql) on the local PostgreSQL, shared by
+    /// the database tests.
+    /// </summary>
+    public sealed class DatabaseFixture
+    {
+        public const string Host = "127.0.0.1";
+        public const int Port = 5432;
+        public const string Name = "bdconfig_tests";
+
+        public DatabaseFixture()
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "db", "schema.sql")))
+                dir = Path.GetDirectoryName(dir);
+            string schema = File.ReadAllText(Path.Combine(dir, "db", "schema.sql"));
+            using (var admin = new NpgsqlConnection("Host=" + Host + ";Port=" + Port + ";Username=postgres;Password=postgres;Database=postgres;Pooling=false"))
+            {
+                admin.Open();
+                new NpgsqlCommand("DROP DATABASE IF EXISTS " + Name, admin).ExecuteNonQuery();
+                new NpgsqlCommand("CREATE DATABASE " + Name, admin).ExecuteNonQuery();
+            }
+            using (var conn = new NpgsqlConnection(ConnectionString))
+            {
+                conn.Open();
+                new NpgsqlCommand(schema, conn).ExecuteNonQuery();
+            }
+        }
+
+        public string ConnectionString => "Host=" + Host + ";Port=" + Port + ";Username=postgres;Password=postgres;Database=" + Name + ";Pooling=false";
+
+        /// <summary>
+        /// A database node of a new project, connected and loaded as the program does it.
+        /// </summary>
+        public BDNode Connect()
+        {
+            var configurator = new BDConfigator();
+            BDNode bd = configurator.RootNodes.AddBase(new BDInfo(Host, Port, Name, "postgres", "postgres", "test", ""));
+            Assert.Equal(Storgs.StorageResponce.OK, bd.Connect());
+            return bd;
+        }
+    }
+
+    [CollectionDefinition("database")]
+    public class DatabaseCollection : ICollectionFixture<DatabaseFixture>
+    {
+    }
+}
