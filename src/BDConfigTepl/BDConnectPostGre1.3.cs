@@ -605,7 +605,7 @@ namespace BDConfigTepl
 					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711340484)]).Value = name;
 					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711339202)]).Value = comment;
 					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711340571)]).Value = res_id;
-					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711340640)]).Value = icon_data;
+					((DbParameter)command.Parameters[StringDecryptor.GetString(-1711340640)]).Value = (object)icon_data ?? DBNull.Value;
 					// The scalar must be a boxed bool; DBNull makes the cast throw.
 					object obj = cmUpdateResourse.ExecuteScalar();
 					result = (bool)obj;

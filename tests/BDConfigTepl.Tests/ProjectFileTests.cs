@@ -1,0 +1,37 @@
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace BDConfigTepl.Tests
+{
+    public class ProjectFileTests
+    {
+        [Fact]
+        public void SaveAndLoadGivesBackTheDatabasesWithBlankedPasswords()
+        {
+            string file = Path.GetTempFileName();
+            var configurator = new BDConfigator();
+            configurator.RootNodes.AddBase(new BDInfo("127.0.0.1", 5432, "first", "postgres", "secret", "First", "one"));
+            configurator.RootNodes.AddBase(new BDInfo("127.0.0.2", 5433, "second", "admin", "secret", "Second", "two"));
+            Assert.True(configurator.SaveProject(file, true));
+
+            var loaded = new BDConfigator();
+            Assert.True(loaded.LoadProject(file));
+            BDConnectInfo[] bases = loaded.RootNodes.ChildNod.Cast<BDNode>().Select(b => b.BdIndo.ConnectBase).OrderBy(c => c.Port).ToArray();
+            Assert.Equal(2, bases.Length);
+            Assert.Equal(new[] { "127.0.0.1", "127.0.0.2" }, bases.Select(c => c.host));
+            Assert.Equal(new[] { "first", "second" }, bases.Select(c => c.bdName));
+            Assert.Equal(new[] { "postgres", "admin" }, bases.Select(c => c.loginfadmin));
+            Assert.All(bases, c => Assert.Equal(string.Empty, c.passwordаdm));
+        }
+
+        [Fact]
+        public void LoadingAMissingFileKeepsTheDatabases()
+        {
+            var configurator = new BDConfigator();
+            configurator.RootNodes.AddBase(new BDInfo());
+            Assert.False(configurator.LoadProject(Path.Combine(Path.GetTempPath(), "no-such-project.prj")));
+            Assert.Single(configurator.RootNodes.ChildNod);
+        }
+    }
+}
