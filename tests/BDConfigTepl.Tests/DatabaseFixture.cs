@@ -14,7 +14,10 @@ namespace BDConfigTepl.Tests
     {
         public const string Host = "127.0.0.1";
         public const int Port = 5432;
-        public const string Name = "bdconfig_tests";
+        /// <summary>
+        /// The test database; BDCONFIG_TEST_DB names another one, so that test runs can go side by side.
+        /// </summary>
+        public static readonly string Name = Environment.GetEnvironmentVariable("BDCONFIG_TEST_DB") ?? "bdconfig_tests";
 
         public DatabaseFixture()
         {
