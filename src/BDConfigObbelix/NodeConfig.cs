@@ -1,7 +1,6 @@
 namespace BDConfigTepl
 {
     using ConvertorsEdit;
-    using DeviceWork;
     using Logging;
     using Npgsql;
     using Storgs;

@@ -1,5 +1,4 @@
 using ConvertorsEdit;
-using Storgs;
 using System.ComponentModel;
 using System.Data;
 

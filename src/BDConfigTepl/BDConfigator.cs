@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
-using BDConfigTepl;
 using Logging;
 using System.Collections.Generic;
 

@@ -4,9 +4,7 @@ using System.Windows.Forms;
 using System.Data;
 using System.Data.SqlClient;
 using System.Data.Common;
-using SerialTepl;
 
-using DeviceWork;
 using Logging;
 using Npgsql;
 using Storgs;

@@ -2,9 +2,7 @@ using System;
 using System.Collections;
 using System.Data;
 using Npgsql;
-using BDConfigTepl;
 using Logging;
-using SerialTepl;
 using Storgs;
 using System.Globalization;
 

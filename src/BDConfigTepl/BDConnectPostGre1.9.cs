@@ -4,7 +4,6 @@ using System.Data;
 using Npgsql;
 using NpgsqlTypes;
 
-using SerialTepl;
 using Logging;
 using Storgs;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
-using BDConfigTepl.Assessment;
 using BDConfigTepl.Dictionary;
 using ConvertorsEdit;
 using Logging;

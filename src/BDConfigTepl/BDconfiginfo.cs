@@ -1,8 +1,6 @@
 using System;
 using System.Windows.Forms;
 using Npgsql;
-using Logging;
-using Storgs;
 
 namespace BDConfigTepl
 {

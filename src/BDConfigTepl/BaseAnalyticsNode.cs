@@ -1,6 +1,4 @@
 using System;
-using DeviceWork;
-using Logging;
 
 
 namespace BDConfigTepl

@@ -9,7 +9,6 @@ using BDConfigTepl.Assessment;
 using BDConfigTepl.Dictionary;
 using BDConfigTepl.PropertysDevices;
 using Storgs;
-using SerialTepl;
 using System.Collections.Generic;
 
 namespace BDConfigTepl

@@ -12,14 +12,11 @@ using System.Collections.Generic;
 
 using Storgs;
 using Logging;
-using BDConfigTepl.Assessment;
 using System.Linq;
 using System.Data.SqlTypes;
 using System.Collections.Concurrent;
 using Npgsql;
 using static BDConfigTepl.NodeConfig;
-using DeviceWork;
-using BDConfigTepl.Dictionary;
 using System.Runtime.InteropServices.ComTypes;
 
 namespace BDConfigTepl

@@ -1,5 +1,4 @@
 using ConvertorsEdit;
-using DeviceWork;
 using Storgs;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using Storgs;
-using BDConfigTepl;
 
 using ConvertorsEdit;
 

@@ -1,8 +1,5 @@
 using System;
 using System.Collections;
-using Storgs;
-using SerialTepl;
-using BDConfigTepl;
 
 namespace BDConfigTepl
 {

@@ -1,4 +1,3 @@
-using Storgs;
 using System.Collections.Specialized;
 using ConvertorsEdit;
 

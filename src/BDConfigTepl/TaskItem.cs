@@ -1,7 +1,6 @@
 using System;
 using Logging;
 using System.Xml.Serialization;
-using SerialTepl;
 
 namespace BDConfigTepl
 {

@@ -3,10 +3,7 @@ using System.Text;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Logging;
 using ConvertorsEdit;
-using SerialTepl;
-using BDConfigTepl.Assessment;
 namespace BDConfigTepl
 {
 

@@ -1,9 +1,7 @@
 using System.Collections;
 using System.ComponentModel;
 using ConvertorsEdit;
-using BDConfigTepl;
 using BDConfigTepl.Assessment;
-using Storgs;
 
 namespace BDConfigTepl
 {

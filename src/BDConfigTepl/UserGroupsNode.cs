@@ -1,8 +1,6 @@
 using System.ComponentModel;
 using System.Linq;
 using ConvertorsEdit;
-using BDConfigTepl;
-using BDConfigTepl.Assessment;
 
 namespace BDConfigTepl
 {

@@ -1,4 +1,3 @@
-using DeviceWork;
 using System.Collections.Generic;
 using System.ComponentModel;
 

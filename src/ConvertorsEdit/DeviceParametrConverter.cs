@@ -1,4 +1,3 @@
-using DeviceWork;
 using System;
 using System.ComponentModel;
 

@@ -1,4 +1,3 @@
-using DeviceWork;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -3,8 +3,6 @@ using System.ComponentModel;
 using BDConfigTepl.PropertyNames;
 using BDConfigTepl;
 using System.Collections.Generic;
-using BDConfigTepl.Assessment;
-using Storgs;
 using BDConfigTepl.Dictionary;
 
 namespace ConvertorsEdit

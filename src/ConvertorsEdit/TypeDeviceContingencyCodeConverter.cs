@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using BDConfigTepl;
 using PropertyNames = BDConfigTepl.PropertyNames;
 using BDConfigTepl.Dictionary;
 using BDConfigTepl.PropertyNames;

@@ -1,8 +1,5 @@
 using System.Drawing.Design;
 using System.Xml.Serialization;
-using BDConfigTepl.PropertyNames;
-using BDConfigTepl;
-using BDConfigTepl.Dictionary;
 
 namespace ConvertorsEdit
 {

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Xml.Serialization;
 using BDConfigTepl.PropertyNames;
-using BDConfigTepl;
 
 namespace ConvertorsEdit
 {

@@ -8,7 +8,6 @@ using BDConfigTepl.Assessment;
 using BDConfigTepl.Dictionary;
 using BDConfigTepl.PropertysDevices;
 using ConvertorsEdit;
-using Utils;
 
 namespace RG
 {

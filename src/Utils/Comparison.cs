@@ -1,5 +1,4 @@
 using System;
-using SerialTepl;
 using BDConfigTepl;
 
 namespace Utils

@@ -1,4 +1,3 @@
-using BDConfigTepl.Assessment;
 using System;
 
 namespace BDConfigTepl.AutoReports

@@ -1,5 +1,4 @@
 using ConvertorsEdit;
-using DeviceWork;
 using Storgs;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using ConvertorsEdit;
-using Logging;
 using SerialTepl;
 
 namespace BDConfigTepl.Dictionary;

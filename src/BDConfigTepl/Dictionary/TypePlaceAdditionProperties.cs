@@ -6,7 +6,6 @@ namespace BDConfigTepl.Dictionary
     using System.Collections.Generic;
     using System.ComponentModel;
     using System.Linq;
-    using Utils;
 
     /// <summary>
     /// Container of the additional properties of a place type. Every child must be a

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using ConvertorsEdit;
-using Storgs;
 
 namespace BDConfigTepl.Dictionary
 {

@@ -3,7 +3,6 @@ using Storgs;
 using System;
 using System.Linq;
 using System.Collections;
-using Logging;
 
 namespace BDConfigTepl.Dictionary
 {

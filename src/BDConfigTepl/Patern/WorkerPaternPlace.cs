@@ -1,5 +1,3 @@
-using BDConfigTepl.Assessment;
-using BDConfigTepl.Patern;
 using System.Text;
 
 namespace BDConfigTepl.Patern

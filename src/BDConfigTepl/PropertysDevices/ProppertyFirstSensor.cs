@@ -1,7 +1,5 @@
-using BDConfigTepl;
 
 using System.Xml.Serialization;
-using SerialTepl;
 
 namespace BDConfigTepl.PropertysDevices
 {

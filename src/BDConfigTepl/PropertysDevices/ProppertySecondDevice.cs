@@ -1,4 +1,3 @@
-using SerialTepl;
 
 namespace BDConfigTepl.PropertysDevices
 {
