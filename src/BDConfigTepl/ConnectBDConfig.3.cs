@@ -1126,24 +1126,18 @@ namespace BDConfigTepl
                                 while (taskItem != null)
                                 {
                                     str = "-";
-                                    taskDates.Add(taskItem.DateStart);
-                                    taskPeriods.Add(taskItem.Period);
-                                    taskMasks.Add(taskItem.MagnetTestMask);
                                     // Tasks whose owner is marked as a data concentrator go to a
                                     // separate call, with a value text and a fixed scope. All
-                                    // other tasks are sent with "-" as their value.
+                                    // other tasks are sent with "-" as their value, with their
+                                    // start date, period and mask beside them.
                                     if (taskItem.OwnerTasks.USPDtasks)
                                     {
                                         switch (taskItem.TaskTyp)
                                         {
-                                            // Immediate and the date and time setting types carry
-                                            // DateStart as their value. Every other concentrator
-                                            // type carries Period.
-                                            case TaskTypes.Immediate:
-                                            case TaskTypes.SetDateTime:
-                                            case TaskTypes.SetDateOffset:
-                                            case TaskTypes.SetTimeOffset:
-                                            case TaskTypes.SetDatetimeOffset:
+                                            // Periodical carries Period as its value, as the
+                                            // loader parses it; every other concentrator type
+                                            // carries DateStart.
+                                            default:
                                                 // new DateTimeFormatInfo() holds culture-independent
                                                 // patterns, so DateStart is written in the general
                                                 // pattern MM/dd/yyyy HH:mm:ss with "/" and ":". The
@@ -1153,7 +1147,7 @@ namespace BDConfigTepl
                                                 dt.TimeSeparator = ":";
                                                 str = taskItem.DateStart.ToString(dt);
                                                 break;
-                                            default:
+                                            case TaskTypes.Periodical:
                                                 str = taskItem.Period.ToString();
                                                 break;
                                         }
@@ -1177,6 +1171,9 @@ namespace BDConfigTepl
                                     else
                                     {
                                         taskColl.Add(taskItem);
+                                        taskDates.Add(taskItem.DateStart);
+                                        taskPeriods.Add(taskItem.Period);
+                                        taskMasks.Add(taskItem.MagnetTestMask);
                                         taskValues.Add(str);
                                         taskTypes.Add((int)taskItem.TaskTyp);
                                         if (taskItem.Activ)
@@ -2611,18 +2608,11 @@ namespace BDConfigTepl
                                 while (taskItem != null)
                                 {
                                     str = "-";
-                                    taskDates.Add(taskItem.DateStart);
-                                    taskPeriods.Add(taskItem.Period);
-                                    taskMasks.Add(taskItem.MagnetTestMask);
                                     if (taskItem.OwnerTasks.USPDtasks)
                                     {
                                         switch (taskItem.TaskTyp)
                                         {
-                                            case TaskTypes.Immediate:
-                                            case TaskTypes.SetDateTime:
-                                            case TaskTypes.SetDateOffset:
-                                            case TaskTypes.SetTimeOffset:
-                                            case TaskTypes.SetDatetimeOffset:
+                                            default:
                                                 // This is the same culture-independent formatting as
                                                 // on insert.
                                                 dt = new DateTimeFormatInfo();
@@ -2630,7 +2620,7 @@ namespace BDConfigTepl
                                                 dt.TimeSeparator = ":";
                                                 str = taskItem.DateStart.ToString(dt);
                                                 break;
-                                            default:
+                                            case TaskTypes.Periodical:
                                                 str = taskItem.Period.ToString();
                                                 break;
                                         }
@@ -2650,6 +2640,9 @@ namespace BDConfigTepl
                                     {
                                         taskColl.Add(taskItem);
                                         taskIds.Add(taskItem.id);
+                                        taskDates.Add(taskItem.DateStart);
+                                        taskPeriods.Add(taskItem.Period);
+                                        taskMasks.Add(taskItem.MagnetTestMask);
                                         taskValues.Add(str);
                                         if (taskItem.Activ)
                                         {
