@@ -114,6 +114,7 @@ namespace BDConfigTepl.Dictionary
 
                 //вызываем событие на изменение
                 OnChangProperty(arg);
+                IsChanged = true;
             }
         }
 

@@ -1,0 +1,172 @@
+using System.Linq;
+using BDConfigTepl.Dictionary;
+using Storgs;
+using Xunit;
+
+namespace BDConfigTepl.Tests
+{
+    [Collection("database")]
+    public class DictionaryTests
+    {
+        private readonly DatabaseFixture db;
+
+        public DictionaryTests(DatabaseFixture db)
+        {
+            this.db = db;
+        }
+
+        [Fact]
+        public void PlaceTypeAndItsPropertyTypeAreInsertedAndUpdated()
+        {
+            BDNode bd = db.Connect();
+            TypePlaceNode type = bd.Dictionaries.TypesPlace.NewTypePlace();
+            type.DisplayName = "Котельная";
+            type.Comment = "Тип из теста";
+            TypePlaceAdditionProperty property = type.AdditionProperties.NewPropertyTypePlace();
+            property.DisplayName = "Мощность";
+            property.Comment = "кВт";
+            property.TypeValue = TypeValueBD.Real;
+            property.DefaultValue = "1,5";
+            property.CanWrite = true;
+            Assert.Equal(StorageResponce.OK, bd.Save());
+
+            type = db.Connect().Dictionaries.TypesPlace.TypePlaces.Single(t => t.DisplayName == "Котельная");
+            property = type.AdditionProperties.PropertysNod.Single();
+            Assert.Equal(new object[] { "Тип из теста", "Мощность", "кВт", TypeValueBD.Real, "1,5", true },
+                new object[] { type.Comment, property.DisplayName, property.Comment, property.TypeValue, property.DefaultValue, property.CanWrite });
+            type.Comment = "Изменённый тип";
+            property.DefaultValue = "2";
+            Assert.Equal(StorageResponce.OK, type.ParentTypesPlace.ParentDictonary.ParentBDNode.Save());
+
+            type = db.Connect().Dictionaries.TypesPlace.TypePlaces.Single(t => t.DisplayName == "Котельная");
+            Assert.Equal("Изменённый тип", type.Comment);
+            Assert.Equal("2", type.AdditionProperties.PropertysNod.Single().DefaultValue);
+        }
+        [Fact]
+        public void SensorTypeIsInsertedAndUpdated()
+        {
+            BDNode bd = db.Connect();
+            TypeSensor type = bd.Dictionaries.TypesSensor.NewTypeSensor();
+            type.DisplayName = "Pt100";
+            type.Comment = "Платиновый";
+            type.FirstValue = 0.5f;
+            Assert.Equal(StorageResponce.OK, bd.Save());
+
+            bd = db.Connect();
+            type = bd.Dictionaries.TypesSensor.ChildNod.OfType<TypeSensor>().Single(t => t.DisplayName == "Pt100");
+            Assert.Equal(new object[] { "Платиновый", 0.5f, 1f, 0f }, new object[] { type.Comment, type.FirstValue, type.SecondValue, type.ThirdValue });
+            type.ThirdValue = 2.5f;
+            Assert.Equal(StorageResponce.OK, bd.Save());
+
+            type = db.Connect().Dictionaries.TypesSensor.ChildNod.OfType<TypeSensor>().Single(t => t.DisplayName == "Pt100");
+            Assert.Equal(2.5f, type.ThirdValue);
+        }
+
+        [Fact]
+        public void ContingencyPatternIsInsertedAndUpdated()
+        {
+            BDNode bd = db.Connect();
+            PatternContingency pattern = bd.Dictionaries.PatternsContingency.NewPatternContingency();
+            pattern.DisplayName = "Перегрев";
+            pattern.Comment = "Температура выше нормы";
+            pattern.ActionValue = false;
+            pattern.CheckingInterval = 60;
+            Assert.Equal(StorageResponce.OK, bd.Save());
+
+            bd = db.Connect();
+            pattern = bd.Dictionaries.PatternsContingency.PatternContingency.Single(p => p.DisplayName == "Перегрев");
+            Assert.Equal(new object[] { "Температура выше нормы", false, "ХудОшибка", "ХорошоЕсть", 60 },
+                new object[] { pattern.Comment, pattern.ActionValue, pattern.AccidentComment, pattern.NormComment, pattern.CheckingInterval });
+            pattern.NormComment = "Норма";
+            Assert.Equal(StorageResponce.OK, bd.Save());
+
+            pattern = db.Connect().Dictionaries.PatternsContingency.PatternContingency.Single(p => p.DisplayName == "Перегрев");
+            Assert.Equal("Норма", pattern.NormComment);
+        }
+
+        [Fact]
+        public void DevicePatternAndDeviceTypeContingencyCodeAreInsertedAndUpdated()
+        {
+            BDNode bd = db.Connect();
+            DevicePatternContingency pattern = bd.Dictionaries.DevicePatternsContingency.NewDevicePatternContingency();
+            pattern.DisplayName = "Обрыв датчика";
+            pattern.Comment = "Код прибора";
+            pattern.AccidentComment = "Обрыв";
+            Assert.Equal(StorageResponce.OK, bd.Save());
+
+            bd = db.Connect();
+            pattern = bd.Dictionaries.DevicePatternsContingency.Patterns.Single(p => p.DisplayName == "Обрыв датчика");
+            Assert.Equal(new[] { "Код прибора", "Обрыв", "ХорошоЕсть" }, new[] { pattern.Comment, pattern.AccidentComment, pattern.NormComment });
+            TypeDeviceParameterGroup codes = CodesGroup(bd);
+            var code = new TypeDeviceContingencyCode(codes.ParentDeviceType.id, 17, codes);
+            codes.AddChild(code);
+            code.PatternContingency = pattern;
+            pattern.NormComment = "Датчик на месте";
+            Assert.Equal(StorageResponce.OK, bd.Save());
+
+            bd = db.Connect();
+            code = CodesGroup(bd).ChildNod.OfType<TypeDeviceContingencyCode>().Single();
+            Assert.Equal(17, code.DeviceContingencyCode);
+            Assert.Equal("Датчик на месте", code.PatternContingency.NormComment);
+            var other = bd.Dictionaries.DevicePatternsContingency.NewDevicePatternContingency();
+            other.DisplayName = "Разряд батареи";
+            Assert.Equal(StorageResponce.OK, bd.Save());
+            code.PatternContingency = other;
+            Assert.Equal(StorageResponce.OK, bd.Save());
+
+            code = CodesGroup(db.Connect()).ChildNod.OfType<TypeDeviceContingencyCode>().Single();
+            Assert.Equal("17 (Разряд батареи)", code.DisplayName);
+        }
+
+        [Fact]
+        public void AnalyticRangesAreInsertedAndUpdated()
+        {
+            BDNode bd = db.Connect();
+            AnalyticsParametersNode analytics = bd.Dictionaries.AnalyticsParameters;
+            analytics.MetrologicalValues.NewMetrologicalValueNode();
+            var metrological = (MetrologicalValueNode)analytics.MetrologicalValues.ChildNod.Last();
+            metrological.DisplayName = "Метрологический";
+            metrological.MaximumValue = 150;
+            analytics.UserValues.AddChild(new UserValueNode("Пользовательский", -5, 5));
+            analytics.ContractValues.AddChild(new ContractValueNode("Договорный", 10, 20));
+            Assert.Equal(StorageResponce.OK, bd.Save());
+
+            bd = db.Connect();
+            analytics = bd.Dictionaries.AnalyticsParameters;
+            metrological = analytics.MetrologicalValues.ChildNod.OfType<MetrologicalValueNode>().Single(m => m.DisplayName == "Метрологический");
+            Assert.Equal(new[] { 0d, 150d }, new[] { metrological.MinimumValue, metrological.MaximumValue });
+            UserValueNode user = analytics.UserValues.ChildNod.OfType<UserValueNode>().Single(u => u.DisplayName == "Пользовательский");
+            Assert.Equal(new[] { -5d, 5d }, new[] { user.MinimumValue, user.MaximumValue });
+            Assert.Equal(20d, analytics.ContractValues.ChildNod.OfType<ContractValueNode>().Single(c => c.DisplayName == "Договорный").MaximumValue);
+            metrological.MinimumValue = -10;
+            Assert.Equal(StorageResponce.OK, bd.Save());
+
+            analytics = db.Connect().Dictionaries.AnalyticsParameters;
+            Assert.Equal(-10d, analytics.MetrologicalValues.ChildNod.OfType<MetrologicalValueNode>().Single(m => m.DisplayName == "Метрологический").MinimumValue);
+        }
+
+        [Fact]
+        public void ResourceTypeGroupAndParameterChangesAreStored()
+        {
+            BDNode bd = db.Connect();
+            TypeResource resource = bd.Dictionaries.TypesResource.TypeResource.Single(r => r.id == 3);
+            resource.Icon = new System.Drawing.Bitmap(24, 24);
+            TypeResourceGroup group = resource.TypeResourceGroups.Single();
+            group.DisplayName = "Учёт энергии";
+            TypeResourceParameter parameter = group.TypeResourceParameter.Single();
+            parameter.DisplayName = "A+";
+            Assert.Equal(StorageResponce.OK, bd.Save());
+
+            resource = db.Connect().Dictionaries.TypesResource.TypeResource.Single(r => r.id == 3);
+            group = resource.TypeResourceGroups.Single();
+            Assert.Equal(new[] { "Учёт энергии", "A+" }, new[] { group.DisplayName, group.TypeResourceParameter.Single().DisplayName });
+            Assert.Equal(24, resource.Icon.Width);
+        }
+
+        private static TypeDeviceParameterGroup CodesGroup(BDNode bd)
+        {
+            return bd.Dictionaries.TypesDevice.ChildNod.OfType<TypeDevice>().Single(t => t.id == 2)
+                .GroupsParametr.Single(g => g.DisplayName == TypeDevice.ContingencyCodesGroupName);
+        }
+    }
+}
