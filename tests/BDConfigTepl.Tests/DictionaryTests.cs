@@ -163,6 +163,35 @@ namespace BDConfigTepl.Tests
             Assert.Equal(24, resource.Icon.Width);
         }
 
+        [Fact]
+        public void DeviceTypeFilesAreWrittenAndTheModelFileLoadsBack()
+        {
+            TypesDevice types = db.Connect().Dictionaries.TypesDevice;
+            TypeDeviceParameterGroup codes = CodesGroup(types.ParentDictonary.ParentBDNode);
+            codes.AddChild(new TypeDeviceContingencyCode(codes.ParentDeviceType.id, 99, codes));
+            string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "jdict" + System.Guid.NewGuid().ToString("N"));
+            System.IO.Directory.CreateDirectory(dir);
+            string file = System.IO.Path.Combine(dir, "struct.xml");
+            types.CreateDeviceStruct(file);
+            Assert.Contains("name=\"Импульсный вход 2\"", System.IO.File.ReadAllText(file));
+            Assert.True(types.CreateDeviceList(file = System.IO.Path.Combine(dir, "list.xml")));
+            Assert.Contains("<Device id=\"12\" />", System.IO.File.ReadAllText(file));
+            types.CreateScriptUpdateMask(file = System.IO.Path.Combine(dir, "mask.sql"));
+            Assert.Contains("INSERT INTO public.dev_properties VALUES ( 0, 8);", System.IO.File.ReadAllText(file));
+
+            types.GetDeviceByID(1).AllParameters.Single(p => p.id == 3).SupportDataInfo = 33;
+            types.GetDeviceByID(12).AllParameters.Single(p => p.id == 8).SupportDataInfo = 88;
+            types.GetDeviceByID(2).AddParameter(100, "Без группы", "", "X", 0).SupportDataInfo = 7;
+            Assert.True(types.ModelSaveToFile(file = System.IO.Path.Combine(dir, "model.bin")));
+            types = db.Connect().Dictionaries.TypesDevice;
+            TypeDeviceParameter direct = types.GetDeviceByID(2).AddParameter(100, "Без группы", "", "X", 0);
+            Assert.True(types.ModelLoadFromFile(file));
+            Assert.Equal(7, direct.SupportDataInfo);
+            Assert.Equal(33, types.GetDeviceByID(1).AllParameters.Single(p => p.id == 3).SupportDataInfo);
+            Assert.Equal(88, types.GetDeviceByID(12).AllParameters.Single(p => p.id == 8).SupportDataInfo);
+            System.IO.Directory.Delete(dir, true);
+        }
+
         private static TypeDeviceParameterGroup CodesGroup(BDNode bd)
         {
             return bd.Dictionaries.TypesDevice.ChildNod.OfType<TypeDevice>().Single(t => t.id == 2)

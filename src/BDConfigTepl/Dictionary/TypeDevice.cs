@@ -111,7 +111,7 @@ namespace BDConfigTepl.Dictionary
                 var lst = new List<TypeDeviceParameter>();
                 // The walk covers every node under this device type, including nodes nested in
                 // groups.
-                global::Utils.Navigator.ReqursiveLoop(this, x => lst.Add(x as TypeDeviceParameter)); // выбираем всю цепочку по древу вплоть до параметра 
+                global::Utils.Navigator.ReqursiveLoop(this, x => { if (x is TypeDeviceParameter p) lst.Add(p); }); // выбираем всю цепочку по древу вплоть до параметра 
                 return lst.ToArray();
             }
         }

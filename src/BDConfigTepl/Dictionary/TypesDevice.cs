@@ -440,7 +440,7 @@ namespace BDConfigTepl.Dictionary
             {
                 // Format: a header string, then for each device a string with its id and one
                 // "device,parameter,value" string per direct parameter. Then, for each group, a
-                // "parent,group" string followed by "parent,group,parameter,value" strings, with
+                // "parent,group" string followed by "grandparent,parent,group,parameter,value" strings, with
                 // nested groups following recursively.
                 using (var file = System.IO.File.Create(fileName))
                 {
@@ -448,9 +448,9 @@ namespace BDConfigTepl.Dictionary
                     {
                         writer.Write("UPDATE SCRIPT 3.3");
 
-                        // Every child that is not a group is cast to TypeDeviceParameter in the
-                        // loops below. Any other child type throws InvalidCastException.
-                        Func<NodeConfig, bool> predicateTypGroup = x => !(x is TypeDeviceParameterGroup);
+                        // Only parameters are written as records; groups follow recursively and
+                        // other children (the contingency codes) are left out.
+                        Func<NodeConfig, bool> predicateTypGroup = x => x is TypeDeviceParameter;
                         Action<NodeConfig> svod = null;
                         svod = new Action<NodeConfig>(x =>
                         {
@@ -473,7 +473,7 @@ namespace BDConfigTepl.Dictionary
                                 var chi = x.ChildNod.Where(predicateTypGroup);
                                 writer.Write(typ_dev + "," + typ_gr);
                                 foreach (TypeDeviceParameter p in chi)
-                                    writer.Write(typ_dev + "," + typ_gr + "," + p.id + "," + p.SupportDataInfo);
+                                    writer.Write(x.ParentNode.ParentNode.id + "," + typ_dev + "," + typ_gr + "," + p.id + "," + p.SupportDataInfo);
                                 foreach (NodeConfig n in x.ChildNod.Where(a => a is TypeDeviceParameterGroup))
                                     svod(n);
                             }
@@ -517,7 +517,7 @@ namespace BDConfigTepl.Dictionary
                         }
                         else
                         {
-                            updidx = int.Parse(fileVer.Split(' ')[2]);
+                            updidx = int.Parse(fileVer.Split(' ')[2].Split('.')[0]);
                         }
 
                         Action<NodeConfig> svod = null;
@@ -527,7 +527,7 @@ namespace BDConfigTepl.Dictionary
                             {
                                 while (reader.PeekChar() != -1)
                                 {
-                                    int kep = reader.ReadInt32();
+                                    int kep = int.Parse(reader.ReadString());
                                     var current = GetDeviceByID(kep);
                                     if (null != current)
                                     {
@@ -542,7 +542,7 @@ namespace BDConfigTepl.Dictionary
                             }
                             else if (x is TypeDevice)
                             {
-                                while (true)
+                                while (reader.PeekChar() != -1)
                                 {
                                     // plength is the index of the value field and the minimum
                                     // field count minus one. It is 2 for "device,parameter,value"
@@ -559,7 +559,7 @@ namespace BDConfigTepl.Dictionary
                                     // device's records.
                                     if (arrStr.Length > plength && int.Parse(arrStr[0]) == x.id)
                                     {
-                                        var grpId = int.Parse(arrStr[plength - 2]);
+                                        var grpId = int.Parse(arrStr[1]);
                                         var param = ((TypeDevice)x).Parametrs.FirstOrDefault(a => a.id == grpId);
 
                                         if (null == param)
@@ -595,22 +595,24 @@ namespace BDConfigTepl.Dictionary
                                     }
                                     else
                                     {
-                                        reader.BaseStream.Position -= System.Text.Encoding.Default.GetBytes(buff).Length + 4;
+                                        reader.BaseStream.Position -= System.Text.Encoding.Default.GetBytes(buff).Length + 1;
                                         break;
                                     }
                                 }
+                                foreach (NodeConfig n in x.ChildNod.Where(a => a is TypeDeviceParameterGroup))
+                                    svod(n);
                             }
                             else if (x is TypeDeviceParameterGroup)
                             {
                                 var buf = reader.ReadString();
                                 string[] arrstr = buf.Split(',');
-                                // A group's records are read only if its header carries the parent
-                                // device id and the group id. Otherwise nothing for that group or
+                                // A group's records are read only if its header carries the parent (device
+                                // or group) id and the group id. Otherwise nothing for that group or
                                 // its subgroups is applied.
-                                if (arrstr.Length > 1 && int.Parse(arrstr[0]) == ((TypeDeviceParameterGroup)x).ParentDeviceType.id
+                                if (arrstr.Length > 1 && int.Parse(arrstr[0]) == x.ParentNode.id
                                     && int.Parse(arrstr[1]) == x.id)
                                 {
-                                    while (true)
+                                    while (reader.PeekChar() != -1)
                                     {
                                         var next = reader.ReadString();
                                         arrstr = next.Split(',');
@@ -628,7 +630,7 @@ namespace BDConfigTepl.Dictionary
                                         }
                                         else
                                         {
-                                            reader.BaseStream.Position -= System.Text.Encoding.Default.GetBytes(next).Length + 4;
+                                            reader.BaseStream.Position -= System.Text.Encoding.Default.GetBytes(next).Length + 1;
                                             break;
                                         }
                                     }
