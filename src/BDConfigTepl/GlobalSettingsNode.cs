@@ -65,6 +65,7 @@ namespace BDConfigTepl
             // result.
             logSettingsNode = new LogSettingsNode(this._BDConnect);
             this.AddChild(logSettingsNode);
+            this.AddChild(new ArhivSettingsNode(this._BDConnect));
 
             // Грузим список пользователей
             usersNode = new UsersNode();

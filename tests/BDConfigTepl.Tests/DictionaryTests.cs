@@ -192,6 +192,78 @@ namespace BDConfigTepl.Tests
             System.IO.Directory.Delete(dir, true);
         }
 
+        [Fact]
+        public void UserAndUserGroupWithPlacesParametersAndReportPatternsAreStored()
+        {
+            BDNode bd = db.Connect();
+            bd.Dictionaries.TypesPlace.NewTypePlace();
+            Assessment.Node place = bd.Places.NewPlace();
+            place.NamePlace = "Котельная группы";
+            Assessment.ResourceParameter parameter = place.NewResource(bd.Dictionaries.TypesResource.TypeResource.Single(r => r.id == 1))
+                .NewResourceGroup().NewResourceParametr();
+            UserGroupNode group = bd.GlobalSettings.GroupsNode.NewUserGroupNode();
+            group.Name = "Операторы";
+            group.DependPlaces = new System.Collections.Hashtable { { place, place } };
+            group.DependResParam = new System.Collections.Hashtable { { parameter, parameter } };
+            group.PaternRep = new System.Collections.Hashtable { { 2, 2 } };
+            var user = new UserNode(bd.bdconnect);
+            bd.GlobalSettings.USERSNode.AddChild(user);
+            user.Login = "ivanov";
+            user.Famali = "Иванов";
+            user.EditRight = true;
+            user.EndVisibleDate = new System.DateTime(2031, 1, 31);
+            user.Groups = new System.Collections.Hashtable { { group, group } };
+            Assert.Equal(StorageResponce.OK, bd.Save());
+
+            bd = db.Connect();
+            group = bd.GlobalSettings.GroupsNode.Groups.Single(g => g.Name == "Операторы");
+            Assert.Equal("Котельная группы", ((Assessment.Node)group.DependPlaces.Keys.Cast<object>().Single()).NamePlace);
+            Assert.Equal(parameter.id, ((NodeConfig)group.DependResParam.Keys.Cast<object>().Single()).id);
+            Assert.Equal(new object[] { 2 }, group.PaternRep.Keys.Cast<object>().ToArray());
+            user = bd.GlobalSettings.USERSNode.ChildNod.OfType<UserNode>().Single(u => u.Login == "ivanov");
+            Assert.Equal(new object[] { "Иванов", true, new System.DateTime(2031, 1, 31), group.id },
+                new object[] { user.Famali, user.EditRight, user.EndVisibleDate, ((UserGroupNode)user.Groups.Keys.Cast<object>().Single()).id });
+            user.Comment = "Сменный";
+            user.StartVisibleDate = new System.DateTime(2030, 2, 1);
+            user.Groups = new System.Collections.Hashtable();
+            group.Comment = "Смена А";
+            group.PaternRep = new System.Collections.Hashtable { { 1, 1 } };
+            Assert.Equal(StorageResponce.OK, bd.Save());
+
+            bd = db.Connect();
+            user = bd.GlobalSettings.USERSNode.ChildNod.OfType<UserNode>().Single(u => u.Login == "ivanov");
+            Assert.Equal(new object[] { "Сменный", new System.DateTime(2030, 2, 1), 0 }, new object[] { user.Comment, user.StartVisibleDate, user.Groups.Count });
+            group = bd.GlobalSettings.GroupsNode.Groups.Single(g => g.Name == "Операторы");
+            Assert.Equal(new object[] { "Смена А", 1 }, new object[] { group.Comment, group.PaternRep.Keys.Cast<object>().Single() });
+        }
+
+        [Fact]
+        public void StarterLogAndArchiveSettingsAreStoredAsDatabaseProperties()
+        {
+            BDNode bd = db.Connect();
+            bd.Starter.remotingHost = "127.0.0.1";
+            bd.Starter.remotingPort = 9191;
+            bd.Starter.remotingAutoStart = true;
+            bd.Starter.APIPort = 9001;
+            bd.Starter.APIUSE = true;
+            bd.GlobalSettings.LogSettings.HourlyLog = true;
+            bd.GlobalSettings.LogSettings.DepthLog = 12;
+            ArhivSettingsNode arhiv = bd.GlobalSettings.ChildNod.OfType<ArhivSettingsNode>().Single();
+            arhiv.DailyDepth = 200;
+            arhiv.CustomDepth = 7;
+            Assert.Equal(StorageResponce.OK, bd.Save());
+
+            bd = db.Connect();
+            StarterNode starter = bd.Starter;
+            Assert.Equal(new object[] { "127.0.0.1", 9191, true, (ushort)9001, true },
+                new object[] { starter.remotingHost, starter.remotingPort, starter.remotingAutoStart, starter.APIPort, starter.APIUSE });
+            LogSettingsNode log = bd.GlobalSettings.LogSettings;
+            Assert.Equal(new object[] { true, false, 12u, false }, new object[] { log.HourlyLog, log.DailyLog, log.DepthLog, log.IsChanged });
+            arhiv = bd.GlobalSettings.ChildNod.OfType<ArhivSettingsNode>().Single();
+            Assert.Equal(new object[] { 200u, 7u, 45u, 1100u, false },
+                new object[] { arhiv.DailyDepth, arhiv.CustomDepth, arhiv.HourlyDepth, arhiv.MonthlyDepth, arhiv.IsChanged });
+        }
+
         private static TypeDeviceParameterGroup CodesGroup(BDNode bd)
         {
             return bd.Dictionaries.TypesDevice.ChildNod.OfType<TypeDevice>().Single(t => t.id == 2)
