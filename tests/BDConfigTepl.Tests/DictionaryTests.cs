@@ -34,7 +34,8 @@ namespace BDConfigTepl.Tests
             property = type.AdditionProperties.PropertysNod.Single();
             Assert.Equal(new object[] { "Тип из теста", "Мощность", "кВт", TypeValueBD.Real, "1,5", true },
                 new object[] { type.Comment, property.DisplayName, property.Comment, property.TypeValue, property.DefaultValue, property.CanWrite });
-            type.Comment = "Изменённый тип";
+            var grid = System.ComponentModel.TypeDescriptor.GetConverter(type).GetProperties(type);
+            ConvertorsEdit.NodeConverterBase.Findproperty(grid, 73).SetValue(type, "Изменённый тип");
             property.DefaultValue = "2";
             Assert.Equal(StorageResponce.OK, type.ParentTypesPlace.ParentDictonary.ParentBDNode.Save());
 
@@ -42,6 +43,7 @@ namespace BDConfigTepl.Tests
             Assert.Equal("Изменённый тип", type.Comment);
             Assert.Equal("2", type.AdditionProperties.PropertysNod.Single().DefaultValue);
         }
+
         [Fact]
         public void SensorTypeIsInsertedAndUpdated()
         {
