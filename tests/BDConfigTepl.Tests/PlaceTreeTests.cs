@@ -66,9 +66,7 @@ namespace BDConfigTepl.Tests
             Assert.Equal(new object[] { parameter.id, "Подача", parameter.Type.id, pattern.id, parameter.Contingency.id, parameter.UserValue.id, parameter.ContractValue.id, parameter.MetrologicalValue.id },
                 new object[] { parameter2.id, parameter2.Comment, parameter2.Type.id, parameter2.ContingencyPattern.id, parameter2.Contingency.id, parameter2.UserValue.id, parameter2.ContractValue.id, parameter2.MetrologicalValue.id });
 
-            // The cached load's all-sensors query (GetSensor(-1)) has no sensor columns, so first
-            // sensors are read by the load without caches.
-            BDNode bd3 = ConnectUncached();
+            BDNode bd3 = db.Connect();
             parameter2 = Reloaded(bd3, parameter);
             Assert.Equal(new object[] { sensorType.id, parameter.FirstSen.id, true }, new object[] { parameter2.TypeFirstSen.id, parameter2.FirstSen.id, parameter2.FirstSen.OnKoff });
 
@@ -79,7 +77,7 @@ namespace BDConfigTepl.Tests
             parameter2.FirstSen.OnKoff = false;
             parameter2.UserValue = null;
             Assert.Equal(Storgs.StorageResponce.OK, bd3.Save());
-            ResourceParameter parameter3 = Reloaded(ConnectUncached(), parameter);
+            ResourceParameter parameter3 = Reloaded(db.Connect(), parameter);
             Assert.Equal(new object[] { "Обратка", parameter2.Type.id, null, false, null, parameter.ContractValue.id },
                 new object[] { parameter3.Comment, parameter3.Type.id, parameter3.ContingencyPattern, parameter3.FirstSen.OnKoff, parameter3.UserValue, parameter3.ContractValue.id });
         }
@@ -117,17 +115,6 @@ namespace BDConfigTepl.Tests
                 grid[name].SetValue(tasks, !(bool)grid[name].GetValue(tasks));
             grid["StartData"].SetValue(tasks, start);
             grid["PeriodicalTask"].SetValue(tasks, period);
-        }
-
-        /// <summary>
-        /// A new project's database node loaded with the per-place reads instead of the all-places caches.
-        /// </summary>
-        private static BDNode ConnectUncached()
-        {
-            BDNode bd = new BDConfigator().RootNodes.AddBase(new BDInfo(DatabaseFixture.Host, DatabaseFixture.Port, DatabaseFixture.Name, "postgres", "postgres", "test", ""));
-            bd.bdconnect.IsCachTable = false;
-            Assert.Equal(Storgs.StorageResponce.OK, bd.Connect());
-            return bd;
         }
 
         private static ResourceParameter Reloaded(BDNode bd, ResourceParameter parameter)

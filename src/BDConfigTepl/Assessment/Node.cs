@@ -558,7 +558,7 @@ public class Node : NodeConfig, IconNodeConfig.IFriendlyIconConfig, NodeConfig.I
       bdconnect.CacheResourseParametrAll.Add(respr.id, respr);
     }
 
-    if (bdconnect.IsCachTable)
+    if (bdconnect.IsCachTable && bdconnect.CachSensorTab.ContainsKey(id))
     {
       if (bdconnect.CachSensorTab.ContainsKey(id))
       {
