@@ -236,11 +236,11 @@ create function s2583626272(s2583626292 text) returns boolean language sql as $$
     delete from sensor where sensorid = any (arr(s2583626292)::integer[]);
     select true $$;
 
--- cmGetTypesResource: resource parameters with group (nres) and resource (idres, ikon);
+-- cmGetTypesResource: resource parameters with group (nres) and resource (idres, resnam, ikon);
 -- filters: resource id (-1: all), group name ('': all)
 create function s2583626700(s2583626725 integer, s2583626647 text)
-returns table (id integer, nam text, can text, dis text, nres text, idres integer, ikon text) language sql as $$
-    select p.id, p.nam, p.can, p.dis, p.nres, p.res_id, r.ikon from res_param p join res_typ r on r.res_id = p.res_id
+returns table (id integer, nam text, can text, dis text, nres text, idres integer, resnam text, ikon text) language sql as $$
+    select p.id, p.nam, p.can, p.dis, p.nres, p.res_id, r.nam, r.ikon from res_param p join res_typ r on r.res_id = p.res_id
     where (s2583626725 < 0 or p.res_id = s2583626725) and (coalesce(s2583626647, '') = '' or p.nres = s2583626647)
     order by p.res_id, p.nres, p.id $$;
 

@@ -152,6 +152,7 @@ namespace BDConfigTepl.Tests
         {
             BDNode bd = db.Connect();
             TypeResource resource = bd.Dictionaries.TypesResource.TypeResource.Single(r => r.id == 3);
+            string name = resource.DisplayName;
             resource.Icon = new System.Drawing.Bitmap(24, 24);
             TypeResourceGroup group = resource.TypeResourceGroups.Single();
             group.DisplayName = "Учёт энергии";
@@ -161,7 +162,7 @@ namespace BDConfigTepl.Tests
 
             resource = db.Connect().Dictionaries.TypesResource.TypeResource.Single(r => r.id == 3);
             group = resource.TypeResourceGroups.Single();
-            Assert.Equal(new[] { "Учёт энергии", "A+" }, new[] { group.DisplayName, group.TypeResourceParameter.Single().DisplayName });
+            Assert.Equal(new[] { name, "Учёт энергии", "A+" }, new[] { resource.DisplayName, group.DisplayName, group.TypeResourceParameter.Single().DisplayName });
             Assert.Equal(24, resource.Icon.Width);
         }
 

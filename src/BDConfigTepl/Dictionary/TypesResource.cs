@@ -215,12 +215,12 @@ namespace BDConfigTepl.Dictionary
         {
             if (IsNull(b))
             {
-                b = NewTypeResource(a.Field<int>("idres"), a.Field<string>("nam"),
+                b = NewTypeResource(a.Field<int>("idres"), a.Field<string>("resnam"),
                         Utils.Db.SafeValue<string>(a["ikon"]));
             }
             else if (!IsSameResource(a, b))
             {
-                b = NewTypeResource(a.Field<int>("idres"), a.Field<string>("nam"),
+                b = NewTypeResource(a.Field<int>("idres"), a.Field<string>("resnam"),
                         Utils.Db.SafeValue<string>(a["ikon"]));
             }
             return b;
