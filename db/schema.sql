@@ -831,12 +831,16 @@ create function s2583639929(s2583639838 timestamp) returns boolean language sql 
 create function s2583634786() returns table (id integer, task_id integer, "time" timestamp, qualit integer) language sql as $$
     select distinct on (task_id) id, task_id, time, qualit from arh_err order by task_id, time desc, id desc $$;
 
--- cmGetUSPD: concentrators of a place, one row per property, grouped by concentrator
+-- cmGetUSPD: concentrators of a place, one row per property, grouped by concentrator; a concentrator
+-- of type 2 (only SaveUspdNode2 writes the model, property type 36) gets the row "Тип УСПД" = 2
 create function s2583639816(s2583628105 integer)
 returns table (usp_id bigint, "Discript" text, "NameProperty" text, "NameParemetr" text, "ValueProperty" text)
 language sql as $$
     select u.usp_id, u.discript, coalesce(p.nam, ''), coalesce(p.can, ''), p.val from uspd u left join uspd_prop p on p.usp_id = u.usp_id
-    where u.plc_id = s2583628105 order by u.usp_id, p.typ $$;
+    where u.plc_id = s2583628105
+    union all
+    select u.usp_id, u.discript, '', 'Тип УСПД', '2' from uspd u join uspd_prop p on p.usp_id = u.usp_id and p.typ = 36
+    where u.plc_id = s2583628105 order by 1 $$;
 
 -- cmInsertUSPD: description, place
 create function s2583639857(s2583639263 text, s2583628105 integer) returns integer language sql as $$

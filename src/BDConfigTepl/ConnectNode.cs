@@ -424,10 +424,11 @@ namespace BDConfigTepl
                 ? new ConnectConfigNode(_BDConnect, _dictionaries)
                 : new ConnectConfigNode(_BDConnect, _dictionaries, StringDecryptor.GetString(-1711320143));
 
-            // The node is added first so that Count and this[0] in the following steps include it.
+            // The node is added first so that Count and this[0] in the following steps include it:
+            // a later configuration copies the first one, the first one takes a free RS232 port.
             AddChild(res);
 
-            if (Count > 0)
+            if (Count > 1)
             {
                 var converter = TypeDescriptor.GetConverter(res) as ConnectConfigNodeConverter;
                 if (converter != null) converter.CloneBringToConnectNodeProperty(this[0], res);

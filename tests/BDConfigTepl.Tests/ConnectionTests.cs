@@ -1,0 +1,162 @@
+using System.ComponentModel;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using BDConfigTepl.Assessment;
+using ConvertorsEdit;
+using Newtonsoft.Json.Linq;
+using SerialTepl;
+using Xunit;
+
+namespace BDConfigTepl.Tests
+{
+    [Collection("database")]
+    public class ConnectionTests
+    {
+        private readonly DatabaseFixture db;
+
+        public ConnectionTests(DatabaseFixture db)
+        {
+            this.db = db;
+        }
+
+        [Fact]
+        public void ConnectionsOfTwoTypesWithConfigurationsAreStored()
+        {
+            BDNode bd = NewPlace(out Node place);
+            place.NamePlace = "J5 place";
+            ConnectsNode group = place.AddConnectionGroup();
+            ConnectNode rs = group.NewConnection();
+            rs.Name = "rs";
+            ConnectNode tcp = group.NewConnection();
+            tcp.Name = "tcp";
+            PropertyDescriptorCollection grid = TypeDescriptor.GetConverter(tcp).GetProperties(tcp);
+            NodeConverterBase.Findproperty(grid, PropertyNames.NameProperty.ConnectionType).SetValue(tcp, bd.Dictionaries.TypesConnect.ConnectTCP);
+            ConnectConfigNode rsConfig = rs.NewCongiguration();
+            Assert.Equal(1, rsConfig.PortName); // the first free port
+            rsConfig.PortName = 7;
+            rsConfig.Speed = 19200;
+            rsConfig.Parity = EParity.Two;
+            ConnectConfigNode tcpConfig = tcp.NewCongiguration();
+            tcpConfig.IPAddres = "192.0.2.5";
+            tcpConfig.Port = 5001;
+            tcp.ChangPropertyHandler = delegate { }; // the host's tree subscribes to this
+            tcpConfig.ServerMode = false;
+            Assert.Equal(Storgs.StorageResponce.OK, bd.Save());
+
+            ConnectsNode loaded = Group(db.Connect(), place.id);
+            ConnectConfigNode rsBack = loaded.ChildNod.OfType<ConnectNode>().Single(c => c.Name == "rs")[0];
+            Assert.Equal(ConnectType.enTypeConnect.RS232, rsBack.ParentConnect.TypeConnect);
+            Assert.Equal(new object[] { 7, 19200, EParity.Two }, new object[] { rsBack.PortName, rsBack.Speed, rsBack.Parity });
+            ConnectConfigNode tcpBack = loaded.ChildNod.OfType<ConnectNode>().Single(c => c.Name == "tcp")[0];
+            Assert.Equal(ConnectType.enTypeConnect.TCP, tcpBack.ParentConnect.TypeConnect);
+            Assert.Equal(new object[] { "192.0.2.5", 5001, false }, new object[] { tcpBack.IPAddres, tcpBack.Port, tcpBack.ServerMode });
+        }
+
+        [Fact]
+        public void ControllersOfBothTypesAreStoredAndTheSecondTakesItsStructure()
+        {
+            BDNode bd = NewPlace(out Node place);
+            USPDNode uspd = place.AddUSPD();
+            uspd.Name = "u1";
+            uspd.Port = 30123;
+            uspd.IdentUspd = "J6IDENT";
+            uspd.SlaveOn = false;
+            uspd.NewConnection().NewCongiguration().NewDevice(1).Numbe = "21";
+            USPDNode2 uspd2 = place.AddUSPD2();
+            uspd2.Name = "u2";
+            uspd2.API_IPAddress = "127.0.0.1";
+            uspd2.Port = FreePort();
+            uspd2.Login = "admin";
+            uspd2.Paswprd = "secret";
+            uspd2.NewConnection().NewCongiguration().NewDevice(2).Numbe = "22";
+            Assert.Equal(Storgs.StorageResponce.OK, bd.Save());
+
+            Node loaded = db.Connect().Places.ChildNod.OfType<Node>().Single(p => p.id == place.id);
+            USPDNode u1 = loaded.ChildNod.OfType<USPDNode>().Single();
+            Assert.Equal(new object[] { "u1", (ushort)30123, "J6IDENT", false }, new object[] { u1.Name, u1.Port, u1.IdentUspd, u1.SlaveOn });
+            ConnectConfigNode config1 = u1.ChildNod.OfType<ConnectNode>().Single()[0];
+            Assert.Equal("21", config1.Devices.Single().Numbe);
+            System.Xml.XmlDocument xml = u1.GetStruct();
+            Assert.Equal("21", u1.GetStruct().SelectSingleNode("/Configuration/TepElement/TepElement/TepElement/@NetAddres").Value);
+            USPDNode2 u2 = loaded.ChildNod.OfType<USPDNode2>().Single();
+            Assert.Equal(new object[] { "u2", "127.0.0.1", uspd2.Port, "admin", "secret" }, new object[] { u2.Name, u2.API_IPAddress, u2.Port, u2.Login, u2.Paswprd });
+            Assert.Equal("22", u2.Connects.Single()[0].Devices.Single().Numbe);
+
+            // The structure goes to the stand-in controller, which knows admin/secret.
+            string store = Path.GetTempFileName();
+            File.Delete(store);
+            string stub = System.AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(stub, "stubs", "uspd_stub.py")))
+                stub = Path.GetDirectoryName(stub);
+            stub = Path.Combine(stub, "stubs", "uspd_stub.py");
+            using (Process controller = Process.Start(new ProcessStartInfo("python3", $"{stub} --port {u2.Port} --store {store} --login admin --password secret") { UseShellExecute = false }))
+            {
+                try
+                {
+                    for (int i = 0; i < 100 && !Listening(u2.Port); i++)
+                        Thread.Sleep(100);
+                    u2.Paswprd = "wrong";
+                    Assert.Equal(HttpStatusCode.Unauthorized, u2.set_struct(null, null));
+                    Assert.False(File.Exists(store));
+                    u2.Paswprd = "secret";
+                    Assert.Equal(HttpStatusCode.OK, u2.set_struct(null, null));
+                    JObject stored = JObject.Parse(File.ReadAllText(store));
+                    Assert.Equal("22", (string)stored["Connections"][0]["Configs"][0]["Devices"][0]["Address"]);
+                    Assert.Equal(2, (int)stored["Connections"][0]["Configs"][0]["Devices"][0]["DeviceType"]);
+                }
+                finally
+                {
+                    controller.Kill();
+                    File.Delete(store);
+                }
+            }
+        }
+
+        private static ushort FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            ushort port = (ushort)((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        private static bool Listening(int port)
+        {
+            try
+            {
+                using (new TcpClient("127.0.0.1", port))
+                    return true;
+            }
+            catch (SocketException)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// A new place; the first place type is made and stored when the database has none.
+        /// </summary>
+        private BDNode NewPlace(out Node place)
+        {
+            BDNode bd = db.Connect();
+            if (bd.Dictionaries.TypesPlace.TypePlaces.Length == 0)
+            {
+                bd.Dictionaries.TypesPlace.NewTypePlace().DisplayName = "place type";
+                Assert.Equal(Storgs.StorageResponce.OK, bd.Save());
+                bd = db.Connect();
+            }
+            place = bd.Places.NewPlace();
+            return bd;
+        }
+
+        private static ConnectsNode Group(BDNode bd, int placeId)
+        {
+            return bd.Places.ChildNod.OfType<Node>().Single(p => p.id == placeId).ChildNod.OfType<ConnectsNode>().Single();
+        }
+    }
+}
