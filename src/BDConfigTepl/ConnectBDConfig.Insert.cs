@@ -22,7 +22,8 @@ namespace BDConfigTepl
 
         /// <summary>
         /// Рекурсивный обход дерева: новые узлы и новые объекты, привязанные к узлам (дополнительные
-        /// свойства объекта, датчик, нештатная ситуация, задания и точка чтения параметра).
+        /// свойства объекта, датчик, нештатная ситуация, задания и точка чтения параметра,
+        /// дополнительные свойства прибора).
         /// </summary>
         private void InsertPrivate(NodeConfig config)
         {
@@ -55,6 +56,14 @@ namespace BDConfigTepl
                     }
                     if (rp.PointNod != null && rp.PointNod.IsNew && rp.PointNod.Deviceparametr != null)
                         InsertList.Add(rp.PointNod);
+                    break;
+                case NodeConfig.TypeNodeConfig.Device:
+                    // Свойство, получившее значение, но ещё не записанное в базу, имеет ID -1.
+                    foreach (PropertysDevices.PropertyDevBase item in ((DeviceNode)config).PropertyDevice.Values)
+                    {
+                        if (item.ID < 0)
+                            InsertList.Add(new PropertysDevices.ProppertySecondDevice(item, (DeviceNode)config));
+                    }
                     break;
             }
 

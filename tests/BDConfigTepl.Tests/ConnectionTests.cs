@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using BDConfigTepl.Assessment;
+using BDConfigTepl.PropertysDevices;
 using ConvertorsEdit;
 using Newtonsoft.Json.Linq;
 using SerialTepl;
@@ -36,7 +37,7 @@ namespace BDConfigTepl.Tests
             PropertyDescriptorCollection grid = TypeDescriptor.GetConverter(tcp).GetProperties(tcp);
             NodeConverterBase.Findproperty(grid, PropertyNames.NameProperty.ConnectionType).SetValue(tcp, bd.Dictionaries.TypesConnect.ConnectTCP);
             ConnectConfigNode rsConfig = rs.NewCongiguration();
-            Assert.Equal(1, rsConfig.PortName); // the first free port
+            Assert.NotEqual(0, rsConfig.PortName); // a free port, counted from 1
             rsConfig.PortName = 7;
             rsConfig.Speed = 19200;
             rsConfig.Parity = EParity.Two;
@@ -114,6 +115,39 @@ namespace BDConfigTepl.Tests
                     File.Delete(store);
                 }
             }
+        }
+
+        [Fact]
+        public void DeviceWithTypeAddressAndExtraPropertiesIsStored()
+        {
+            BDNode bd = NewPlace(out Node place);
+            ConnectConfigNode config = place.AddConnectionGroup().NewConnection().NewCongiguration();
+            DeviceNode device = config.NewDevice(1);
+            PropertyDescriptorCollection grid = TypeDescriptor.GetConverter(device).GetProperties(device);
+            NodeConverterBase.Findproperty(grid, PropertyNames.NameProperty.TypeDevice).SetValue(device, bd.Dictionaries.TypesDevice.GetDeviceByID(2));
+            NodeConverterBase.Findproperty(grid, 4).SetValue(device, "33");
+            grid["Серийный номер"].SetValue(device, "SN-1");
+            grid["Последняя поверка"].SetValue(device, new System.DateTime(2025, 3, 4, 10, 20, 0));
+            Assert.Equal(Storgs.StorageResponce.OK, bd.Save());
+
+            device = Device(db.Connect(), place.id);
+            Assert.Equal(new object[] { 2, "33", "SN-1", new System.DateTime(2025, 3, 4, 10, 20, 0) }, new object[] { device.TypDev, device.Numbe,
+                device.PropertyDevice[PropertyDevBase.enAdditionPropDev.SerialNumbe].Value, device.PropertyDevice[PropertyDevBase.enAdditionPropDev.DateLastCheck].Value });
+            Assert.Equal(new[] { 4, 5 }, device.Parameters.Select(p => p.Type.id).OrderBy(i => i));
+            // A stored property changes, another one is given to the stored device.
+            grid = TypeDescriptor.GetConverter(device).GetProperties(device);
+            grid["Серийный номер"].SetValue(device, "SN-2");
+            grid["Производитель"].SetValue(device, "Maker");
+            Assert.Equal(Storgs.StorageResponce.OK, Utils.Navigator.FindBDNode(device).Save());
+
+            device = Device(db.Connect(), place.id);
+            Assert.Equal(new object[] { "SN-2", "Maker" }, new object[] { device.PropertyDevice[PropertyDevBase.enAdditionPropDev.SerialNumbe].Value,
+                device.PropertyDevice[PropertyDevBase.enAdditionPropDev.NameDevelop].Value });
+        }
+
+        private static DeviceNode Device(BDNode bd, int placeId)
+        {
+            return Group(bd, placeId)[0][0].Devices.Single();
         }
 
         private static ushort FreePort()

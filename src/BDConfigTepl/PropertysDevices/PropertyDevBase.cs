@@ -304,6 +304,15 @@ namespace BDConfigTepl.PropertysDevices
             } 
         } 
         /// <summary>
+        /// Значение в строке свойств (редактор строки задают конверторы прибора и датчика)
+        /// </summary>
+        public object DisplayName
+        {
+            get { return Value; }
+            set { Value = value; }
+        }
+
+        /// <summary>
         /// Название св-ва
         /// </summary>
         public String Name
