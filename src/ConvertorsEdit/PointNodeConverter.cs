@@ -90,14 +90,14 @@ namespace ConvertorsEdit
 
 
                                     // From the resource parameter's parent this climbs ParentNode
-                                    // until it reaches a node of type "Place" with id 0; origin is
-                                    // then the node just below that place. If no such ancestor
+                                    // until it reaches the places root (type "Places", id 0);
+                                    // origin is then the node just below it. If no such ancestor
                                     // exists, ParentNode becomes null and the loop throws, which
                                     // the outer catch handles.
                                     NodeConfig res_nodepoint = ppoint.ResourceParameter.ParentNode;
                                     NodeConfig old = res_nodepoint;
                                     NodeConfig origin = res_nodepoint;
-                                     for (; (res_nodepoint.typ.ToString() != "Place") || !(res_nodepoint.id == 0); res_nodepoint = old)
+                                     for (; (res_nodepoint.typ.ToString() != "Places") || !(res_nodepoint.id == 0); res_nodepoint = old)
                                     {
                                         origin = old;
                                         old = old.ParentNode;

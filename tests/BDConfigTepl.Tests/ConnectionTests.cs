@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using BDConfigTepl.Assessment;
+using BDConfigTepl.Dictionary;
 using BDConfigTepl.PropertysDevices;
 using ConvertorsEdit;
 using Newtonsoft.Json.Linq;
@@ -143,6 +144,33 @@ namespace BDConfigTepl.Tests
             device = Device(db.Connect(), place.id);
             Assert.Equal(new object[] { "SN-2", "Maker" }, new object[] { device.PropertyDevice[PropertyDevBase.enAdditionPropDev.SerialNumbe].Value,
                 device.PropertyDevice[PropertyDevBase.enAdditionPropDev.NameDevelop].Value });
+        }
+
+        [Fact]
+        public void ResourceParameterBoundToADeviceChannelThroughTheCascadingListsIsStored()
+        {
+            BDNode bd = NewPlace(out Node place);
+            ResourceGroup group = place.NewResource(bd.Dictionaries.TypesResource.TypeResource.Single(t => t.id == 2)).NewResourceGroup();
+            ResourceParameter parameter = group.NewResourceParametr(group.Type.ChildNod.Cast<TypeResourceParameter>().Single(p => p.id == 288));
+            ConnectNode connect = place.AddConnectionGroup().NewConnection();
+            connect.NewCongiguration().NewDevice(1).Numbe = "44";
+
+            PointNode point = parameter.PointNod;
+            PropertyDescriptorCollection grid = TypeDescriptor.GetConverter(point).GetProperties(point);
+            PropertyDescriptor connects = NodeConverterBase.Findproperty(grid, PropertyNames.NameProperty.ConnectPoint);
+            Assert.Contains(connect, connects.Converter.GetStandardValues().Cast<object>());
+            connects.SetValue(point, connect); // the configuration and the device follow
+            Assert.Equal("44", point.CurrentDevice.Numbe);
+            grid = TypeDescriptor.GetConverter(point).GetProperties(point);
+            PropertyDescriptor channels = NodeConverterBase.Findproperty(grid, PropertyNames.NameProperty.ParametrDevicePoint);
+            // The seed's channel types are not marked readable, so the list offers none of them.
+            channels.SetValue(point, point.CurrentDevice.Parameters.Single(c => c.Type.id == 3));
+            Assert.Equal(Storgs.StorageResponce.OK, bd.Save());
+
+            ResourceParameter loaded = Utils.Navigator.FindNodeConfType(db.Connect().Places, NodeConfig.TypeNodeConfig.ParametrRes)
+                .Cast<ResourceParameter>().Single(p => p.id == parameter.id);
+            Assert.Equal(3, loaded.PointNod.SelectDeviceParametr.Type.id);
+            Assert.Equal("44", loaded.PointNod.CurrentDevice.Numbe);
         }
 
         private static DeviceNode Device(BDNode bd, int placeId)
