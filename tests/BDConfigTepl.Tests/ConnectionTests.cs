@@ -80,9 +80,8 @@ namespace BDConfigTepl.Tests
             Node loaded = db.Connect().Places.ChildNod.OfType<Node>().Single(p => p.id == place.id);
             USPDNode u1 = loaded.ChildNod.OfType<USPDNode>().Single();
             Assert.Equal(new object[] { "u1", (ushort)30123, "J6IDENT", false }, new object[] { u1.Name, u1.Port, u1.IdentUspd, u1.SlaveOn });
-            ConnectConfigNode config1 = u1.ChildNod.OfType<ConnectNode>().Single()[0];
-            Assert.Equal("21", config1.Devices.Single().Numbe);
-            System.Xml.XmlDocument xml = u1.GetStruct();
+            Assert.Equal("21", u1.ChildNod.OfType<ConnectNode>().Single()[0].Devices.Single().Numbe);
+            // The type-1 configuration XML: connection, configuration, device.
             Assert.Equal("21", u1.GetStruct().SelectSingleNode("/Configuration/TepElement/TepElement/TepElement/@NetAddres").Value);
             USPDNode2 u2 = loaded.ChildNod.OfType<USPDNode2>().Single();
             Assert.Equal(new object[] { "u2", "127.0.0.1", uspd2.Port, "admin", "secret" }, new object[] { u2.Name, u2.API_IPAddress, u2.Port, u2.Login, u2.Paswprd });
@@ -126,7 +125,7 @@ namespace BDConfigTepl.Tests
             DeviceNode device = config.NewDevice(1);
             PropertyDescriptorCollection grid = TypeDescriptor.GetConverter(device).GetProperties(device);
             NodeConverterBase.Findproperty(grid, PropertyNames.NameProperty.TypeDevice).SetValue(device, bd.Dictionaries.TypesDevice.GetDeviceByID(2));
-            NodeConverterBase.Findproperty(grid, 4).SetValue(device, "33");
+            NodeConverterBase.Findproperty(grid, PropertyNames.NameProperty.DeviceNumber).SetValue(device, "33");
             grid["Серийный номер"].SetValue(device, "SN-1");
             grid["Последняя поверка"].SetValue(device, new System.DateTime(2025, 3, 4, 10, 20, 0));
             Assert.Equal(Storgs.StorageResponce.OK, bd.Save());
