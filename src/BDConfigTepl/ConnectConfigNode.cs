@@ -3935,9 +3935,9 @@ namespace BDConfigTepl
                     // port. For example, port 25000 gives AddrNet "25000".
                     if (connect.TypeConnect == ConnectType.enTypeConnect.PulsarTCPServerNS)
                         ((DeviceNode)cfg).AddrNet = ((ConnectConfigNode)cfg.ParentNode).PortPulsarTCPServerNS.ToString();
-                    // The ids are cleared after the address is set, so the moved devices no longer
-                    // carry their old database ids.
-                    cfg.ClearID();
+                    // The moved devices keep their ids and are saved as changed, with the new
+                    // configuration and place.
+                    cfg.IsChanged = true;
                 });
         }
         #endregion

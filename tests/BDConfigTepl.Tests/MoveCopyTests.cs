@@ -1,0 +1,93 @@
+using System.Linq;
+using BDConfigTepl.Assessment;
+using BDConfigTepl.Dictionary;
+using Xunit;
+
+namespace BDConfigTepl.Tests
+{
+    [Collection("database")]
+    public class MoveCopyTests
+    {
+        private readonly DatabaseFixture db;
+
+        public MoveCopyTests(DatabaseFixture db)
+        {
+            this.db = db;
+        }
+
+        /// <summary>
+        /// A stored place named name under the top level: a gas resource with the parameter of
+        /// type parameterType, an RS232 connection with one configuration and a device.
+        /// </summary>
+        private Node NewPlace(BDNode bd, string name, int parameterType)
+        {
+            if (bd.Dictionaries.TypesPlace.TypePlaces.Length == 0)
+                bd.Dictionaries.TypesPlace.NewTypePlace().DisplayName = "Котельная";
+            Node place = bd.Places.NewPlace();
+            place.NamePlace = name;
+            TypeResource gas = bd.Dictionaries.TypesResource.TypeResource.Single(t => t.id == 2);
+            ResourceGroup group = place.NewResource(gas).NewResourceGroup();
+            group.NewResourceParametr(group.Type.ChildNod.Cast<TypeResourceParameter>().Single(p => p.id == parameterType));
+            ConnectConfigNode config = place.AddConnectionGroup().NewConnection().NewCongiguration();
+            config.NewDevice(1);
+            Assert.Equal(Storgs.StorageResponce.OK, bd.Save());
+            return place;
+        }
+
+        private static Node Place(BDNode bd, string name)
+        {
+            return Utils.Navigator.FindNodeConfType(bd.Places, NodeConfig.TypeNodeConfig.Place).Cast<Node>().Single(n => n.NamePlace == name);
+        }
+
+        private static ConnectNode[] Connections(Node place)
+        {
+            return place.Connects.ChildNod.OfType<ConnectNode>().ToArray();
+        }
+
+        private static void Move(NodeConfig node, NodeConfig target)
+        {
+            // As the host's drag and drop: only where CanMoveTo allows it.
+            var moveable = (NodeConfig.IMoveable)node;
+            Assert.True(moveable.CanMoveTo(target));
+            NodeConfig from = node.ParentNode;
+            node.MoveNode(target);
+            moveable.AfterMove(from, target);
+        }
+
+        [Fact]
+        public void MovedPlaceParameterAndConfigurationStayUnderTheirNewParents()
+        {
+            BDNode bd = db.Connect();
+            Node a = NewPlace(bd, "Move A", 288), b = NewPlace(bd, "Move B", 370);
+            a.NewPlace().NamePlace = "Move child";
+            a.Connects.NewConnection();
+            Assert.Equal(Storgs.StorageResponce.OK, bd.Save());
+
+            bd = db.Connect();
+            a = Place(bd, "Move A");
+            b = Place(bd, "Move B");
+            Node child = Place(bd, "Move child");
+            // Refused: a place into its own child, a parameter into a group holding its type.
+            Assert.False(((NodeConfig.IMoveable)a).CanMoveTo(child));
+            ResourceParameter parameter = a.Resource[0].GroupParametrs[0].Parameters[0];
+            Assert.False(((NodeConfig.IMoveable)parameter).CanMoveTo(a.Resource[0].GroupParametrs[0]));
+            Assert.False(bd.bdconnect.HasChanges(bd));
+
+            Move(child, b);
+            Move(parameter, b.Resource[0].GroupParametrs[0]);
+            ConnectConfigNode config = Connections(a).Single(c => c.Count == 1)[0];
+            ConnectNode target = Connections(a).Single(c => c.Count == 0);
+            Move(config, target);
+            Assert.Equal(Storgs.StorageResponce.OK, bd.Save());
+
+            bd = db.Connect();
+            a = Place(bd, "Move A");
+            b = Place(bd, "Move B");
+            Assert.Same(b, Place(bd, "Move child").ParentNode);
+            Assert.Empty(a.Resource);
+            Assert.Equal(new long[] { 288, 370 }, b.Resource[0].GroupParametrs[0].Parameters.Select(p => (long)p.Type.id).OrderBy(t => t));
+            Assert.Single(Connections(a).Single(c => c.id == target.id)[0].ChildNod.OfType<DeviceNode>());
+            Assert.Equal(0, Connections(a).Single(c => c.id != target.id).Count);
+        }
+    }
+}
