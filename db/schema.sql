@@ -358,9 +358,11 @@ create function s2583628263(s2583627873 text, s2583627804 text, s2583627788 text
         returning techmlid_place)
     select coalesce(array_agg(techmlid_place order by techmlid_place)::text, '{}') from i $$;
 
--- cmDeleteAssessmentPlace
+-- cmDeleteAssessmentPlace: the places with every place below them
 create function s2583628163(s2583627888 text) returns boolean language sql as $$
-    delete from name_techml where techmlid_place = any (arr(s2583627888)::integer[]);
+    with recursive t(id) as (select unnest(arr(s2583627888)::integer[])
+        union select p.techmlid_place from name_techml p join t on p.parent_id = t.id)
+    delete from name_techml where techmlid_place in (select id from t);
     select true $$;
 
 -- cmGetAssessmentParameters: resource parameters of a place, or of all places (-1) ordered by place

@@ -1318,10 +1318,8 @@ namespace BDConfigTepl
                     do
                     {
                         obj = (NodeConfig)UpdateList[i_obj];
-                        // Unlike the insert switch, this one has no default branch. An item whose
-                        // type has no case below is never stepped over, and the loop repeats on it
-                        // forever. UpdateList must therefore hold only the kinds handled here, and
-                        // each item's typ must agree with its class.
+                        // As in the insert switch, an item whose type has no case below is stepped
+                        // over by the default branch. Each item's typ must agree with its class.
                         switch (obj.typ)
                         {
                             case NodeConfig.TypeNodeConfig.DeviceType:
@@ -2884,6 +2882,10 @@ namespace BDConfigTepl
                                 break;
 
                             #endregion ШаблоныПользователяВПункте
+                            default:
+                                // A kind with no update is stepped over.
+                                i_obj++;
+                                break;
                         }
                     }
                     while (i_obj < count);
@@ -2904,9 +2906,8 @@ namespace BDConfigTepl
                     do
                     {
                         obj = (NodeConfig)DeleteList[i_obj];
-                        // This switch also has no default branch. An item of a kind not handled
-                        // below leaves i_obj unchanged and the loop never ends, so DeleteList may
-                        // hold only these kinds.
+                        // An item of a kind not handled below is stepped over by the default
+                        // branch.
                         switch (obj.typ)
                         {
                             case NodeConfig.TypeNodeConfig.PlaceType:
@@ -3428,6 +3429,11 @@ namespace BDConfigTepl
                                 break;
 
                             #endregion КодыАварийУстройства
+                            default:
+                                // A kind with no delete of its own (its rows go with its parent's)
+                                // is stepped over.
+                                i_obj++;
+                                break;
                         }
                     }
                     while (i_obj < count);

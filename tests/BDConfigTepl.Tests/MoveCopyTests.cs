@@ -89,5 +89,39 @@ namespace BDConfigTepl.Tests
             Assert.Single(Connections(a).Single(c => c.id == target.id)[0].ChildNod.OfType<DeviceNode>());
             Assert.Equal(0, Connections(a).Single(c => c.id != target.id).Count);
         }
+            [Fact]
+        public void DeletedDeviceConnectionPlaceTypeAndGroupAreGoneAfterSave()
+        {
+            BDNode bd = db.Connect();
+            Node a = NewPlace(bd, "Delete A", 288), b = NewPlace(bd, "Delete B", 288);
+            Node grandchild = a.NewPlace().NewPlace();
+            bd.Dictionaries.TypesSensor.NewTypeSensor().DisplayName = "Delete sensor";
+            bd.GlobalSettings.GroupsNode.NewUserGroupNode().Name = "Delete group";
+            Assert.Equal(Storgs.StorageResponce.OK, bd.Save());
+
+            bd = db.Connect();
+            a = Place(bd, "Delete A");
+            b = Place(bd, "Delete B");
+            ConnectConfigNode config = Connections(b)[0][0];
+            config.RemovNоdeBase(config.ChildNod.OfType<DeviceNode>().Single());
+            a.Connects.RemovNоdeBase(Connections(a)[0]);
+            bd.Places.RemovNоdeBase(a);
+            TypesSensor sensors = bd.Dictionaries.TypesSensor;
+            sensors.RemovNоdeBase(sensors.TypeSensor.Single(t => t.DisplayName == "Delete sensor"));
+            UserGroupsNode groups = bd.GlobalSettings.GroupsNode;
+            groups.RemovNоdeBase(groups.Groups.Single(g => g.Name == "Delete group"));
+            // A resource type has no delete in the database: Save passes over it and ends.
+            bd.Dictionaries.TypesResource.RemovNоdeBase(bd.Dictionaries.TypesResource.TypeResource.Single(t => t.id == 3));
+            var save = System.Threading.Tasks.Task.Run(() => bd.Save());
+            Assert.True(save.Wait(60000));
+            Assert.Equal(Storgs.StorageResponce.OK, save.Result);
+
+            bd = db.Connect();
+            Assert.DoesNotContain(Utils.Navigator.FindNodeConfType(bd.Places, NodeConfig.TypeNodeConfig.Place).Cast<Node>(), n => n.NamePlace.StartsWith("Delete") && n.NamePlace != "Delete B");
+            Assert.Empty(Connections(Place(bd, "Delete B"))[0][0].ChildNod.OfType<DeviceNode>());
+            Assert.DoesNotContain(bd.Dictionaries.TypesSensor.TypeSensor, t => t.DisplayName == "Delete sensor");
+            Assert.DoesNotContain(bd.GlobalSettings.GroupsNode.Groups, g => g.Name == "Delete group");
+            Assert.Empty(bd.bdconnect.GetAssessmentPlace(grandchild.id));
+        }
     }
 }
