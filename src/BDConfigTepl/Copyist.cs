@@ -49,6 +49,10 @@ namespace BDConfigTepl
         /// </summary>
         public static void AfterPaste()
         {
+            // Вставленные узлы несут id исходных: сброшенные, они вставляются в БД как новые
+            foreach (var branch in Branches.Values)
+                if (branch is NodeConfig node)
+                    Utils.Navigator.ReqursiveLoop(node, n => { if (n.IsStored) n.ClearID(); });
             GetHashesByField();
         }
         #endregion
@@ -272,7 +276,7 @@ namespace BDConfigTepl
             {
                 int objHash;
                 int.TryParse(xmlNode.Attributes[AttrObjectHash].Value, out objHash);
-                if (objHash > 0)
+                if (objHash != 0)
                     Branches.Add(objHash, instance);
             }
 
@@ -314,7 +318,7 @@ namespace BDConfigTepl
                                 if (serializationAttribute is { SearchByHash: true })
                                 {
                                     int.TryParse(attribute.Value, out var hash);
-                                    if (hash > 0)
+                                    if (hash != 0)
                                     {
                                         if (!_refHashFields.ContainsKey(hash))
                                             _refHashFields[hash] = new Dictionary<object, FieldInfo>();

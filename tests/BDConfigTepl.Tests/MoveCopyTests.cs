@@ -17,7 +17,7 @@ namespace BDConfigTepl.Tests
 
         /// <summary>
         /// A stored place named name under the top level: a gas resource with the parameter of
-        /// type parameterType, an RS232 connection with one configuration and a device.
+        /// type parameterType (none for 0), an RS232 connection with one configuration and a device.
         /// </summary>
         private Node NewPlace(BDNode bd, string name, int parameterType)
         {
@@ -25,9 +25,11 @@ namespace BDConfigTepl.Tests
                 bd.Dictionaries.TypesPlace.NewTypePlace().DisplayName = "Котельная";
             Node place = bd.Places.NewPlace();
             place.NamePlace = name;
-            TypeResource gas = bd.Dictionaries.TypesResource.TypeResource.Single(t => t.id == 2);
-            ResourceGroup group = place.NewResource(gas).NewResourceGroup();
-            group.NewResourceParametr(group.Type.ChildNod.Cast<TypeResourceParameter>().Single(p => p.id == parameterType));
+            if (parameterType != 0)
+            {
+                ResourceGroup group = place.NewResource(bd.Dictionaries.TypesResource.TypeResource.Single(t => t.id == 2)).NewResourceGroup();
+                group.NewResourceParametr(group.Type.ChildNod.Cast<TypeResourceParameter>().Single(p => p.id == parameterType));
+            }
             ConnectConfigNode config = place.AddConnectionGroup().NewConnection().NewCongiguration();
             config.NewDevice(1);
             Assert.Equal(Storgs.StorageResponce.OK, bd.Save());
@@ -122,6 +124,43 @@ namespace BDConfigTepl.Tests
             Assert.DoesNotContain(bd.Dictionaries.TypesSensor.TypeSensor, t => t.DisplayName == "Delete sensor");
             Assert.DoesNotContain(bd.GlobalSettings.GroupsNode.Groups, g => g.Name == "Delete group");
             Assert.Empty(bd.bdconnect.GetAssessmentPlace(grandchild.id));
+        }
+            [Fact]
+        public void PastedPlaceIsInsertedAsNewRowsAndTheSourceStays()
+        {
+            // Without a resource: under the string stand-in a pasted resource group finds no type
+            // (Copyist reads the group's name under a hidden attribute name).
+            BDNode bd = db.Connect();
+            NewPlace(bd, "Copy source", 0).NewPlace().NamePlace = "Copy source child";
+            NewPlace(bd, "Copy target", 0);
+            Assert.Equal(Storgs.StorageResponce.OK, bd.Save());
+
+            bd = db.Connect();
+            Node source = Place(bd, "Copy source"), target = Place(bd, "Copy target");
+            var xml = new System.Xml.XmlDocument();
+            xml.AppendChild(xml.CreateElement("clipboard"));
+            Copyist.PrepareCopy();
+            Copyist.AppendObject(xml.DocumentElement, source);
+            Copyist.PrepareCopy();
+            var pasted = (Node)Copyist.LoadFromXML(xml.DocumentElement.FirstChild, bd.Dictionaries, bd.bdconnect, target);
+            target.AddChild(pasted);
+            Copyist.AfterPaste();
+            pasted.NamePlace = "Copy pasted";
+            Assert.Same(source.TypePlace, pasted.TypePlace);
+            Assert.Same(pasted.ChildNod.OfType<ConnectsNode>().Single(), pasted.Connects);
+            Assert.Equal(Storgs.StorageResponce.OK, bd.Save());
+
+            bd = db.Connect();
+            Node copy = Place(bd, "Copy pasted"), original = Place(bd, "Copy source");
+            Assert.Same(Place(bd, "Copy target"), copy.ParentNode);
+            Assert.Same(bd.Places, original.ParentNode);
+            Assert.NotEqual(source.id, copy.id);
+            Node child = original.ChildNod.OfType<Node>().Single(), childCopy = copy.ChildNod.OfType<Node>().Single();
+            Assert.Equal("Copy source child", childCopy.NamePlace);
+            Assert.NotEqual(child.id, childCopy.id);
+            DeviceNode device = Connections(copy).Single()[0].ChildNod.OfType<DeviceNode>().Single();
+            Assert.Equal(1, device.TypDev);
+            Assert.NotEqual(Connections(original).Single()[0].ChildNod.OfType<DeviceNode>().Single().id, device.id);
         }
     }
 }
