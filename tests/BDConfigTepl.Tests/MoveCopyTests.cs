@@ -162,5 +162,32 @@ namespace BDConfigTepl.Tests
             Assert.Equal(1, device.TypDev);
             Assert.NotEqual(Connections(original).Single()[0].ChildNod.OfType<DeviceNode>().Single().id, device.id);
         }
+            [Fact]
+        public void PlacePatternGivesTheTargetTheStructureAndChannelBindings()
+        {
+            BDNode bd = db.Connect();
+            Node source = NewPlace(bd, "Pattern source", 288);
+            DeviceNode sourceDevice = Connections(source)[0][0].ChildNod.OfType<DeviceNode>().Single();
+            source.Resource[0].GroupParametrs[0].Parameters[0].PointNod.SelectDeviceParametr = sourceDevice.Parameters[1];
+            NewPlace(bd, "Pattern target", 0);
+            Assert.Equal(Storgs.StorageResponce.OK, bd.Save());
+
+            bd = db.Connect();
+            var pattern = new Patern.PaternPlaces(Place(bd, "Pattern source"));
+            Assert.True(new Patern.WorkerPaternPlace().IsertForPatern(Place(bd, "Pattern target"), pattern));
+            Assert.Equal(Storgs.StorageResponce.OK, bd.Save());
+
+            bd = db.Connect();
+            Node copy = Place(bd, "Pattern target").ChildNod.OfType<Node>().Single();
+            Assert.Equal("Pattern source", copy.NamePlace);
+            ResourceParameter parameter = copy.Resource.Single().GroupParametrs.Single().Parameters.Single();
+            Assert.Equal(288, parameter.Type.id);
+            DeviceNode device = Connections(copy).Single()[0].ChildNod.OfType<DeviceNode>().Single();
+            Assert.Same(device, parameter.PointNod.Deviceparametr.Device);
+            Assert.Equal(sourceDevice.Parameters[1].Type.id, parameter.PointNod.Deviceparametr.Type.id);
+            Node original = bd.Places.ChildNod.OfType<Node>().Single(n => n.NamePlace == "Pattern source");
+            Assert.Same(Connections(original)[0][0].ChildNod.OfType<DeviceNode>().Single(),
+                original.Resource[0].GroupParametrs[0].Parameters[0].PointNod.Deviceparametr.Device);
+        }
     }
 }
