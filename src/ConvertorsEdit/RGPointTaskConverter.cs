@@ -50,11 +50,12 @@ namespace ConvertorsEdit
             findprop = prop_task.Find(NameProperty.StartData.ToString(), true);
             ProvaiderDescript will_mont1 = new ProvaiderDescript(typeof(RGPointTask), pt_task . prRes .ParametrTasks, findprop);
 
+            // The sabotage rows exist only for the channels that offer them.
             findprop = Findproperty(prop_task, NameProperty.TestSabotag);
-            ProvaiderDescript will_sab = new ProvaiderDescript(typeof(RGPointTask), pt_task . prRes .ParametrTasks, findprop);
+            ProvaiderDescript will_sab = findprop == null ? null : new ProvaiderDescript(typeof(RGPointTask), pt_task . prRes .ParametrTasks, findprop);
 
             findprop = Findproperty(prop_task, NameProperty.ChannelSabotag);
-            ProvaiderDescript will_isab = new ProvaiderDescript(typeof(RGPointTask), pt_task . prRes .ParametrTasks, findprop);
+            ProvaiderDescript will_isab = findprop == null ? null : new ProvaiderDescript(typeof(RGPointTask), pt_task . prRes .ParametrTasks, findprop);
 
             // Rows are added in this order, with the start date first.
             res.Add(will_mont1);
@@ -62,8 +63,8 @@ namespace ConvertorsEdit
             res.Add(will_hour);
             res.Add(will_dayl);
             res.Add(will_mont);
-            res.Add(will_sab);
-            res.Add(will_isab);
+            if (will_sab != null) res.Add(will_sab);
+            if (will_isab != null) res.Add(will_isab);
 
             return res;
 

@@ -189,5 +189,52 @@ namespace BDConfigTepl.Tests
             Assert.Same(Connections(original)[0][0].ChildNod.OfType<DeviceNode>().Single(),
                 original.Resource[0].GroupParametrs[0].Parameters[0].PointNod.Deviceparametr.Device);
         }
+            [Fact]
+        public void GasObjectIsBuiltEditedAndRemoved()
+        {
+            BDNode bd = db.Connect();
+            NewPlace(bd, "RG parent", 0);
+            var rg = new RG.RGConstructor(Place(bd, "RG parent"), true);
+            rg.CreatingNode.NamePlace = "RG object";
+            // The device channels are picked in the grid of the two point tasks.
+            Pick(rg.PrPointMain, "D1");
+            Pick(rg.PrPointTestLine, "A1");
+            Assert.True(rg.DoInsert());
+            Assert.Equal(Storgs.StorageResponce.OK, bd.Save());
+
+            bd = db.Connect();
+            Node gas = Place(bd, "RG object");
+            Assert.Same(Place(bd, "RG parent"), gas.ParentNode);
+            ResourceParameter[] parameters = gas.Resource.Single().GroupParametrs.Single().Parameters.OrderBy(p => p.Type.id).ToArray();
+            Assert.Equal(new[] { 288, 370 }, parameters.Select(p => p.Type.id));
+            Assert.Equal(new[] { "D1", "A1" }, parameters.Select(p => p.PointNod.Deviceparametr.Type.ReaderId));
+            DeviceNode device = parameters[0].PointNod.Deviceparametr.Device;
+            Assert.Equal(12, device.TypDev);
+            Assert.Equal(ConnectType.enTypeConnect.GSM, device.ParentConfigNode.ParentConnect.TypeConnect);
+
+            var edit = new RG.RGConstructor(gas, false);
+            edit.CreatingNode.NamePlace = "RG edited";
+            Assert.True(edit.DoUpdate());
+            Assert.Equal(Storgs.StorageResponce.OK, bd.Save());
+
+            bd = db.Connect();
+            gas = Place(bd, "RG edited");
+            parameters = gas.Resource.Single().GroupParametrs.Single().Parameters;
+            Assert.All(parameters, p => Assert.Equal(device.id, p.PointNod.Deviceparametr.Device.id));
+            Assert.True(RG.RGConstructor.RemoveGasObject(gas));
+            Assert.Equal(Storgs.StorageResponce.OK, bd.Save());
+
+            bd = db.Connect();
+            Node parent = Place(bd, "RG parent");
+            Assert.Empty(parent.ChildNod.OfType<Node>());
+            Assert.DoesNotContain(Connections(parent), c => c.TypeConnect == ConnectType.enTypeConnect.GSM);
+        }
+
+        private static void Pick(RG.RGPointTask task, string readerId)
+        {
+            var grid = System.ComponentModel.TypeDescriptor.GetConverter(task).GetProperties(task);
+            var row = ConvertorsEdit.NodeConverterBase.Findproperty(grid, BDConfigTepl.PropertyNames.NameProperty.ParametrDevicePoint);
+            row.SetValue(task, row.Converter.GetStandardValues(null).OfType<DeviceParametr>().Single(p => p.Type.ReaderId == readerId));
+        }
     }
 }

@@ -304,6 +304,10 @@ namespace BDConfigTepl.PropertysDevices
             } 
         } 
         /// <summary>
+        /// Значение в строке сетки свойств (конверторы устройства и датчика правят его под этим именем)
+        /// </summary>
+        public object DisplayName { get => Value; set => Value = value; }
+        /// <summary>
         /// Название св-ва
         /// </summary>
         public String Name
