@@ -517,7 +517,7 @@ namespace BDConfigTepl
                             }
                         }
 
-                        var fieldInfo = instanceType.GetField("listAdditionProperty", BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public);
+                        var fieldInfo = instanceType.GetField("hashAdditionalProperty", BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public);
                         if (fieldInfo != null)
                             fieldInfo.SetValue(instance, dictProp);
                     }

@@ -87,12 +87,13 @@ namespace BDConfigTepl.Tests
             b = Place(bd, "Move B");
             Assert.Same(b, Place(bd, "Move child").ParentNode);
             Assert.Empty(a.Resource);
-            Assert.Equal(new long[] { 288, 370 }, b.Resource[0].GroupParametrs[0].Parameters.Select(p => (long)p.Type.id).OrderBy(t => t));
+            Assert.Equal(new[] { 288, 370 }, b.Resource[0].GroupParametrs[0].Parameters.Select(p => p.Type.id).OrderBy(t => t));
             Assert.Single(Connections(a).Single(c => c.id == target.id)[0].ChildNod.OfType<DeviceNode>());
             Assert.Equal(0, Connections(a).Single(c => c.id != target.id).Count);
         }
-            [Fact]
-        public void DeletedDeviceConnectionPlaceTypeAndGroupAreGoneAfterSave()
+
+        [Fact]
+        public void DeletedDeviceConnectionPlaceSensorTypeAndGroupAreGoneAfterSave()
         {
             BDNode bd = db.Connect();
             Node a = NewPlace(bd, "Delete A", 288), b = NewPlace(bd, "Delete B", 288);
@@ -125,18 +126,24 @@ namespace BDConfigTepl.Tests
             Assert.DoesNotContain(bd.GlobalSettings.GroupsNode.Groups, g => g.Name == "Delete group");
             Assert.Empty(bd.bdconnect.GetAssessmentPlace(grandchild.id));
         }
-            [Fact]
+
+        [Fact]
         public void PastedPlaceIsInsertedAsNewRowsAndTheSourceStays()
         {
             // Without a resource: under the string stand-in a pasted resource group finds no type
             // (Copyist reads the group's name under a hidden attribute name).
             BDNode bd = db.Connect();
-            NewPlace(bd, "Copy source", 0).NewPlace().NamePlace = "Copy source child";
+            Node source = NewPlace(bd, "Copy source", 0);
+            source.NewPlace().NamePlace = "Copy source child";
             NewPlace(bd, "Copy target", 0);
+            source.TypePlace.AdditionProperties.NewPropertyTypePlace().DisplayName = "Copy address";
+            Assert.Equal(Storgs.StorageResponce.OK, bd.Save());
+            source.AdditionalPropertys.Single(p => p.Name == "Copy address").Value = "Copy street 1";
             Assert.Equal(Storgs.StorageResponce.OK, bd.Save());
 
             bd = db.Connect();
-            Node source = Place(bd, "Copy source"), target = Place(bd, "Copy target");
+            source = Place(bd, "Copy source");
+            Node target = Place(bd, "Copy target");
             var xml = new System.Xml.XmlDocument();
             xml.AppendChild(xml.CreateElement("clipboard"));
             Copyist.PrepareCopy();
@@ -158,11 +165,13 @@ namespace BDConfigTepl.Tests
             Node child = original.ChildNod.OfType<Node>().Single(), childCopy = copy.ChildNod.OfType<Node>().Single();
             Assert.Equal("Copy source child", childCopy.NamePlace);
             Assert.NotEqual(child.id, childCopy.id);
+            Assert.Equal("Copy street 1", copy.AdditionalPropertys.Single(p => p.Name == "Copy address").ValueString);
             DeviceNode device = Connections(copy).Single()[0].ChildNod.OfType<DeviceNode>().Single();
             Assert.Equal(1, device.TypDev);
             Assert.NotEqual(Connections(original).Single()[0].ChildNod.OfType<DeviceNode>().Single().id, device.id);
         }
-            [Fact]
+
+        [Fact]
         public void PlacePatternGivesTheTargetTheStructureAndChannelBindings()
         {
             BDNode bd = db.Connect();
@@ -189,7 +198,8 @@ namespace BDConfigTepl.Tests
             Assert.Same(Connections(original)[0][0].ChildNod.OfType<DeviceNode>().Single(),
                 original.Resource[0].GroupParametrs[0].Parameters[0].PointNod.Deviceparametr.Device);
         }
-            [Fact]
+
+        [Fact]
         public void GasObjectIsBuiltEditedAndRemoved()
         {
             BDNode bd = db.Connect();
