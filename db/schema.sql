@@ -359,9 +359,11 @@ create function s2583628263(s2583627873 text, s2583627804 text, s2583627788 text
         returning techmlid_place)
     select coalesce(array_agg(techmlid_place order by techmlid_place)::text, '{}') from i $$;
 
--- cmDeleteAssessmentPlace
+-- cmDeleteAssessmentPlace: the places with every place below them
 create function s2583628163(s2583627888 text) returns boolean language sql as $$
-    delete from name_techml where techmlid_place = any (arr(s2583627888)::integer[]);
+    with recursive t(id) as (select unnest(arr(s2583627888)::integer[])
+        union select p.techmlid_place from name_techml p join t on p.parent_id = t.id)
+    delete from name_techml where techmlid_place in (select id from t);
     select true $$;
 
 -- cmGetAssessmentParameters: resource parameters of a place, or of all places (-1) ordered by place
@@ -1310,25 +1312,27 @@ create function s2583636135(s2583636187 integer) returns setof iot_cache languag
 -- Seed: what the configurator reads but never inserts
 -- ---------------------------------------------------------------------------------------------
 
--- Device types (12: the USPD04 of the RG constructor), parameter groups and parameters
+-- Device types (12: the USPD04 of the RG constructor; 512: shown), parameter groups and parameters
+-- (val_3 512 shown, plus 1 current value, 8 day and 16 month archive)
 insert into typ_device (id, nam, can, dev_add) values
-    (1, 'Теплосчётчик', 'Тепловычислитель', 0),
-    (2, 'Электросчётчик', 'Счётчик электроэнергии', 0),
-    (12, 'УСПД-04', 'Устройство сбора и передачи данных', 0);
+    (1, 'Теплосчётчик', 'Тепловычислитель', 512),
+    (2, 'Электросчётчик', 'Счётчик электроэнергии', 512),
+    (12, 'УСПД-04', 'Устройство сбора и передачи данных', 512);
 insert into typ_group (id, typ_dev, parent, nam, can) values
     (1, 1, 0, 'Текущие', 'Текущие значения'),
     (2, 1, 0, 'Архивные', 'Архивные значения'),
     (3, 2, 0, 'Энергия', 'Показания энергии'),
     (4, 12, 0, 'Входы', 'Дискретные и аналоговые входы');
 insert into typ_property (id, typ_dev, grp, nam, can, fiz, typc, typa, val_3, sort) values
-    (1, 1, 1, 'Температура подачи', 'T1, °C', 'T1', 1, 1, 0, 1),
-    (2, 1, 1, 'Температура обратки', 'T2, °C', 'T2', 1, 1, 0, 2),
-    (3, 1, 2, 'Тепловая энергия', 'Q, Гкал', 'Q', 1, 2, 0, 3),
-    (4, 2, 3, 'Активная энергия', 'A+, кВт·ч', 'A+', 1, 2, 0, 1),
-    (5, 2, 3, 'Реактивная энергия', 'R+, квар·ч', 'R+', 1, 2, 0, 2),
-    (6, 12, 4, 'Импульсный вход 1', 'Счётный вход', 'D1', 1, 2, 0, 1),
-    (7, 12, 4, 'Импульсный вход 2', 'Счётный вход', 'D2', 1, 2, 0, 2),
-    (8, 12, 4, 'Аналоговый вход 1', 'Давление', 'A1', 1, 1, 0, 3);
+    (1, 1, 1, 'Температура подачи', 'T1, °C', 'T1', 1, 1, 513, 1),
+    (2, 1, 1, 'Температура обратки', 'T2, °C', 'T2', 1, 1, 513, 2),
+    (3, 1, 2, 'Тепловая энергия', 'Q, Гкал', 'Q', 1, 2, 536, 3),
+    (4, 2, 3, 'Активная энергия', 'A+, кВт·ч', 'A+', 1, 2, 536, 1),
+    (5, 2, 3, 'Реактивная энергия', 'R+, квар·ч', 'R+', 1, 2, 536, 2),
+    (6, 12, 4, 'Импульсный вход 1', 'Счётный вход', 'D1', 1, 2, 536, 1),
+    (7, 12, 4, 'Импульсный вход 2', 'Счётный вход', 'D2', 1, 2, 536, 2),
+    (8, 12, 4, 'Аналоговый вход 1', 'Давление', 'A1', 1, 1, 513, 3),
+    (9, 12, 4, 'Состояние', 'Канал без имени чтения: его берёт новый объект RG', '', 1, 1, 513, 4);
 
 -- Resource types and their parameters (288/370: the two gas parameters of the RG constructor, one group)
 insert into res_typ (res_id, nam, can, ikon) values

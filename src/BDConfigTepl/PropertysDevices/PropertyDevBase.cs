@@ -304,14 +304,9 @@ namespace BDConfigTepl.PropertysDevices
             } 
         } 
         /// <summary>
-        /// Значение в строке свойств (редактор строки задают конверторы прибора и датчика)
+        /// Значение в строке сетки свойств (конверторы устройства и датчика правят его под этим именем)
         /// </summary>
-        public object DisplayName
-        {
-            get { return Value; }
-            set { Value = value; }
-        }
-
+        public object DisplayName { get => Value; set => Value = value; }
         /// <summary>
         /// Название св-ва
         /// </summary>
