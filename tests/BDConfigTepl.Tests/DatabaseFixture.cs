@@ -45,11 +45,17 @@ namespace BDConfigTepl.Tests
         /// </summary>
         public BDNode Connect()
         {
+            // Only the two newest trees stay connected, so a test run holds few server sessions.
+            if (connected.Count == 2)
+                connected.Dequeue().bdconnect.Close();
             var configurator = new BDConfigator();
             BDNode bd = configurator.RootNodes.AddBase(new BDInfo(Host, Port, Name, "postgres", "postgres", "test", ""));
             Assert.Equal(Storgs.StorageResponce.OK, bd.Connect());
+            connected.Enqueue(bd);
             return bd;
         }
+
+        private readonly System.Collections.Generic.Queue<BDNode> connected = new System.Collections.Generic.Queue<BDNode>();
     }
 
     [CollectionDefinition("database")]

@@ -180,7 +180,7 @@ namespace BDConfigTepl.Tests
             Assert.True(types.CreateDeviceList(file = System.IO.Path.Combine(dir, "list.xml")));
             Assert.Contains("<Device id=\"12\" />", System.IO.File.ReadAllText(file));
             types.CreateScriptUpdateMask(file = System.IO.Path.Combine(dir, "mask.sql"));
-            Assert.Contains("INSERT INTO public.dev_properties VALUES ( 0, 8);", System.IO.File.ReadAllText(file));
+            Assert.Contains($"INSERT INTO public.dev_properties VALUES ( {types.GetDeviceByID(12).AllParameters.Single(p => p.id == 8).SupportDataInfo}, 8);", System.IO.File.ReadAllText(file));
 
             types.GetDeviceByID(1).AllParameters.Single(p => p.id == 3).SupportDataInfo = 33;
             types.GetDeviceByID(12).AllParameters.Single(p => p.id == 8).SupportDataInfo = 88;
