@@ -163,7 +163,7 @@ namespace BDConfigTepl
 
                         command = (NpgsqlCommand)cmUpdate_data_tab;
 
-                        ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711340294)]).Value = pr_id.ToString();
+                        ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711340294)]).Value = pr_id;
                         ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711340382)]).Value = data_base64;
 
                         //обновляем датасет
@@ -316,7 +316,7 @@ namespace BDConfigTepl
 
                     command = (NpgsqlCommand)cmDelete_data_tab;
 
-                    ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711340294)]).Value = pr_id.ToString();
+                    ((NpgsqlParameter)command.Parameters[StringDecryptor.GetString(-1711340294)]).Value = pr_id;
 
 
                     //обновляем датасет

@@ -369,7 +369,10 @@ namespace OpenStreetMap
 	                        httpWebRequest.UserAgent = "Mozilla/5.0 (Windows; U; Windows NT 6.1; en-US) AppleWebKit/532.8 (KHTML, like Gecko) Chrome/3.0.600.0 Safari/532.8";
 	                        // Lets the response come from the local HTTP cache when a copy exists.
 	                        httpWebRequest.CachePolicy = new System.Net.Cache.HttpRequestCachePolicy(System.Net.Cache.HttpRequestCacheLevel.CacheIfAvailable);
-	                        stream = ((HttpWebResponse)httpWebRequest.GetResponse()).GetResponseStream();
+	                        // The response is closed once read, so its connection is free for the next tile.
+	                        using (WebResponse response = httpWebRequest.GetResponse())
+	                            response.GetResponseStream().CopyTo(stream = new MemoryStream());
+	                        stream.Position = 0;
 	                    }
 						catch (ThreadAbortException) { break; }
 						catch
