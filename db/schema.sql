@@ -80,11 +80,10 @@ create table property_device (id serial primary key, deviceid integer references
 create table read_point (point_id serial primary key, dev_id integer references device on delete cascade,
     pr_typ_id integer, prp_id integer references res_plc on delete cascade);
 
--- Tables and views of the all-sensors query (GetSensor(-1)); the link, PLC-variable and TR-code
--- tables have no writer in the configurator
-create view tab_device as select deviceid as td_id, numberphysicaldevice as dev_code, plc_id as td_plc_plc_id,
-    typedevice_device as td_type, pconf_id as td_configuration, fullnumber_device as td_net_address,
-    comment as td_comment, null::integer as td_link_device_id from device;
+-- Tables and views of the all-sensors query (GetSensor(-1)); the device-link, link, PLC-variable and
+-- TR-code tables have no writer in the configurator (the sensor cache reads none of their columns)
+create table tab_device (td_id integer, dev_code text, td_plc_plc_id integer, td_type integer,
+    td_configuration integer, td_net_address text, td_comment text, td_link_device_id integer);
 create view tab_device_type as select id as td_code, nam as td_name from typ_device;
 create table tab_device_link (id_device integer);
 create table tab_oivk_systems_link_pa (plc_id integer, link_device_id integer);

@@ -22,7 +22,8 @@ namespace BDConfigTepl
 
         /// <summary>
         /// Рекурсивный обход дерева: новые узлы и новые объекты, привязанные к узлам (дополнительные
-        /// свойства объекта, датчик, нештатная ситуация, задания и точка чтения параметра).
+        /// свойства объекта, датчик, нештатная ситуация, задания и точка чтения параметра,
+        /// дополнительные свойства прибора).
         /// </summary>
         private void InsertPrivate(NodeConfig config)
         {
@@ -43,6 +44,13 @@ namespace BDConfigTepl
                     ResourceParameter rp = (ResourceParameter)config;
                     if (rp.FirstSen != null && rp.FirstSen.IsNew)
                         InsertList.Add(rp.FirstSen);
+                    // Свойство датчика, получившее значение, но ещё не записанное в базу, имеет ID -1.
+                    if (rp.FirstSen != null)
+                        foreach (PropertysDevices.PropertyDevBase item in rp.FirstSen.PropertySensor.Values)
+                        {
+                            if (item.ID < 0)
+                                InsertList.Add(new PropertysDevices.ProppertyFirstSensor(item, rp.FirstSen));
+                        }
                     if (rp.Contingency != null && rp.Contingency.IsNew && rp.Contingency.Pattern != null)
                         InsertList.Add(rp.Contingency);
                     foreach (TaskParametr tasks in new[] { rp.ParametrTasks, rp.UspdFlashParametrTasks })
@@ -55,6 +63,14 @@ namespace BDConfigTepl
                     }
                     if (rp.PointNod != null && rp.PointNod.IsNew && rp.PointNod.Deviceparametr != null)
                         InsertList.Add(rp.PointNod);
+                    break;
+                case NodeConfig.TypeNodeConfig.Device:
+                    // Свойство, получившее значение, но ещё не записанное в базу, имеет ID -1.
+                    foreach (PropertysDevices.PropertyDevBase item in ((DeviceNode)config).PropertyDevice.Values)
+                    {
+                        if (item.ID < 0)
+                            InsertList.Add(new PropertysDevices.ProppertySecondDevice(item, (DeviceNode)config));
+                    }
                     break;
             }
 

@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Data;
 using System.Drawing;
 using System.Drawing.Design;
 using System.Drawing.Imaging;
@@ -49,6 +50,66 @@ namespace BDConfigTepl.Tests
             place.NamePlace = name;
             Assert.Equal(Storgs.StorageResponce.OK, bd.Save());
             return db.Connect().Places.ChildNodes.Single(p => p.NamePlace == name);
+        }
+
+        /// <summary>
+        /// A saved place with a device (net address and serial number) on a connection, and a
+        /// resource parameter with a first sensor (serial number).
+        /// </summary>
+        private Node SavedPlaceWithDeviceAndSensor(string name)
+        {
+            BDNode bd = db.Connect();
+            bd.Dictionaries.TypesSensor.NewTypeSensor().DisplayName = name;
+            Node place = bd.Places.NewPlace();
+            place.NamePlace = name;
+            DeviceNode device = place.AddConnectionGroup().NewConnection().NewCongiguration().NewDevice(1);
+            device.Numbe = name + "-17";
+            device.PropertyDevice[PropertysDevices.PropertyDevBase.enAdditionPropDev.SerialNumbe].Value = name + "-D";
+            ResourceParameter parameter = place.NewResource().NewResourceGroup().NewResourceParametr();
+            Assert.Equal(Storgs.StorageResponce.OK, bd.Save());
+
+            bd = db.Connect();
+            place = bd.Places.ChildNodes.Single(p => p.NamePlace == name);
+            parameter = Utils.Navigator.GetResParamFromPlace(place, true).Single();
+            parameter.TypeFirstSen = bd.Dictionaries.TypesSensor.ChildNod.Cast<TypeSensor>().Single(t => t.DisplayName == name);
+            parameter.FirstSen.PropertySensor[PropertysDevices.PropertyDevBase.enAdditionPropDev.SerialNumbe].Value = name + "-S";
+            Assert.Equal(Storgs.StorageResponce.OK, bd.Save());
+            return db.Connect().Places.ChildNodes.Single(p => p.NamePlace == name);
+        }
+
+        [Fact]
+        public void StructureXmlHoldsThePlacesConnectionsAndDevices()
+        {
+            Node place = SavedPlaceWithDeviceAndSensor("Экспорт");
+            DeviceNode device = place.Connects[0][0].Devices.Single();
+            System.Xml.XmlDocument xml = ConnectBDConfig.GetFullStructXML(place.Dictionaries.ParentBDNode);
+            string Element(NodeConfig node) => "//TepElement[@typ='" + (int)node.NodeType + "' and @id='" + node.id + "']";
+            Assert.NotNull(xml.SelectSingleNode(Element(place) + "/Property[@name='Name' and @Value='Экспорт']"));
+            Assert.NotNull(xml.SelectSingleNode(Element(place) + Element(place.Connects[0]) + Element(device.ParentConfigNode) + Element(device)));
+            Assert.Contains("Экспорт-17", xml.SelectSingleNode(Element(device)).Attributes["displayname"].Value);
+            Assert.Equal(db.Connect().Places.ChildNodes.Length, xml.DocumentElement.ChildNodes.Count);
+        }
+
+        [Fact]
+        public void SearchesFindTheSavedPlaceSensorAndDeviceAndNothingForAnotherValue()
+        {
+            Node place = SavedPlaceWithDeviceAndSensor("Поиск");
+            DeviceNode device = place.Connects[0][0].Devices.Single();
+            ConnectBDConfig connect = place.Dictionaries.ParentBDNode.bdconnect;
+            const int serialNumber = (int)PropertysDevices.PropertyDevBase.enAdditionPropDev.SerialNumbe;
+
+            Assert.Equal(place.id, connect.SearchPlace("name_place", "поиск").Rows.Cast<DataRow>().Single()["techmlid_place"]);
+            DataRow sensor = connect.SearchForFirstSensor(serialNumber, "Поиск-S").Rows.Cast<DataRow>().Single();
+            Assert.Equal(Utils.Navigator.GetResParamFromPlace(place, true).Single().id, sensor["prp_id"]);
+            Assert.Single(connect.SearchForFirstSensor(-1, sensor["sensorid"].ToString()).Rows);
+            Assert.Equal(device.id, connect.SearchForDevice(serialNumber, "Поиск-D").Rows.Cast<DataRow>().Single()["deviceid"]);
+            Assert.Equal(device.id, connect.SearchForDevice(-1, device.id.ToString()).Rows.Cast<DataRow>().Single()["deviceid"]);
+            Assert.Single(connect.SearchForDevice(-2, "Поиск-17").Rows);
+
+            Assert.Empty(connect.SearchPlace("name_place", "Нет такого").Rows);
+            Assert.Empty(connect.SearchForFirstSensor(serialNumber, "Нет такого").Rows);
+            Assert.Empty(connect.SearchForDevice(serialNumber, "Нет такого").Rows);
+            Assert.Empty(connect.SearchForDevice(-2, "Нет такого").Rows);
         }
 
         [Fact]
