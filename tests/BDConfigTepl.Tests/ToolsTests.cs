@@ -113,6 +113,27 @@ namespace BDConfigTepl.Tests
         }
 
         [Fact]
+        public void WebServerDatabaseChosenInTheGridIsWrittenToTheSettingsFileAndReadBack()
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "<settings><param>" + string.Concat(new[] { "sv_server_build", "sv_adm_user_name", "sv_adm_user_pass",
+                "sv_color_theme", "sv_keep_alive", "sv_db_host", "sv_db_port", "sv_db_name", "sv_db_user", "sv_db_pass" }
+                .Select(k => "<p key=\"" + k + "\" value=\"\"/>")) + "</param></settings>");
+            var configurator = new BDConfigator();
+            configurator.RootNodes.AddBase(new BDInfo("127.0.0.1", 5432, "first", "postgres", "one", "Первая", ""));
+            configurator.RootNodes.AddBase(new BDInfo("127.0.0.1", 5433, "second", "web", "two", "Вторая", ""));
+            var web = new WebServerNode(configurator.RootNodes) { FileName = file };
+            PropertyDescriptor row = NodeConverterBase.Findproperty(TypeDescriptor.GetConverter(web).GetProperties(web), 208);
+            row.SetValue(web, row.Converter.ConvertFrom("second"));
+
+            var settings = new BELRINIA.WebServer.Core.Settings { FileName = file };
+            Assert.Equal(new[] { "127.0.0.1", "5433", "second", "web", "two" }, new[] { "sv_db_host", "sv_db_port", "sv_db_name", "sv_db_user", "sv_db_pass" }.Select(settings.Get));
+            web = new WebServerNode(configurator.RootNodes) { FileName = file };
+            row = NodeConverterBase.Findproperty(TypeDescriptor.GetConverter(web).GetProperties(web), 208);
+            Assert.Equal("second", row.Converter.ConvertTo(row.GetValue(web), typeof(string)));
+        }
+
+        [Fact]
         public void FileAttachedToAPlacePropertyIsSavedAndDownloaded()
         {
             Node place = SavedPlace("Файл");
