@@ -134,13 +134,45 @@ namespace BDConfigTepl.Tests
         }
 
         [Fact]
+        public void ArchiveValuesOfAParameterAreWrittenReadCorrectedAndDeleted()
+        {
+            ResourceParameter parameter = Utils.Navigator.GetResParamFromPlace(SavedPlaceWithDeviceAndSensor("Архив"), true).Single();
+            ConnectBDConfig connect = parameter.ParentResourceGroup.ParentResource.ParentNod.Dictionaries.ParentBDNode.bdconnect;
+            var start = new DateTime(2024, 3, 1);
+            Func<double[]> values = () => parameter.GetArhivMany(1, start, start.AddDays(1)).Tabb.Rows.Cast<DataRow>().Select(r => (double)r["val"]).ToArray();
+
+            Assert.True(connect.InsertArhiv(start, 1.5, 1, parameter.id));
+            Assert.True(connect.InsertArhivs(new[] { "2024-03-01 01:00", "2024-03-01 02:00" }, new[] { "2.5", "3.5" }, 1, parameter.id));
+            Assert.True(connect.UpdateArhivs(new[] { "2024-03-01 02:00" }, new[] { "4.5" }, 1, parameter.id));
+            Assert.True(connect.InsertArhiv(start, 9, 2, parameter.id));
+            Assert.Equal(new[] { 1.5, 2.5, 4.5 }, values());
+            parameter.CorrectArhiv(start.AddHours(1), 10);
+            Assert.Equal(new[] { 1.5, 12.5, 14.5 }, values());
+            Assert.Equal(new[] { start.AddHours(2) }, connect.GetLastDates(new[] { parameter.id }, 1));
+            Assert.True(connect.DeleteArhivs(new[] { parameter.id }, new[] { 1 }, start, start.AddHours(1)));
+            Assert.Equal(new[] { 14.5 }, values());
+
+            Assert.True(connect.InsertJournal(3, "Журнал", parameter.id, start, start.AddMinutes(5), "событие", 1));
+            Assert.Equal("событие", connect.GetJournalMany(new[] { parameter.id }, start, start.AddDays(1)).Rows.Cast<DataRow>().Single()["string_desc"]);
+            Assert.Equal(start, connect.GetLastDataJrn(parameter.id, 3));
+            Assert.True(connect.InsertArhivContingency(parameter.id, 0, start, start, 1, "описание", "комментарий", true));
+            Assert.True(connect.InsertContingencyComment(parameter.id, start, "оператор", "комментарий", "описание"));
+            Assert.Equal("оператор", connect.GetContingencyComments(new[] { parameter.id.ToString() }).Rows.Cast<DataRow>().Single()["Operator"]);
+            Assert.True(connect.InsertArhivError(parameter.id, start, 3));
+            Assert.True(connect.InsertArhivError(parameter.id, start.AddHours(1), 7));
+            Assert.Equal(7, connect.GetArhivErrors()[parameter.id]);
+            Assert.True(connect.RemoveOldLogsErrorRead(start.AddDays(1)));
+            Assert.False(connect.GetArhivErrors().ContainsKey(parameter.id));
+        }
+
+        [Fact]
         public void FileAttachedToAPlacePropertyIsSavedAndDownloaded()
         {
             Node place = SavedPlace("Файл");
             BDNode bd = place.Dictionaries.ParentBDNode;
             AdditionProperty file = place.AdditionalPropertys.Single(p => p.TypeProp.TypeValue == TypeValueBD.FileBinary);
             PropertyDescriptor row = TypeDescriptor.GetConverter(place).GetProperties(place)[file.Name];
-            Assert.IsType<FileLoadEditor>(row.GetEditor(typeof(System.Drawing.Design.UITypeEditor)));
+            Assert.IsType<FileLoadEditor>(row.GetEditor(typeof(UITypeEditor)));
             byte[] bytes = { 0, 1, 2, 250, 255 };
             place.LoadFiles.Add(file, bytes);
             row.SetValue(place, "passport.bin");
@@ -149,7 +181,13 @@ namespace BDConfigTepl.Tests
             place = db.Connect().Places.ChildNodes.Single(p => p.NamePlace == "Файл");
             file = place.AdditionalPropertys.Single(p => p.TypeProp.TypeValue == TypeValueBD.FileBinary);
             Assert.Equal("passport.bin", file.ValueString);
-            Assert.Equal(bytes, place.Dictionaries.ParentBDNode.bdconnect.GetAdditionPlaceProperties_data(file.id));
+            bd = place.Dictionaries.ParentBDNode;
+            Assert.Equal(bytes, bd.bdconnect.GetAdditionPlaceProperties_data(file.id));
+
+            // Emptying the property drops the stored file.
+            TypeDescriptor.GetConverter(place).GetProperties(place)[file.Name].SetValue(place, "");
+            Assert.Equal(Storgs.StorageResponce.OK, bd.Save());
+            Assert.Empty(bd.bdconnect.GetAdditionPlaceProperties_data(file.id));
         }
 
         [Fact]
@@ -160,8 +198,11 @@ namespace BDConfigTepl.Tests
             Assert.IsType<Bitmap>(new ComponentResourceManager(typeof(OpenStreetMapViewer)).GetObject("s2583654498"));
 
             // The four tiles of the dialog's first view (zoom 1) all come from a local tile server.
+            var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
             var server = new HttpListener();
-            int port = 18000 + Environment.TickCount % 1000;
             server.Prefixes.Add("http://127.0.0.1:" + port + "/");
             server.Start();
             var png = new MemoryStream();
@@ -181,10 +222,11 @@ namespace BDConfigTepl.Tests
                 }
             }) { IsBackground = true }.Start();
             var tiles = new TileManager("http://127.0.0.1:" + port);
-            Bitmap loading = tiles.GetTile(1, 0, 0).Image;
-            for (int wait = 0; wait < 100 && new[] { 0, 1 }.SelectMany(x => new[] { 0, 1 }.Select(y => tiles.GetTile(1, x, y))).Any(t => t.Image == loading); wait++)
+            Func<TileItem[]> view = () => new[] { tiles.GetTile(1, 0, 0), tiles.GetTile(1, 0, 1), tiles.GetTile(1, 1, 0), tiles.GetTile(1, 1, 1) };
+            Bitmap loading = view()[0].Image;
+            for (int wait = 0; wait < 100 && view().Any(t => t.Image == loading); wait++)
                 Thread.Sleep(100);
-            Assert.All(new[] { 0, 1 }.SelectMany(x => new[] { 0, 1 }.Select(y => tiles.GetTile(1, x, y))), t => Assert.NotSame(loading, t.Image));
+            Assert.All(view(), t => Assert.NotSame(loading, t.Image));
             tiles.FinalizePool();
             server.Stop();
 
