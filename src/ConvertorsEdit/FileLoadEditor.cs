@@ -76,7 +76,7 @@ namespace ConvertorsEdit
                 {
                     case DialogResult.Yes:
                         // Yes goes to the open dialog, which replaces the stored data in FileOk.
-                        return base.EditValue(context, provider, value);
+                        return OpenFile(value);
                     case DialogResult.No:
                         _save = new SaveFileDialog();
                         _save.FileOk += new CancelEventHandler(_save_FileOk); 
@@ -88,7 +88,22 @@ namespace ConvertorsEdit
                         return _addProp.ValueString;
                 }
             }
-            return base.EditValue(context, provider, value);
+            return OpenFile(value);
+        }
+
+        /// <summary>
+        /// Opens the file dialog as FileNameEditor.EditValue does (Mono leaves that method
+        /// unimplemented): the chosen name, or the old value when the dialog is cancelled.
+        /// </summary>
+        private object OpenFile(object value)
+        {
+            using (OpenFileDialog ofd = new OpenFileDialog())
+            {
+                InitializeDialog(ofd);
+                if (value is string)
+                    ofd.FileName = (string)value;
+                return ofd.ShowDialog() == DialogResult.OK ? ofd.FileName : value;
+            }
         }
 
         /// <summary>
