@@ -28,7 +28,7 @@ namespace BDConfigTepl.Tests
         }
 
         /// <summary>
-        /// A place of a new place type with a file and a map-coordinates extra property, saved.
+        /// A saved place of a new place type with a file and a map-coordinates extra property.
         /// </summary>
         private Node SavedPlace(string name)
         {
@@ -58,10 +58,9 @@ namespace BDConfigTepl.Tests
         /// </summary>
         private Node SavedPlaceWithDeviceAndSensor(string name)
         {
-            BDNode bd = db.Connect();
+            Node place = SavedPlace(name);
+            BDNode bd = place.Dictionaries.ParentBDNode;
             bd.Dictionaries.TypesSensor.NewTypeSensor().DisplayName = name;
-            Node place = bd.Places.NewPlace();
-            place.NamePlace = name;
             DeviceNode device = place.AddConnectionGroup().NewConnection().NewCongiguration().NewDevice(1);
             device.Numbe = name + "-17";
             device.PropertyDevice[PropertysDevices.PropertyDevBase.enAdditionPropDev.SerialNumbe].Value = name + "-D";
