@@ -44,6 +44,13 @@ namespace BDConfigTepl
                     ResourceParameter rp = (ResourceParameter)config;
                     if (rp.FirstSen != null && rp.FirstSen.IsNew)
                         InsertList.Add(rp.FirstSen);
+                    // Свойство датчика, получившее значение, но ещё не записанное в базу, имеет ID -1.
+                    if (rp.FirstSen != null)
+                        foreach (PropertysDevices.PropertyDevBase item in rp.FirstSen.PropertySensor.Values)
+                        {
+                            if (item.ID < 0)
+                                InsertList.Add(new PropertysDevices.ProppertyFirstSensor(item, rp.FirstSen));
+                        }
                     if (rp.Contingency != null && rp.Contingency.IsNew && rp.Contingency.Pattern != null)
                         InsertList.Add(rp.Contingency);
                     foreach (TaskParametr tasks in new[] { rp.ParametrTasks, rp.UspdFlashParametrTasks })
