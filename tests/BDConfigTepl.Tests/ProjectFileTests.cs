@@ -1,4 +1,6 @@
+using System.ComponentModel;
 using System.IO;
+using ConvertorsEdit;
 using System.Linq;
 using Xunit;
 
@@ -12,7 +14,14 @@ namespace BDConfigTepl.Tests
             string file = Path.GetTempFileName();
             var configurator = new BDConfigator();
             configurator.RootNodes.AddBase(new BDInfo("127.0.0.1", 5432, "first", "postgres", "secret", "First", "one"));
-            configurator.RootNodes.AddBase(new BDInfo("127.0.0.2", 5433, "second", "admin", "secret", "Second", "two"));
+            // The second base is a default entry edited in the property grid, as the user does it.
+            BDNode second = configurator.RootNodes.AddBase(new BDInfo());
+            PropertyDescriptorCollection grid = TypeDescriptor.GetConverter(second).GetProperties(second);
+            NodeConverterBase.Findproperty(grid, 6).SetValue(second, "127.0.0.2");
+            NodeConverterBase.Findproperty(grid, 8).SetValue(second, 5433);
+            NodeConverterBase.Findproperty(grid, 9).SetValue(second, "admin");
+            NodeConverterBase.Findproperty(grid, 10).SetValue(second, "secret");
+            second.DisplayName = "second";
             Assert.True(configurator.SaveProject(file, true));
 
             var loaded = new BDConfigator();

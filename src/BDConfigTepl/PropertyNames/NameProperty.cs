@@ -15,7 +15,7 @@ namespace BDConfigTepl.PropertyNames
         [CommentDescriptAttr("Номер прибора", "Сетевой номер (адрес) прибора")] DeviceNumber = 4,
         [CommentDescriptAttr("Наименование", "Отображаемое наименование")] DisplayName = 5,
         [CommentDescriptAttr("Сервер", "Адрес сервера базы данных")] BDHost = 6,
-        [CommentDescriptAttr("Наименование", "Наименование базы данных в проекте")] BDDisplayName = 7,
+        [CommentDescriptAttr("База данных", "Имя базы данных на сервере")] BDDisplayName = 7,
         [CommentDescriptAttr("Порт", "Порт сервера базы данных")] BDPort = 8,
         [CommentDescriptAttr("Пользователь", "Имя пользователя базы данных")] BDLogin = 9,
         [CommentDescriptAttr("Пароль", "Пароль пользователя базы данных")] BDPassword = 10,
