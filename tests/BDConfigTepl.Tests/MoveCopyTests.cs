@@ -178,13 +178,17 @@ namespace BDConfigTepl.Tests
             Node source = NewPlace(bd, "Pattern source", 288);
             DeviceNode sourceDevice = Connections(source)[0][0].ChildNod.OfType<DeviceNode>().Single();
             source.Resource[0].GroupParametrs[0].Parameters[0].PointNod.SelectDeviceParametr = sourceDevice.Parameters[1];
+            source.AddUSPD();
             NewPlace(bd, "Pattern target", 0);
             Assert.Equal(Storgs.StorageResponce.OK, bd.Save());
 
             bd = db.Connect();
             var pattern = new Patern.PaternPlaces(Place(bd, "Pattern source"));
             Assert.True(new Patern.WorkerPaternPlace().IsertForPatern(Place(bd, "Pattern target"), pattern));
-            Assert.Equal(Storgs.StorageResponce.OK, bd.Save());
+            // A USPD of the reference place is not cloned as a bare node, which Save cannot insert.
+            var save = System.Threading.Tasks.Task.Run(() => bd.Save());
+            Assert.True(save.Wait(60000));
+            Assert.Equal(Storgs.StorageResponce.OK, save.Result);
 
             bd = db.Connect();
             Node copy = Place(bd, "Pattern target").ChildNod.OfType<Node>().Single();

@@ -423,8 +423,9 @@ public class Node : NodeConfig, IconNodeConfig.IFriendlyIconConfig, NodeConfig.I
     foreach (NodeConfig n in ChildNod)
     {
       nod = n.Clone() as NodeConfig;
-      // The connection group is not copied; every other child is cloned through its own Clone.
-      if (nod != null && n.NodeType != TypeNodeConfig.Connects)
+      // Connection containers (the connection group and USPDs) are not copied; every other child
+      // is cloned through its own Clone.
+      if (nod != null && n.NodeType != TypeNodeConfig.Connects && n.NodeType != TypeNodeConfig.USPD)
         pl.AddChild(nod);
     }
     return pl;
