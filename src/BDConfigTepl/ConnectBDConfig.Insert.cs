@@ -91,6 +91,9 @@ namespace BDConfigTepl
                 InsertPlaceWithChildren(parent);
             InsertAssessmentPlace(new ArrayList { place }, new ArrayList { place.NamePlace }, new ArrayList { place.Comment },
                 new ArrayList { place.TypePlace.id.ToString() }, new ArrayList { "Нет" }, new ArrayList { place.ParentNode.id.ToString() });
+            // Как и у объектов пакета, за объектом записываются его задания автоотчётов.
+            if (IsNotReady(place))
+                throw new AssessmentPlaceInsertException("Не удалось записать задания автоотчётов объекта " + place.NamePlace);
         }
 
         /// <summary>

@@ -158,6 +158,8 @@ namespace BDConfigTepl.Tests
                 do_date = new DateTime(2024, 2, 1, 8, 0, 0), Sending_period = "1"
             };
             place.AddAutoReportTask(task);
+            // A place with a child is written on its own, and its tasks with it.
+            place.NewPlace();
             Assert.Equal(Storgs.StorageResponce.OK, bd.Save());
             Assert.True(task.id > 0);
 
