@@ -361,6 +361,10 @@ namespace MainConfig
                     var codes = typeDevice.ChildNod.OfType<TypeDeviceParameterGroup>().First(g => g.DisplayName == TypeDevice.ContingencyCodesGroupName);
                     var code = new TypeDeviceContingencyCode(typeDevice.id, int.Parse(Prompt("Код нештатной ситуации", "0")), codes);
                     codes.AddChild(code);
+                    // The grid shows the pattern read-only, so it is asked for here; a code is saved with its pattern.
+                    var patterns = typeDevice.ParentTypesDevice.ParentDictonary.DevicePatternsContingency.Patterns;
+                    string pattern = Prompt("Шаблон нештатной ситуации прибора", patterns.Select(x => x.DisplayName).FirstOrDefault() ?? "");
+                    code.PatternContingency = patterns.FirstOrDefault(x => x.DisplayName == pattern);
                     return code;
                 });
             if (n is TypesDevice typesDevice)
