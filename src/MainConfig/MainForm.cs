@@ -421,7 +421,6 @@ namespace MainConfig
             var pasted = Copyist.LoadFromXML(doc.DocumentElement.FirstChild, bd.Dictionaries, bd.bdconnect, target) as NodeConfig;
             if (pasted == null)
                 return null;
-            Navigator.ReqursiveLoop(pasted, c => c.ClearID());
             // Параметр ресурса LoadFromXML уже добавил в группу сам.
             if (pasted.ParentNode != target)
                 target.AddChild(pasted);
