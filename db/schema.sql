@@ -236,11 +236,11 @@ create function s2583626272(s2583626292 text) returns boolean language sql as $$
     delete from sensor where sensorid = any (arr(s2583626292)::integer[]);
     select true $$;
 
--- cmGetTypesResource: resource parameters with group (nres) and resource (idres, resnam, ikon);
+-- cmGetTypesResource: resource parameters with group (nres) and resource (idres, resnam, ikon, rescan);
 -- filters: resource id (-1: all), group name ('': all)
 create function s2583626700(s2583626725 integer, s2583626647 text)
-returns table (id integer, nam text, can text, dis text, nres text, idres integer, resnam text, ikon text) language sql as $$
-    select p.id, p.nam, p.can, p.dis, p.nres, p.res_id, r.nam, r.ikon from res_param p join res_typ r on r.res_id = p.res_id
+returns table (id integer, nam text, can text, dis text, nres text, idres integer, resnam text, ikon text, rescan text) language sql as $$
+    select p.id, p.nam, p.can, p.dis, p.nres, p.res_id, r.nam, r.ikon, r.can from res_param p join res_typ r on r.res_id = p.res_id
     where (s2583626725 < 0 or p.res_id = s2583626725) and (coalesce(s2583626647, '') = '' or p.nres = s2583626647)
     order by p.res_id, p.nres, p.id $$;
 
@@ -1346,6 +1346,22 @@ insert into res_param (id, res_id, nres, nam, can, dis) values
     (288, 2, 'Газ', 'Объём газа', 'Накопленный объём', 'м3'),
     (370, 2, 'Газ', 'Авария', 'Аварийный сигнал', null),
     (4, 3, 'Энергия', 'Активная энергия', null, 'кВт·ч');
+
+-- The controller template of ConnectNode.CreatePlCConfig_Util: place type 14, device type 223 with the
+-- parameters of releation_PLC's first column, resource type 13 with those of its second column
+insert into typ_plc (idtyp, nam, can, ikon) values (14, 'Контроллер', 'Объект контроллера', null);
+select setval('typ_plc_idtyp_seq', 14);
+insert into typ_device (id, nam, can, dev_add) values (223, 'Контроллер', 'Контроллер ПЛК', 512);
+insert into typ_group (id, typ_dev, parent, nam, can) values (5, 223, 0, 'Каналы ПЛК', 'Каналы контроллера');
+insert into typ_property (id, typ_dev, grp, nam, can, fiz, typc, typa, val_3, sort)
+    select id, 223, 5, 'Канал ' || id, null, 'K' || id, 1, 1, 513, id from unnest(array[5078, 5079, 5080, 5081, 5082,
+        5083, 5084, 5085, 5086, 5087, 5088, 5089, 5090, 5091, 5092, 5093, 5094, 5095, 5096, 5097, 5098, 5099, 5100, 5101,
+        5102, 5103, 5104, 5105, 5106, 5107, 5114, 5125, 5370]) id;
+insert into res_typ (res_id, nam, can, ikon) values (13, 'Контроллер', 'Параметры контроллера', null);
+insert into res_param (id, res_id, nres, nam, can, dis)
+    select id, 13, 'Контроллер', 'Параметр ' || id, null, null from unnest(array[813, 814, 815, 816, 817, 818, 819, 820,
+        821, 822, 823, 824, 825, 826, 827, 828, 829, 830, 831, 832, 834, 835, 836, 837, 838, 839, 840, 841, 842, 843, 844,
+        845, 846]) id;
 
 -- Report patterns (no insert exists) and the settings the starter node reads
 insert into rep_pattern (id, nam, can, typ_plc) values

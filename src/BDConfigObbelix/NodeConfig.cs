@@ -30,7 +30,7 @@ namespace BDConfigTepl
         public EventHandler ChangPropertyHandler;
 
         public EventHandler DeleteChildHandler;
-        protected ConnectBDConfig _BDConnect;
+        protected internal ConnectBDConfig _BDConnect;
         public NodeConfig(TypeNodeConfig _typnode)
         {
             NodeType = _typnode;

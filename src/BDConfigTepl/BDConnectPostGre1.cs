@@ -165,7 +165,7 @@ namespace BDConfigTepl
                 {
                     string StringCommand;
 
-                    StringCommand = "insert into " + this.field_pid_unit + "(m_starter_id, m_pid_name)  values (" + _starter_id.ToString() + ", " + ((NpgsqlConnection)this.BDConnection).ProcessID.ToString() + ");";
+                    StringCommand = "insert into " + this.field_pid_unit + "(m_starter_id, m_pid_name)  values (" + ((NpgsqlConnection)this.BDConnection).ProcessID.ToString() + ", " + _starter_id.ToString() + ");";
 
                     NpgsqlCommand cm1 = new NpgsqlCommand(StringCommand, (NpgsqlConnection)dbConnection);
                     // The timeout is in seconds, so a blocked statement holds the lock for up to

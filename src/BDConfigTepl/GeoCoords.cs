@@ -69,10 +69,10 @@ namespace BDConfigTepl
         /// <summary>
         /// В точку.
         /// </summary>
-        /// <returns>Точка по координатам.</returns>
+        /// <returns>Точка по координатам (X - долгота, Y - широта, как у карты).</returns>
         public PointF ToPoint()
         {
-            return new PointF(Lat, Lon);
+            return new PointF(Lon, Lat);
         }
 
         /// <summary>

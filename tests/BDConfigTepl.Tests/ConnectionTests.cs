@@ -172,6 +172,29 @@ namespace BDConfigTepl.Tests
             Assert.Equal("44", loaded.PointNod.CurrentDevice.Numbe);
         }
 
+        [Fact]
+        public void ControllerTemplateOnAConnectionUnderAUspdIsStored()
+        {
+            BDNode bd = NewPlace(out Node place);
+            ConnectNode connect = place.AddUSPD().NewConnection();
+            connect.CreatePlCConfig_Util();
+            Assert.Equal(Storgs.StorageResponce.OK, bd.Save());
+
+            Node loaded = db.Connect().Places.ChildNod.OfType<Node>().Single(p => p.id == place.id);
+            DeviceNode device = loaded.ChildNod.OfType<USPDNode>().Single().ChildNod.OfType<ConnectNode>().Single()[0].Devices.Single();
+            Assert.Equal(223, device.TypDev);
+            Node plc = loaded.ChildNodes.Single();
+            Assert.Equal(14, plc.TypePlace.id);
+            ResourceParameter[] parameters = plc.Resource.Single(r => r.Type.id == 13).GroupParametrs.SelectMany(g => g.Parameters).ToArray();
+            int[,] relation = connect.releation_PLC;
+            Assert.Equal(relation.GetLength(0), parameters.Length);
+            for (int i = 0; i < relation.GetLength(0); i++)
+            {
+                PointNode point = parameters.Single(p => p.Type.id == relation[i, 1]).PointNod;
+                Assert.Equal(new[] { device.id, relation[i, 0] }, new[] { point.CurrentDevice.id, point.SelectDeviceParametr.Type.id });
+            }
+        }
+
         private static DeviceNode Device(BDNode bd, int placeId)
         {
             return Group(bd, placeId)[0][0].Devices.Single();
@@ -200,17 +223,11 @@ namespace BDConfigTepl.Tests
         }
 
         /// <summary>
-        /// A new place; the first place type is made and stored when the database has none.
+        /// A new place, of the first place type of the seed.
         /// </summary>
         private BDNode NewPlace(out Node place)
         {
             BDNode bd = db.Connect();
-            if (bd.Dictionaries.TypesPlace.TypePlaces.Length == 0)
-            {
-                bd.Dictionaries.TypesPlace.NewTypePlace().DisplayName = "place type";
-                Assert.Equal(Storgs.StorageResponce.OK, bd.Save());
-                bd = db.Connect();
-            }
             place = bd.Places.NewPlace();
             return bd;
         }

@@ -154,6 +154,7 @@ namespace BDConfigTepl.Tests
             TypeResource resource = bd.Dictionaries.TypesResource.TypeResource.Single(r => r.id == 3);
             string name = resource.DisplayName;
             resource.Icon = new System.Drawing.Bitmap(24, 24);
+            resource.Comment = "Счётчики";
             TypeResourceGroup group = resource.TypeResourceGroups.Single();
             group.DisplayName = "Учёт энергии";
             TypeResourceParameter parameter = group.TypeResourceParameter.Single();
@@ -164,6 +165,11 @@ namespace BDConfigTepl.Tests
             group = resource.TypeResourceGroups.Single();
             Assert.Equal(new[] { name, "Учёт энергии", "A+" }, new[] { resource.DisplayName, group.DisplayName, group.TypeResourceParameter.Single().DisplayName });
             Assert.Equal(24, resource.Icon.Width);
+            // A rename writes the comment it read back.
+            resource.DisplayName = "Электричество";
+            Assert.Equal(StorageResponce.OK, resource.ParentTypesResource.ParentDictonary.ParentBDNode.Save());
+            resource = db.Connect().Dictionaries.TypesResource.TypeResource.Single(r => r.id == 3);
+            Assert.Equal(new[] { "Электричество", "Счётчики" }, new[] { resource.DisplayName, resource.Comment });
         }
 
         [Fact]

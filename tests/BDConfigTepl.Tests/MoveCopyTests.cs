@@ -21,8 +21,6 @@ namespace BDConfigTepl.Tests
         /// </summary>
         private Node NewPlace(BDNode bd, string name, int parameterType)
         {
-            if (bd.Dictionaries.TypesPlace.TypePlaces.Length == 0)
-                bd.Dictionaries.TypesPlace.NewTypePlace().DisplayName = "Котельная";
             Node place = bd.Places.NewPlace();
             place.NamePlace = name;
             if (parameterType != 0)
@@ -61,6 +59,8 @@ namespace BDConfigTepl.Tests
         {
             BDNode bd = db.Connect();
             Node a = NewPlace(bd, "Move A", 288), b = NewPlace(bd, "Move B", 370);
+            // A parameter made and saved in this session moves without a reconnect.
+            Move(a.Resource[0].GroupParametrs[0].Parameters[0], b.Resource[0].GroupParametrs[0]);
             a.NewPlace().NamePlace = "Move child";
             a.Connects.NewConnection();
             Assert.Equal(Storgs.StorageResponce.OK, bd.Save());
@@ -71,12 +71,11 @@ namespace BDConfigTepl.Tests
             Node child = Place(bd, "Move child");
             // Refused: a place into its own child, a parameter into a group holding its type.
             Assert.False(((NodeConfig.IMoveable)a).CanMoveTo(child));
-            ResourceParameter parameter = a.Resource[0].GroupParametrs[0].Parameters[0];
-            Assert.False(((NodeConfig.IMoveable)parameter).CanMoveTo(a.Resource[0].GroupParametrs[0]));
+            ResourceParameter parameter = b.Resource[0].GroupParametrs[0].Parameters[0];
+            Assert.False(((NodeConfig.IMoveable)parameter).CanMoveTo(b.Resource[0].GroupParametrs[0]));
             Assert.False(bd.bdconnect.HasChanges(bd));
 
             Move(child, b);
-            Move(parameter, b.Resource[0].GroupParametrs[0]);
             ConnectConfigNode config = Connections(a).Single(c => c.Count == 1)[0];
             ConnectNode target = Connections(a).Single(c => c.Count == 0);
             Move(config, target);
@@ -97,6 +96,8 @@ namespace BDConfigTepl.Tests
         {
             BDNode bd = db.Connect();
             Node a = NewPlace(bd, "Delete A", 288), b = NewPlace(bd, "Delete B", 288);
+            // A parameter made and saved in this session is deleted without a reconnect.
+            b.Resource[0].GroupParametrs[0].RemovNоdeBase(b.Resource[0].GroupParametrs[0].Parameters[0]);
             Node grandchild = a.NewPlace().NewPlace();
             bd.Dictionaries.TypesSensor.NewTypeSensor().DisplayName = "Delete sensor";
             bd.GlobalSettings.GroupsNode.NewUserGroupNode().Name = "Delete group";
@@ -122,6 +123,7 @@ namespace BDConfigTepl.Tests
             bd = db.Connect();
             Assert.DoesNotContain(Utils.Navigator.FindNodeConfType(bd.Places, NodeConfig.TypeNodeConfig.Place).Cast<Node>(), n => n.NamePlace.StartsWith("Delete") && n.NamePlace != "Delete B");
             Assert.Empty(Connections(Place(bd, "Delete B"))[0][0].ChildNod.OfType<DeviceNode>());
+            Assert.Empty(Place(bd, "Delete B").Resource);
             Assert.DoesNotContain(bd.Dictionaries.TypesSensor.TypeSensor, t => t.DisplayName == "Delete sensor");
             Assert.DoesNotContain(bd.GlobalSettings.GroupsNode.Groups, g => g.Name == "Delete group");
             Assert.Empty(bd.bdconnect.GetAssessmentPlace(grandchild.id));

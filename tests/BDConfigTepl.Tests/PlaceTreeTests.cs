@@ -86,8 +86,6 @@ namespace BDConfigTepl.Tests
         public void PollingAndUspdArchiveTasksOfAParameterReadBack()
         {
             BDNode bd = db.Connect();
-            if (bd.Dictionaries.TypesPlace.TypePlaces.Length == 0)
-                bd.Dictionaries.TypesPlace.NewTypePlace();
             ResourceParameter parameter = bd.Places.NewPlace().NewResource().NewResourceGroup().NewResourceParametr();
             Assert.Equal(Storgs.StorageResponce.OK, bd.Save());
             var start = new DateTime(2024, 3, 5, 6, 7, 8);
@@ -99,7 +97,7 @@ namespace BDConfigTepl.Tests
             AssertTasks(parameter, parameter2);
 
             // Stored tasks changed again go through the update.
-            SetTasks(parameter2.ParametrTasks, start.AddDays(1), 600, "Daily");
+            SetTasks(parameter2.ParametrTasks, start.AddDays(1), 300, "Daily");
             SetTasks(parameter2.UspdFlashParametrTasks, start.AddDays(2), 1200, "Hourly");
             Assert.Equal(Storgs.StorageResponce.OK, bd2.Save());
             AssertTasks(parameter2, Reloaded(db.Connect(), parameter));
@@ -134,9 +132,7 @@ namespace BDConfigTepl.Tests
                     Assert.Equal(task.Activ, task2.Activ);
                     if (task.TaskTyp != TaskTypes.Periodical)
                         Assert.Equal(task.DateStart, task2.DateStart);
-                    else if (tasks.USPDtasks)
-                        // A polling task's period is read from the column of its start date, so only
-                        // a USPD task's period reads back.
+                    else
                         Assert.Equal(task.Period, task2.Period);
                 }
         }
@@ -145,8 +141,6 @@ namespace BDConfigTepl.Tests
         public void AutoReportTaskOfAPlaceIsAddedAndRemoved()
         {
             BDNode bd = db.Connect();
-            if (bd.Dictionaries.TypesPlace.TypePlaces.Length == 0)
-                bd.Dictionaries.TypesPlace.NewTypePlace();
             Node place = bd.Places.NewPlace();
             Hashtable reports = bd.bdconnect.GetPaternRep(place.TypePlace.id);
             place.PlaceUserPatterns.items = reports.Keys.Cast<int>().Select(k => new Node.UserPatternItems.Item { id = k, name = (string)reports[k] }).ToList();

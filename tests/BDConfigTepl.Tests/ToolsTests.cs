@@ -233,18 +233,20 @@ namespace BDConfigTepl.Tests
             AdditionProperty geo = place.AdditionalPropertys.Single(p => p.TypeProp.TypeValue == TypeValueBD.GeoCoords);
             PropertyDescriptor row = TypeDescriptor.GetConverter(place).GetProperties(place)[geo.Name];
             Assert.IsType<GeoCoordPropertyEditor>(row.GetEditor(typeof(UITypeEditor)));
-            // A click at tile point (1.3, 0.6) of zoom 1 as the viewer turns it into a coordinate,
-            // stored as the dialog's OK stores it, and set through the grid row.
-            PointF clicked = TileMath.TileToLatLng(1, new PointF(1.3f, 0.6f));
-            row.SetValue(place, new GeoCoords { Lat = clicked.X, Lon = clicked.Y });
+            // A click at tile point (1.7, 0.6) of zoom 1 as the viewer turns it into a coordinate
+            // (X = longitude 126, Y = latitude 58.2), stored as the dialog's OK stores it, and set
+            // through the grid row.
+            PointF clicked = TileMath.TileToLatLng(1, new PointF(1.7f, 0.6f));
+            row.SetValue(place, new GeoCoords { Lat = clicked.Y, Lon = clicked.X });
             Assert.Equal(Storgs.StorageResponce.OK, place.Dictionaries.ParentBDNode.Save());
 
             place = db.Connect().Places.ChildNodes.Single(p => p.NamePlace == "Карта");
             geo = place.AdditionalPropertys.Single(p => p.TypeProp.TypeValue == TypeValueBD.GeoCoords);
             var saved = (GeoCoords)TypeDescriptor.GetConverter(place).GetProperties(place)[geo.Name].GetValue(place);
+            Assert.StartsWith("58.2", saved.ToString());
             // The dialog opens with its marker where the click was.
             PointF marker = TileMath.LatLngToTile(1, saved.ToPoint());
-            Assert.Equal(1.3, marker.X, 3);
+            Assert.Equal(1.7, marker.X, 3);
             Assert.Equal(0.6, marker.Y, 3);
         }
     }

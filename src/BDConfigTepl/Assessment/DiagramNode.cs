@@ -206,6 +206,7 @@ namespace BDConfigTepl.Assessment
         public ResourceGroup NewResourceGroup(TypeResourceGroup typgr)
         {
             ResourceGroup rgrp = new ResourceGroup(typgr);
+            rgrp._BDConnect = _BDConnect;
             AddChild(rgrp);
 
 
@@ -371,6 +372,7 @@ namespace BDConfigTepl.Assessment
         public ResourceParameter NewResourceParametr(TypeResourceParameter typpr)
         {
             ResourceParameter rp = new ResourceParameter(typpr);
+            rp._BDConnect = _BDConnect;
             AddChild(rp);
 
             return rp;

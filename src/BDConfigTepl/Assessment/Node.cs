@@ -674,8 +674,8 @@ public class Node : NodeConfig, IconNodeConfig.IFriendlyIconConfig, NodeConfig.I
             {
               try
               {
-                // A periodical task whose parameter is not an int falls back to a period of 1000.
-                newt.Period = (int)rowTask["tsk_Parametr"];
+                // A periodical task without a stored period falls back to a period of 1000.
+                newt.Period = (int)rowTask["tsk_period"];
               }
               catch
               {
@@ -740,7 +740,7 @@ public class Node : NodeConfig, IconNodeConfig.IFriendlyIconConfig, NodeConfig.I
           {
             try
             {
-              newt.Period = (int)rowTask["tsk_Parametr"];
+              newt.Period = (int)rowTask["tsk_period"];
             }
             catch
             {

@@ -23,15 +23,16 @@ namespace BDConfigTepl.Dictionary
 		}
 
 		/// <summary>
-		/// Loaded from the database: sets the id and name directly, then clears isChanged so a
+		/// Loaded from the database: sets the id, name and comment directly, then clears isChanged so a
 		/// freshly loaded node does not count as edited.
 		/// </summary>
-		public TypeResource(long idtyp, string name, string icon_data)
+		public TypeResource(long idtyp, string name, string icon_data, string comment = "")
 			: this(icon_data)
 		{
 			// The id arrives as long and is narrowed to int here without a range check.
 			this.id = (int)idtyp;
 			this.displayname = name;
+			_Сomment = comment ?? string.Empty;
 			this.isChanged = false;
 		}
 

@@ -116,9 +116,9 @@ namespace BDConfigTepl.Dictionary
         /// <summary>
         /// Создать новый тип
         /// </summary>
-        public TypeResource NewTypeResource(long idtyp, string name, string icon_data)
+        public TypeResource NewTypeResource(long idtyp, string name, string icon_data, string comment = "")
         {
-            TypeResource Resource = new TypeResource(idtyp, name, icon_data);
+            TypeResource Resource = new TypeResource(idtyp, name, icon_data, comment);
             AddChild(Resource);
             return Resource;
         }
@@ -216,12 +216,12 @@ namespace BDConfigTepl.Dictionary
             if (IsNull(b))
             {
                 b = NewTypeResource(a.Field<int>("idres"), a.Field<string>("resnam"),
-                        Utils.Db.SafeValue<string>(a["ikon"]));
+                        Utils.Db.SafeValue<string>(a["ikon"]), Utils.Db.SafeValue<string>(a["rescan"]));
             }
             else if (!IsSameResource(a, b))
             {
                 b = NewTypeResource(a.Field<int>("idres"), a.Field<string>("resnam"),
-                        Utils.Db.SafeValue<string>(a["ikon"]));
+                        Utils.Db.SafeValue<string>(a["ikon"]), Utils.Db.SafeValue<string>(a["rescan"]));
             }
             return b;
         }

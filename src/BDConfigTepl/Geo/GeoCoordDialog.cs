@@ -68,10 +68,10 @@ namespace BDConfigTepl.Geo
             {
                 SetCoords(new GeoCoords());
                 // OK is enabled only once a marker exists, so Value is expected to be present
-                // here. X goes to Lat and Y to Lon, matching GeoCoords.ToPoint.
+                // here. The map's points are (X = longitude, Y = latitude), as GeoCoords.ToPoint gives them.
                 PointF location = map.MarkerCoords.Value;
-                Coords.Lat = location.X;
-                Coords.Lon = location.Y;
+                Coords.Lat = location.Y;
+                Coords.Lon = location.X;
             }
 
             Close();
