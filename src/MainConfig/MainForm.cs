@@ -1,6 +1,7 @@
 namespace MainConfig
 {
     using System;
+    using System.Collections;
     using System.ComponentModel;
     using System.Data;
     using System.Drawing;
@@ -26,10 +27,11 @@ namespace MainConfig
         private readonly WebServerNode webServer;
         private readonly TreeView tree = new TreeView { Dock = DockStyle.Fill, HideSelection = false, AllowDrop = true };
         private readonly PropertyGrid grid = new PropertyGrid { Dock = DockStyle.Fill };
+        private readonly TabControl lists = new TabControl { Dock = DockStyle.Fill };
         private readonly ToolStripStatusLabel status = new ToolStripStatusLabel { Spring = true, TextAlign = ContentAlignment.MiddleLeft };
         private readonly ContextMenuStrip nodeMenu = new ContextMenuStrip();
         private string copiedXml;
-        private PaternPlaces pattern;
+        private Node pattern;
         // Пока true, события узлов не трогают дерево: его строят заново после загрузки.
         private bool quiet;
 
@@ -42,9 +44,13 @@ namespace MainConfig
             Size = new Size(1100, 750);
 
             var split = new SplitContainer { Dock = DockStyle.Fill };
-            Load += (s, e) => split.SplitterDistance = 480;
+            // Справа списки выбранного узла (GetListView) над сеткой свойств; без списков их панель скрыта.
+            var right = new SplitContainer { Dock = DockStyle.Fill, Orientation = Orientation.Horizontal, Panel1Collapsed = true };
+            Load += (s, e) => { split.SplitterDistance = 480; right.SplitterDistance = 220; };
             split.Panel1.Controls.Add(tree);
-            split.Panel2.Controls.Add(grid);
+            split.Panel2.Controls.Add(right);
+            right.Panel1.Controls.Add(lists);
+            right.Panel2.Controls.Add(grid);
             var strip = new StatusStrip();
             strip.Items.Add(status);
             var menu = new MenuStrip();
@@ -52,15 +58,18 @@ namespace MainConfig
             AddCommand(file.DropDownItems, "Открыть проект...", () =>
             {
                 string f = AskFile(false, "Проект|*.prj");
-                // LoadProject убирает базы из дерева, не закрывая их.
+                // LoadProject убирает базы из дерева, не закрывая их: прежние закрываются, только когда
+                // новый проект загружен.
                 return Reload(() =>
                 {
-                    foreach (BDNode b in config.RootNodes.ChildNod)
-                        if (b.Connected)
-                            b.Clouse();
+                    BDNode[] old = config.RootNodes.ChildNod.OfType<BDNode>().Where(b => b.Connected).ToArray();
                     bool loaded = config.LoadProject(f);
                     if (loaded)
+                    {
                         ProjectFile = f;
+                        foreach (BDNode b in old)
+                            b.Clouse();
+                    }
                     return loaded;
                 });
             });
@@ -79,17 +88,9 @@ namespace MainConfig
 
             tree.AfterSelect += (s, e) =>
             {
-                grid.SelectedObject = null;
-                try
-                {
-                    // Ошибку конвертера узла показываем здесь, а не при отрисовке сетки.
-                    TypeDescriptor.GetConverter(e.Node.Tag).GetProperties(e.Node.Tag);
-                    grid.SelectedObject = e.Node.Tag;
-                }
-                catch (Exception ex)
-                {
-                    Fail("Свойства «" + e.Node.Text + "»", ex);
-                }
+                ShowProperties(e.Node.Tag, e.Node.Text);
+                ShowLists(e.Node.Tag as NodeConfig);
+                right.Panel1Collapsed = lists.TabCount == 0;
             };
             Application.ThreadException += (s, e) => Fail("Ошибка", e.Exception);
             tree.NodeMouseClick += (s, e) =>
@@ -216,6 +217,48 @@ namespace MainConfig
             }
         }
 
+        private void ShowProperties(object n, string name)
+        {
+            grid.SelectedObject = null;
+            try
+            {
+                // Ошибку конвертера узла показываем здесь, а не при отрисовке сетки.
+                TypeDescriptor.GetConverter(n).GetProperties(n);
+                grid.SelectedObject = n;
+            }
+            catch (Exception ex)
+            {
+                Fail("Свойства «" + name + "»", ex);
+            }
+        }
+
+        /// <summary>
+        /// Списки узла (GetListView): вкладка на список, в ней его узлы по имени. Выбранный узел
+        /// списка показывается в сетке, его правки сохраняются с базой.
+        /// </summary>
+        private void ShowLists(NodeConfig n)
+        {
+            lists.TabPages.Clear();
+            ViewListObject[] views = new ViewListObject[0];
+            try
+            {
+                views = n?.GetListView() ?? views;
+            }
+            catch (Exception ex)
+            {
+                Fail("Списки «" + NameOf(n) + "»", ex);
+            }
+            foreach (ViewListObject view in views)
+            {
+                var box = new ListBox { Dock = DockStyle.Fill, IntegralHeight = false };
+                box.Items.AddRange(view.Nodes);
+                box.SelectedIndexChanged += (s, e) => { if (box.SelectedItem is NodeConfig item) ShowProperties(item, NameOf(item)); };
+                var page = new TabPage(view.Name) { ToolTipText = view.Description };
+                page.Controls.Add(box);
+                lists.TabPages.Add(page);
+            }
+        }
+
         private NodeConfig DropTarget(DragEventArgs e)
         {
             var source = (e.Data.GetData(typeof(TreeNode)) as TreeNode)?.Tag as NodeConfig;
@@ -302,10 +345,12 @@ namespace MainConfig
                     add("Добавить задание автоотчёта...", () =>
                     {
                         if (place.PlaceUserPatterns.items.Count == 0) return "у объекта нет шаблонов отчётов";
-                        var report = place.PlaceUserPatterns.items[0];
+                        var report = (Node.UserPatternItems.Item)Choose("Шаблон отчёта", place.PlaceUserPatterns.items.ToArray(), i => ((Node.UserPatternItems.Item)i).name);
+                        var archive = (TaskTypes)Choose("Тип архива", new object[] { TaskTypes.HalfHourly, TaskTypes.Hourly, TaskTypes.Daily, TaskTypes.Monthly, TaskTypes.Custom },
+                            t => EnumHelper<TaskTypes>.FriendlyName((TaskTypes)t));
                         place.AddAutoReportTask(new AutoReportTask
                         {
-                            report = report, type_arhiv = (int)TaskTypes.Daily, directory = string.Empty, emails = Prompt("E-mail для отчёта «" + report.name + "»", string.Empty),
+                            report = report, type_arhiv = (int)archive, directory = string.Empty, emails = Prompt("E-mail для отчёта «" + report.name + "»", string.Empty),
                             date_start = DateTime.Now, aktiv_tsk = true, PlcId = place.id, first_date = DateTime.Today, last_date = DateTime.Today, do_date = DateTime.Today, Sending_period = string.Empty
                         });
                         return "заданий " + place.AutoReportTasks.Count;
@@ -317,9 +362,15 @@ namespace MainConfig
                             place.RemoveAutoReportTask(place.AutoReportTasks[i - 1]);
                             return "заданий " + place.AutoReportTasks.Count;
                         });
-                    add("Использовать как шаблон", () => { pattern = new PaternPlaces(place); return place; });
+                    add("Использовать как шаблон", () => { pattern = place; return place; });
                     if (pattern != null)
-                        add("Применить шаблон", () => { var w = new WorkerPaternPlace(); return w.IsertForPatern(place, pattern) ? pattern.NewNode : (object)w.LastErrorInfo; });
+                        add("Применить шаблон", () =>
+                        {
+                            // Каждое применение берёт свою копию образца.
+                            var p = new PaternPlaces(pattern);
+                            var w = new WorkerPaternPlace();
+                            return w.IsertForPatern(place, p) ? p.NewNode : (object)w.LastErrorInfo;
+                        });
                     add("RG: изменить объект...", () => RgDialog(new RGConstructor(place, false), false));
                     add("RG: удалить объект", () => RGConstructor.RemoveGasObject(place));
                 }
@@ -331,7 +382,11 @@ namespace MainConfig
             if (n is ConnectsNode connects)
                 add("Новое соединение", connects.NewConnection);
             if (n is ConnectNode connect)
+            {
                 add("Новая конфигурация", connect.NewCongiguration);
+                if (connect.USPD != null)
+                    add("Шаблон контроллера ПЛК", () => { connect.CreatePlCConfig_Util(); return connect; });
+            }
             if (n is ConnectConfigNode configuration)
                 add("Новый прибор", configuration.NewDevice);
             if (n is USPDNode uspd)
@@ -347,8 +402,6 @@ namespace MainConfig
                 add("Новое дополнительное свойство", additions.NewPropertyTypePlace);
             if (n is TypesSensor sensors)
                 add("Новый тип датчика", sensors.NewTypeSensor);
-            if (n is TypesResource resources)
-                add("Новый тип ресурса", resources.NewTypeResource);
             if (n is PatternsContingency patterns)
                 add("Новый шаблон нештатной ситуации", patterns.NewPatternContingency);
             if (n is DevicePatternsContingency devicePatterns)
@@ -360,11 +413,11 @@ namespace MainConfig
                 {
                     var codes = typeDevice.ChildNod.OfType<TypeDeviceParameterGroup>().First(g => g.DisplayName == TypeDevice.ContingencyCodesGroupName);
                     var code = new TypeDeviceContingencyCode(typeDevice.id, int.Parse(Prompt("Код нештатной ситуации", "0")), codes);
-                    codes.AddChild(code);
-                    // The grid shows the pattern read-only, so it is asked for here; a code is saved with its pattern.
+                    // The grid shows the pattern read-only, so it is chosen here by its place in the list; a code is saved with its pattern.
                     var patterns = typeDevice.ParentTypesDevice.ParentDictonary.DevicePatternsContingency.Patterns;
-                    string pattern = Prompt("Шаблон нештатной ситуации прибора", patterns.Select(x => x.DisplayName).FirstOrDefault() ?? "");
-                    code.PatternContingency = patterns.FirstOrDefault(x => x.DisplayName == pattern);
+                    var chosen = (DevicePatternContingency)Choose("Шаблон нештатной ситуации прибора", patterns, x => NameOf((NodeConfig)x));
+                    codes.AddChild(code);
+                    code.PatternContingency = chosen;
                     return code;
                 });
             if (n is TypesDevice typesDevice)
@@ -379,6 +432,26 @@ namespace MainConfig
                 add("Новый пользователь", () => { var u = new UserNode(bd.bdconnect); users.AddChild(u); return u; });
             if (n is UserGroupsNode userGroups)
                 add("Новая группа пользователей", userGroups.NewUserGroupNode);
+            if (n is UserGroupNode userGroup)
+            {
+                // Выбор уходит в свойство группы целиком, и Save записывает его.
+                add("Объекты группы...", () => Count(userGroup.DependPlaces = Choose("Объекты группы «" + userGroup.Name + "»",
+                    Navigator.FindNodeConfType(bd.Places, NodeConfig.TypeNodeConfig.Place).ToArray(), x => NameOf((NodeConfig)x), userGroup.DependPlaces)));
+                add("Параметры группы...", () => Count(userGroup.DependResParam = Choose("Параметры группы «" + userGroup.Name + "»",
+                    Navigator.FindNodeConfType(bd.Places, NodeConfig.TypeNodeConfig.ParametrRes).ToArray(), x => NameOf((NodeConfig)x), userGroup.DependResParam)));
+                add("Шаблоны отчётов группы...", () =>
+                {
+                    var reports = new Hashtable();
+                    foreach (TypePlaceNode type in bd.Dictionaries.TypesPlace.TypePlaces)
+                        foreach (DictionaryEntry r in userGroup.GetPaternRep(type.id))
+                            reports[r.Key] = r.Value;
+                    return Count(userGroup.PaternRep = Choose("Шаблоны отчётов группы «" + userGroup.Name + "»",
+                        reports.Keys.Cast<object>().OrderBy(k => (int)k).ToArray(), k => (string)reports[k], userGroup.PaternRep));
+                });
+            }
+            if (n is UserNode user)
+                add("Группы пользователя...", () => Count(user.Groups = Choose("Группы пользователя «" + NameOf(user) + "»",
+                    bd.GlobalSettings.GroupsNode.Groups, x => NameOf((NodeConfig)x), user.Groups)));
             if (n is WebServerNode web)
                 add("Открыть файл настроек...", () => { web.FileName = AskFile(false, "XML|*.xml"); return web.FileName + ": база " + (web.BDName?.DisplayName ?? "не найдена"); });
 
@@ -437,6 +510,11 @@ namespace MainConfig
                 + string.Join("; ", table.Rows.Cast<DataRow>().Take(10).Select(r => string.Join(", ", r.ItemArray)));
         }
 
+        private static string Count(Hashtable chosen)
+        {
+            return "выбрано " + chosen.Count;
+        }
+
         private object RgDialog(RGConstructor rg, bool insert)
         {
             if (!Ask("Конструктор RG", new PropertyGrid { Dock = DockStyle.Fill, SelectedObject = rg }, 500))
@@ -470,6 +548,41 @@ namespace MainConfig
             if (!Ask(title, body, 130))
                 throw new OperationCanceledException();
             return box.Text;
+        }
+
+        /// <summary>
+        /// Одна строка из пронумерованного списка; с chosen - отмечаемый список, отмеченное
+        /// возвращается таблицей (ключ = значение), как её пишет Save.
+        /// </summary>
+        private object Choose(string title, IList items, Func<object, string> name)
+        {
+            var list = new ListBox { Dock = DockStyle.Fill, IntegralHeight = false };
+            Fill(list, items, name);
+            if (items.Count > 0)
+                list.SelectedIndex = 0;
+            if (!Ask(title, list, 400) || list.SelectedIndex < 0)
+                throw new OperationCanceledException();
+            return items[list.SelectedIndex];
+        }
+
+        private Hashtable Choose(string title, IList items, Func<object, string> name, Hashtable chosen)
+        {
+            var list = new CheckedListBox { Dock = DockStyle.Fill, IntegralHeight = false, CheckOnClick = true };
+            Fill(list, items, name);
+            for (int i = 0; i < items.Count; i++)
+                list.SetItemChecked(i, chosen.ContainsKey(items[i]));
+            if (!Ask(title, list, 400))
+                throw new OperationCanceledException();
+            var result = new Hashtable();
+            foreach (int i in list.CheckedIndices)
+                result[items[i]] = items[i];
+            return result;
+        }
+
+        private static void Fill(ListBox list, IList items, Func<object, string> name)
+        {
+            for (int i = 0; i < items.Count; i++)
+                list.Items.Add((i + 1) + ". " + name(items[i]));
         }
 
         private string AskFile(bool save, string filter)

@@ -193,6 +193,15 @@ namespace BDConfigTepl.Tests
                 PointNode point = parameters.Single(p => p.Type.id == relation[i, 1]).PointNod;
                 Assert.Equal(new[] { device.id, relation[i, 0] }, new[] { point.CurrentDevice.id, point.SelectDeviceParametr.Type.id });
             }
+
+            // The controller's list pane: the USPD-archive tasks of its bound parameters; one set there is saved.
+            TaskParametr[] listed = loaded.ChildNod.OfType<USPDNode>().Single().GetListView().Single().Nodes.Cast<TaskParametr>().ToArray();
+            Assert.Equal(parameters.Select(p => p.UspdFlashParametrTasks).OrderBy(t => t.GetHashCode()), listed.OrderBy(t => t.GetHashCode()));
+            TypeDescriptor.GetConverter(listed[0]).GetProperties(listed[0])["Hourly"].SetValue(listed[0], true);
+            Assert.Equal(Storgs.StorageResponce.OK, Utils.Navigator.FindBDNode(loaded).Save());
+            ResourceParameter owner = parameters.Single(p => p.UspdFlashParametrTasks == listed[0]);
+            Assert.True(Utils.Navigator.FindNodeConfType(db.Connect().Places, NodeConfig.TypeNodeConfig.ParametrRes).Cast<ResourceParameter>()
+                .Single(p => p.id == owner.id).UspdFlashParametrTasks.Tasks[TaskTypes.Hourly].Activ);
         }
 
         private static DeviceNode Device(BDNode bd, int placeId)

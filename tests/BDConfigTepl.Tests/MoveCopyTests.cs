@@ -182,17 +182,21 @@ namespace BDConfigTepl.Tests
             source.Resource[0].GroupParametrs[0].Parameters[0].PointNod.SelectDeviceParametr = sourceDevice.Parameters[1];
             source.AddUSPD();
             NewPlace(bd, "Pattern target", 0);
+            NewPlace(bd, "Pattern target 2", 0);
             Assert.Equal(Storgs.StorageResponce.OK, bd.Save());
 
             bd = db.Connect();
-            var pattern = new Patern.PaternPlaces(Place(bd, "Pattern source"));
-            Assert.True(new Patern.WorkerPaternPlace().IsertForPatern(Place(bd, "Pattern target"), pattern));
+            // As the window applies a pattern: a fresh copy of the reference place for each target.
+            Node reference = Place(bd, "Pattern source");
+            foreach (Node target in new[] { Place(bd, "Pattern target"), Place(bd, "Pattern target 2") })
+                Assert.True(new Patern.WorkerPaternPlace().IsertForPatern(target, new Patern.PaternPlaces(reference)));
             // A USPD of the reference place is not cloned as a bare node, which Save cannot insert.
             var save = System.Threading.Tasks.Task.Run(() => bd.Save());
             Assert.True(save.Wait(60000));
             Assert.Equal(Storgs.StorageResponce.OK, save.Result);
 
             bd = db.Connect();
+            Assert.Single(Place(bd, "Pattern target 2").ChildNod.OfType<Node>());
             Node copy = Place(bd, "Pattern target").ChildNod.OfType<Node>().Single();
             Assert.Equal("Pattern source", copy.NamePlace);
             ResourceParameter parameter = copy.Resource.Single().GroupParametrs.Single().Parameters.Single();

@@ -152,6 +152,10 @@ namespace BDConfigTepl.Tests
                 do_date = new DateTime(2024, 2, 1, 8, 0, 0), Sending_period = "1"
             };
             place.AddAutoReportTask(task);
+            // A second task, on the other pattern and of another archive type.
+            var other = new AutoReports.AutoReportTask { report = place.PlaceUserPatterns.items.First(), type_arhiv = 4, directory = "", emails = "",
+                date_start = task.date_start, first_date = task.first_date, last_date = task.last_date, do_date = task.do_date, Sending_period = "" };
+            place.AddAutoReportTask(other);
             // A place with a child is written on its own, and its tasks with it.
             place.NewPlace();
             Assert.Equal(Storgs.StorageResponce.OK, bd.Save());
@@ -159,12 +163,13 @@ namespace BDConfigTepl.Tests
 
             BDNode bd2 = db.Connect();
             Node place2 = bd2.Places.ChildNodes.Single(p => p.id == place.id);
-            AutoReports.AutoReportTask task2 = place2.AutoReportTasks.Single();
+            AutoReports.AutoReportTask task2 = place2.AutoReportTasks.Single(t => t.id == task.id);
+            Assert.Equal(new[] { other.report.id, 4 }, place2.AutoReportTasks.Where(t => t.id == other.id).Select(t => new[] { t.report.id, t.type_arhiv }).Single());
             Assert.Equal(new object[] { task.id, task.report.id, 3, "Отчёты", "a@example.org", task.date_start, task.first_date, task.last_date, task.do_date, "1" },
                 new object[] { task2.id, task2.report.id, task2.type_arhiv, task2.directory, task2.emails, task2.date_start, task2.first_date, task2.last_date, task2.do_date, task2.Sending_period });
             place2.RemoveAutoReportTask(task2);
             Assert.Equal(Storgs.StorageResponce.OK, bd2.Save());
-            Assert.Empty(db.Connect().Places.ChildNodes.Single(p => p.id == place.id).AutoReportTasks);
+            Assert.Equal(other.id, db.Connect().Places.ChildNodes.Single(p => p.id == place.id).AutoReportTasks.Single().id);
         }
     }
 }

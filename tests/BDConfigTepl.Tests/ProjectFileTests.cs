@@ -35,11 +35,15 @@ namespace BDConfigTepl.Tests
         }
 
         [Fact]
-        public void LoadingAMissingFileKeepsTheDatabases()
+        public void LoadingAMissingFileOrATextFileKeepsTheDatabases()
         {
             var configurator = new BDConfigator();
             configurator.RootNodes.AddBase(new BDInfo());
             Assert.False(configurator.LoadProject(Path.Combine(Path.GetTempPath(), "no-such-project.prj")));
+            string text = Path.GetTempFileName();
+            File.WriteAllText(text, "not a project");
+            Assert.False(configurator.LoadProject(text));
+            File.Delete(text);
             Assert.Single(configurator.RootNodes.ChildNod);
         }
     }
