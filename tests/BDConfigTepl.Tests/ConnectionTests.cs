@@ -196,7 +196,8 @@ namespace BDConfigTepl.Tests
 
             // The controller's list pane: the USPD-archive tasks of its bound parameters; one set there is saved.
             TaskParametr[] listed = loaded.ChildNod.OfType<USPDNode>().Single().GetListView().Single().Nodes.Cast<TaskParametr>().ToArray();
-            Assert.Equal(parameters.Select(p => p.UspdFlashParametrTasks).OrderBy(t => t.GetHashCode()), listed.OrderBy(t => t.GetHashCode()));
+            Assert.Equal(parameters.Length, listed.Length);
+            Assert.All(parameters, p => Assert.Contains(p.UspdFlashParametrTasks, listed));
             TypeDescriptor.GetConverter(listed[0]).GetProperties(listed[0])["Hourly"].SetValue(listed[0], true);
             Assert.Equal(Storgs.StorageResponce.OK, Utils.Navigator.FindBDNode(loaded).Save());
             ResourceParameter owner = parameters.Single(p => p.UspdFlashParametrTasks == listed[0]);
