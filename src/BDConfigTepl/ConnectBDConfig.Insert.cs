@@ -126,10 +126,7 @@ namespace BDConfigTepl
             if (nodes.Count == 0)
                 return;
             int[] ids = InsertAssessmentPlace(sNames.ToArray(), sComments.ToArray(), sTypes.ToArray(), sMarks.ToArray(), sParents.ToArray());
-            if (ids == null || ids.Length != nodes.Count)
-                throw new AssessmentPlaceInsertException("Не удалось записать объекты учёта");
-            for (int i = 0; i < nodes.Count; i++)
-                nodes[i].id = ids[i];
+            SetIds(nodes, ids, new AssessmentPlaceInsertException("Не удалось записать объекты учёта"));
         }
 
         /// <summary>
@@ -140,10 +137,7 @@ namespace BDConfigTepl
             int[] ids = InsertAssessmentParameters((string[])parentIds.ToArray(typeof(string)), (string[])groupNames.ToArray(typeof(string)),
                 (string[])types.ToArray(typeof(string)), (string[])comments.ToArray(typeof(string)),
                 (string[])extra1.ToArray(typeof(string)), (string[])extra2.ToArray(typeof(string)));
-            if (ids == null || ids.Length != parameters.Count)
-                throw new AssessmentParametersInsertException("Не удалось записать параметры ресурсов");
-            for (int i = 0; i < ids.Length; i++)
-                ((ResourceParameter)parameters[i]).id = ids[i];
+            SetIds(parameters, ids, new AssessmentParametersInsertException("Не удалось записать параметры ресурсов"));
         }
 
         /// <summary>
@@ -167,10 +161,7 @@ namespace BDConfigTepl
         private void InsertConfigConnect(ArrayList configs, ArrayList parentIds, ArrayList names, ArrayList comments)
         {
             int[] ids = InsertConfigConnect((int[])parentIds.ToArray(typeof(int)), (string[])names.ToArray(typeof(string)), (string[])comments.ToArray(typeof(string)));
-            if (ids == null || ids.Length != configs.Count)
-                throw new ConfigurationInsertException("Не удалось записать конфигурации соединений");
-            for (int i = 0; i < ids.Length; i++)
-                ((ConnectConfigNode)configs[i]).id = ids[i];
+            SetIds(configs, ids, new ConfigurationInsertException("Не удалось записать конфигурации соединений"));
             InsertPropertyConfConn(configs);
         }
 
@@ -181,10 +172,19 @@ namespace BDConfigTepl
         {
             int[] ids = InsertDevice((int[])types.ToArray(typeof(int)), (int[])configIds.ToArray(typeof(int)), (string[])numbers.ToArray(typeof(string)),
                 (string[])comments.ToArray(typeof(string)), (int[])placeIds.ToArray(typeof(int)));
-            if (ids == null || ids.Length != devices.Count)
-                throw new DeviceInsertException("Не удалось записать приборы");
+            SetIds(devices, ids, new DeviceInsertException("Не удалось записать приборы"));
+        }
+
+        /// <summary>
+        /// Идентификаторы пакетной вставки получают узлы по порядку; если их нет или их число не то,
+        /// бросается error.
+        /// </summary>
+        private static void SetIds(IList nodes, int[] ids, Exception error)
+        {
+            if (ids == null || ids.Length != nodes.Count)
+                throw error;
             for (int i = 0; i < ids.Length; i++)
-                ((DeviceNode)devices[i]).id = ids[i];
+                ((NodeConfig)nodes[i]).id = ids[i];
         }
 
         /// <summary>
