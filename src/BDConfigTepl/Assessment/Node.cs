@@ -561,50 +561,53 @@ public class Node : NodeConfig, IconNodeConfig.IFriendlyIconConfig, NodeConfig.I
 
     if (bdconnect.IsCachTable && bdconnect.CachSensorTab.ContainsKey(id))
     {
-      List<DataRow> li = bdconnect.CachSensorTab[id];
-      if (li.Count > 0)
+      if (bdconnect.CachSensorTab.ContainsKey(id))
       {
-        // The cached sensor rows are read as runs with the same pr_id, so they must be ordered
-        // by pr_id. The first row of a run creates the sensor, and every row of the run may add
-        // one property value to it. A pr_id that comes back after another one creates a second
-        // sensor and replaces the first on that parameter.
-        int lastpr_id = -1;
-        TypeSensor type = null;
-        ResourceParameter respar = null;
-        FirstSensor firstSens = null;
-        foreach (DataRow rowSensor in li)
+        List<DataRow> li = bdconnect.CachSensorTab[id];
+        if (li.Count > 0)
         {
-          int pr_id = (int)rowSensor["pr_id"];
-          if (pr_id != lastpr_id)
+          // The cached sensor rows are read as runs with the same pr_id, so they must be ordered
+          // by pr_id. The first row of a run creates the sensor, and every row of the run may add
+          // one property value to it. A pr_id that comes back after another one creates a second
+          // sensor and replaces the first on that parameter.
+          int lastpr_id = -1;
+          TypeSensor type = null;
+          ResourceParameter respar = null;
+          FirstSensor firstSens = null;
+          foreach (DataRow rowSensor in li)
           {
-            int typ_sens_id = (int)rowSensor["typ_sens_id"];
-            type = placeType.ParentTypesPlace.ParentDictonary.TypesSensor.GetCacheTypeSensor(typ_sens_id);
-            // respars is keyed by the resource parameter id, so the res_id column must hold that
-            // id. Any other value throws KeyNotFoundException.
-            respar = respars[(int)rowSensor["res_id"]];
-            string ss;
-            if (rowSensor.IsNull("comment_sen"))
-              ss = string.Empty;
-            else
-              ss = (string)rowSensor["comment_sen"];
-            firstSens = new FirstSensor(type, respar, (bool)rowSensor["is_block"], ss, pr_id);
-            respar.FirstSen = firstSens;
-            lastpr_id = pr_id;
-          }
+            int pr_id = (int)rowSensor["pr_id"];
+            if (pr_id != lastpr_id)
+            {
+              int typ_sens_id = (int)rowSensor["typ_sens_id"];
+              type = placeType.ParentTypesPlace.ParentDictonary.TypesSensor.GetCacheTypeSensor(typ_sens_id);
+              // respars is keyed by the resource parameter id, so the res_id column must hold that
+              // id. Any other value throws KeyNotFoundException.
+              respar = respars[(int)rowSensor["res_id"]];
+              string ss;
+              if (rowSensor.IsNull("comment_sen"))
+                ss = string.Empty;
+              else
+                ss = (string)rowSensor["comment_sen"];
+              firstSens = new FirstSensor(type, respar, (bool)rowSensor["is_block"], ss, pr_id);
+              respar.FirstSen = firstSens;
+              lastpr_id = pr_id;
+            }
 
-          if (!rowSensor.IsNull("id_prop"))
-          {
-            PropertyDevBase.enAdditionPropDev ena = (PropertyDevBase.enAdditionPropDev)rowSensor["id_type_property"];
-            var pro = firstSens.PropertySensor[ena];
-            pro.ID = (int)rowSensor["id_prop"];
-            if (rowSensor.IsNull("Propert_Value"))
-              pro.StringValue = string.Empty;
-            else
-              pro.StringValue = (string)rowSensor["Propert_Value"];
+            if (!rowSensor.IsNull("id_prop"))
+            {
+              PropertyDevBase.enAdditionPropDev ena = (PropertyDevBase.enAdditionPropDev)rowSensor["id_type_property"];
+              var pro = firstSens.PropertySensor[ena];
+              pro.ID = (int)rowSensor["id_prop"];
+              if (rowSensor.IsNull("Propert_Value"))
+                pro.StringValue = string.Empty;
+              else
+                pro.StringValue = (string)rowSensor["Propert_Value"];
+            }
           }
         }
+        else return StorageResponce.Fail;
       }
-      else return StorageResponce.Fail;
     }
     else
     {
