@@ -272,9 +272,9 @@ namespace BDConfigTepl
 
             #region
 
+            int objHash = 0;
             if (xmlNode.Attributes != null)
             {
-                int objHash;
                 int.TryParse(xmlNode.Attributes[AttrObjectHash].Value, out objHash);
                 if (objHash != 0)
                     Branches.Add(objHash, instance);
@@ -369,7 +369,12 @@ namespace BDConfigTepl
 												{
                                                     var resGroup = (object)parentNodeConfig as BDConfigTepl.Assessment.ResourceGroup;
                                                     if (resGroup != null)
+                                                    {
                                                         instance = resGroup.NewResourceParametr((TypeResourceParameter)leaf);
+                                                        // Вставленным узлом становится параметр группы: AfterPaste сбрасывает его id.
+                                                        if (objHash != 0)
+                                                            Branches[objHash] = instance;
+                                                    }
 
                                                 }
 

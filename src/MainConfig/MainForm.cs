@@ -31,6 +31,9 @@ namespace MainConfig
         private readonly ToolStripStatusLabel status = new ToolStripStatusLabel { Spring = true, TextAlign = ContentAlignment.MiddleLeft };
         private readonly ContextMenuStrip nodeMenu = new ContextMenuStrip();
         private string copiedXml;
+        // Скопированный узел и тип узла, из которого он скопирован: по ним решается, куда его можно вставить.
+        private NodeConfig copied;
+        private Type copiedFrom;
         private Node pattern;
         // Пока true, события узлов не трогают дерево: его строят заново после загрузки.
         private bool quiet;
@@ -88,9 +91,13 @@ namespace MainConfig
 
             tree.AfterSelect += (s, e) =>
             {
+                // Под Mono пересборка вкладок забирает фокус у дерева: дерево получает его обратно.
+                bool focused = tree.Focused;
                 ShowProperties(e.Node.Tag, e.Node.Text);
                 ShowLists(e.Node.Tag as NodeConfig);
                 right.Panel1Collapsed = lists.TabCount == 0;
+                if (focused)
+                    tree.Focus();
             };
             Application.ThreadException += (s, e) => Fail("Ошибка", e.Exception);
             tree.NodeMouseClick += (s, e) =>
@@ -466,12 +473,15 @@ namespace MainConfig
                     Copyist.PrepareCopy();
                     Copyist.AppendObject(doc.DocumentElement, n);
                     copiedXml = doc.OuterXml;
+                    copied = n;
+                    copiedFrom = n.ParentNode?.GetType();
                     return n;
                 });
-                if (copiedXml != null)
+                // Перемещаемый узел вставляется туда, куда его можно перетащить, другой - в узел того же типа, что и его прежний.
+                if (copiedXml != null && (copied is NodeConfig.IMoveable m ? m.CanMoveTo(n) : n.GetType() == copiedFrom))
                     add("Вставить", () => Paste(bd, n));
             }
-            if (n.ParentNode != null && !(n.ParentNode is BDNode || n.ParentNode is DictionariesNode || n.ParentNode is GlobalSettingsNode))
+            if (n.ParentNode != null && !(n.ParentNode is BDNode || n.ParentNode is DictionariesNode || n.ParentNode is GlobalSettingsNode) && RemovalSaved(n))
                 add("Удалить", () =>
                 {
                     if (MessageBox.Show(this, "Удалить «" + NameOf(n) + "»?", Text, MessageBoxButtons.OKCancel) != DialogResult.OK)
@@ -481,6 +491,27 @@ namespace MainConfig
                     n.ParentNode.RemovNоdeBase(n);
                     return n;
                 });
+        }
+
+        /// <summary>
+        /// Типы узлов, удаление которых Save записывает в базу (ветви switch после count = DeleteList.Count в ConnectBDConfig.3.cs).
+        /// </summary>
+        private static readonly NodeConfig.TypeNodeConfig[] SavedRemovals =
+        {
+            NodeConfig.TypeNodeConfig.PlaceType, NodeConfig.TypeNodeConfig.FirstDev, NodeConfig.TypeNodeConfig.ContingencyNode, NodeConfig.TypeNodeConfig.Place,
+            NodeConfig.TypeNodeConfig.PropertyTypePlace, NodeConfig.TypeNodeConfig.ParametrRes, NodeConfig.TypeNodeConfig.Connect, NodeConfig.TypeNodeConfig.ConnectConfig,
+            NodeConfig.TypeNodeConfig.Device, NodeConfig.TypeNodeConfig.SensorType, NodeConfig.TypeNodeConfig.USPD, NodeConfig.TypeNodeConfig.PatternContingency,
+            NodeConfig.TypeNodeConfig.BaseAnalytics, NodeConfig.TypeNodeConfig.DevicePatternContingency, NodeConfig.TypeNodeConfig.UserIASKUE,
+            NodeConfig.TypeNodeConfig.UserGroupIASKUE, NodeConfig.TypeNodeConfig.Point, NodeConfig.TypeNodeConfig.DeviceContingencyCode
+        };
+
+        /// <summary>
+        /// Удаление узла доходит до базы: Save удаляет его тип, или RemovNоdeBase передаёт удаление его
+        /// параметрам (ресурс, группа параметров). База уходит из проекта, который сохраняется при выходе.
+        /// </summary>
+        private static bool RemovalSaved(NodeConfig n)
+        {
+            return n is BDNode || n is Resource || n is ResourceGroup || SavedRemovals.Contains(n.NodeType);
         }
 
         /// <summary>

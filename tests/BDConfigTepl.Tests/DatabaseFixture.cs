@@ -41,14 +41,14 @@ namespace BDConfigTepl.Tests
         public string ConnectionString => "Host=" + Host + ";Port=" + Port + ";Username=postgres;Password=postgres;Database=" + Name + ";Pooling=false";
 
         /// <summary>
-        /// A database node of a new project, connected and loaded as the program does it.
+        /// A database node of a new project (or of the given one), connected and loaded as the program does it.
         /// </summary>
-        public BDNode Connect()
+        public BDNode Connect(BDConfigator configurator = null)
         {
             // Only the two newest trees stay connected, so a test run holds few server sessions.
             if (connected.Count == 2)
                 connected.Dequeue().bdconnect.Close();
-            var configurator = new BDConfigator();
+            configurator = configurator ?? new BDConfigator();
             BDNode bd = configurator.RootNodes.AddBase(new BDInfo(Host, Port, Name, "postgres", "postgres", "test", ""));
             Assert.Equal(Storgs.StorageResponce.OK, bd.Connect());
             connected.Enqueue(bd);
