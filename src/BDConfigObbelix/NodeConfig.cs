@@ -322,11 +322,14 @@ namespace BDConfigTepl
         /// <param name="newOwnerNode"></param>
         public virtual void MoveNode(NodeConfig newOwnerNode)
         {
-            // The order matters here. The node is detached first, then AddChild sets the new
-            // parent, raises the add event and carries the lock over to the new ancestors, and
-            // only then is the node queued.
+            // The order matters here. The lock is released from the old ancestors, the node is
+            // detached, then AddChild sets the new parent and raises the add event, the lock is
+            // restored for the new ancestors, and only then is the node queued.
+            bool wasLocked = Locked;
+            Locked = false;
             Remove();
             newOwnerNode.AddChild(this);
+            Locked = wasLocked;
             AddToMoveList();
         }
 
@@ -343,7 +346,7 @@ namespace BDConfigTepl
             if (newNode == null || ChildCount < index)
                 return false;
             m_Childs.Remove(newNode);
-            m_Childs.Insert(index, newNode);
+            m_Childs.Insert(Math.Min(index, m_Childs.Count), newNode);
             newNode.ParentNode = this;
             return true;
         }
@@ -398,6 +401,8 @@ namespace BDConfigTepl
                 return string.Compare(DisplayName ?? string.Empty, target.DisplayName ?? string.Empty, StringComparison.Ordinal);
             if (o2 == TypeNodeConfig.Dictionarys)
                 return 1;
+            if (o1 == TypeNodeConfig.Dictionarys)
+                return -1;
             if (o1 == TypeNodeConfig.Points)
                 return 1;
             if (o2 == TypeNodeConfig.Points)
@@ -459,7 +464,7 @@ namespace BDConfigTepl
                     if ((descr.Description ?? string.Empty).ToLower().Contains("power_controller"))
                     {
                         if (!descr.IsReadOnly && descr.DisplayName.ToLower().Contains("power_controller"))
-                            if (findText.Contains((string)descr.GetValue(this)))
+                            if (descr.GetValue(this) is string value && findText.Contains(value))
                                 return descr;
                     }
 
