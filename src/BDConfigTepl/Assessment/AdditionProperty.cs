@@ -236,9 +236,10 @@ namespace BDConfigTepl.Assessment
         {
             // The type and parent references are shared with the clone, not copied.
             AdditionProperty result = new AdditionProperty(this.type_prop, this.parent);
-            // The clone gets its value through the typed getter and setter, so it ends with id -1
+            // The clone gets a copy of the stored text, ends with id -1
             // and is not flagged changed.
-            result.Value = this.Value;
+            result.value_string = this.value_string;
+            result.id = -1;
             return result;
         }
 
