@@ -418,6 +418,7 @@ public class Node : NodeConfig, IconNodeConfig.IFriendlyIconConfig, NodeConfig.I
     // The copy keeps name, comment, type, patterns list object and properties, but not the
     // database id.
     Node pl = new Node(NamePlace, Comment, placeType, hashAP);
+    pl.PlaceUserPatterns = PlaceUserPatterns;
     NodeConfig nod;
     // клонирую дочерние ноды
     foreach (NodeConfig n in ChildNod)
@@ -774,7 +775,7 @@ public class Node : NodeConfig, IconNodeConfig.IFriendlyIconConfig, NodeConfig.I
         autoTask.type_arhiv = (int)rtab["type_arhiv"];
         autoTask.directory = (string)(Convert.IsDBNull(rtab["directory"]) ? string.Empty : rtab["directory"]);
         autoTask.emails = (string)(Convert.IsDBNull(rtab["Emails"]) ? string.Empty : rtab["Emails"]);
-        autoTask.aktiv_tsk = (bool)(rtab["Aktiv_tsk"] ?? true);
+        autoTask.aktiv_tsk = (bool)(Convert.IsDBNull(rtab["Aktiv_tsk"]) ? true : rtab["Aktiv_tsk"]);
         autoTask.date_start = (DateTime)rtab["DateStart_tsk"];
         // Null dates are replaced by fixed placeholders: 1 Jan 2000 for first and do dates, and 31
         // Jan 2000 for the last date.
