@@ -810,8 +810,8 @@ namespace BDConfigTepl
         }
 
         /// <summary>
-        /// Returns the stored number as an int. It returns 0 when the scalar is null and after a
-        /// failure.
+        /// Returns the stored number as an int. The date goes to the command as the integer
+        /// yyyymmdd, e.g. 20261213. It returns 0 when no number is stored and after a failure.
         /// </summary>
         public override int GetNumberForDate80020(DateTime date)
         {
@@ -820,8 +820,10 @@ namespace BDConfigTepl
             {
                 try
                 {
+                    command = (NpgsqlCommand)cmGetNumberForDate80020;
+                    command.Parameters[StringDecryptor.GetString(-1711330545)].Value = date.Year * 10000 + date.Month * 100 + date.Day;
                     object obj = cmGetNumberForDate80020.ExecuteScalar();
-                    if (obj != null)
+                    if (obj != null && obj != DBNull.Value)
                         return (int)obj;
                     else return 0;
                 }
