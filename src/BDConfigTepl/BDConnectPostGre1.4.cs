@@ -80,10 +80,11 @@ namespace BDConfigTepl
                     catch (NpgsqlException e)
                     {
                         var pse = e as PostgresException;
-                        // Only a PostgresException with an empty SqlState is logged and retried.
-                        // An NpgsqlException that is not a PostgresException, or one with any
-                        // other SqlState, goes to the else branch and ends the call at once.
-                        if (pse != null && pse.SqlState == String.Empty)
+                        // An NpgsqlException that is not a PostgresException, such as a connection
+                        // failure, or a PostgresException with an empty SqlState, is logged and
+                        // retried. A PostgresException with any other SqlState goes to the else
+                        // branch and ends the call at once.
+                        if (pse == null || pse.SqlState == String.Empty)
                         {
                             Logger.AddMessage(e);
                             i++;
