@@ -142,7 +142,7 @@ namespace BDConfigTepl
                     // код состояния ошибки в рамках SQL:
                     PostgresException pgException = er as PostgresException;
 
-                    if (pgException != null && pgException.SqlState == string.Empty)
+                    if (pgException == null || pgException.SqlState == string.Empty)
                     {
                         Logger.AddMessage(er);
                         sql_err_c++;
@@ -526,13 +526,13 @@ namespace BDConfigTepl
         /// </summary>
         public override System.Data.DataTable GetTask(string ptsk_typ, bool pAktiv_tsk)
         {
-            // The command is chosen outside the lock, but its parameters are set inside the lock
+            // The command is chosen and its parameters are set inside the lock
             // before adTask.Fill uses them.
-            command = (NpgsqlCommand)cmGetTask;
 
             int sql_err_c = 0;
             lock (ArhLocker)
             {
+                command = (NpgsqlCommand)cmGetTask;
                 do
                 {
                     try
