@@ -177,7 +177,7 @@ namespace BDConfigTepl
                         r++;
                         ReConnect();
                     }
-                } while (BDConnection.State != ConnectionState.Open && r < 3);
+                } while (BDConnection.State == ConnectionState.Open && r < 3);
                 return false;
             }
         }
@@ -578,7 +578,7 @@ namespace BDConfigTepl
                         i++;
                         ReConnect();
                     }
-                } while (BDConnection.State != ConnectionState.Open && i < 3);
+                } while (BDConnection.State == ConnectionState.Open && i < 3);
                 return false;
             }
         }
@@ -695,7 +695,7 @@ namespace BDConfigTepl
                         i++;
                         ReConnect();
                     }
-                } while (BDConnection.State != ConnectionState.Open && i<3);
+                } while (BDConnection.State == ConnectionState.Open && i<3);
                 return false;
             }
         }
