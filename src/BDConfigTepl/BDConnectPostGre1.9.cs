@@ -37,22 +37,23 @@ namespace BDConfigTepl
 						// pg_relation_size returns bigint, so the scalar arrives as a boxed long.
 						// It must be unboxed as long before narrowing, because unboxing it
 						// straight to int throws InvalidCastException.
-						count = (int)((long)cm.ExecuteScalar());
+						long total = (long)cm.ExecuteScalar();
 						cm.CommandText = 
 							"SELECT pg_relation_size('task_properties_arhiv_uspd');";
 						// The weight is the sum of both relation sizes in bytes, for example 8192
 						// + 16384 = 24576.
-						count = count + (int)((long)cm.ExecuteScalar());
+						total = total + (long)cm.ExecuteScalar();
+						count = (int)Math.Min(total, (long)int.MaxValue);
 						return count;
 					}
 					catch(NpgsqlException ex)
 					{
 						PostgresException exn = ex as PostgresException;
-						// Only a PostgresException whose SqlState is empty is treated as a lost
-						// connection. It is logged and counted, and the call reconnects and tries
-						// again. Any other NpgsqlException ends the call at once with 0 and is not
-						// logged.
-						if(exn != null && (exn).SqlState == String.Empty)
+						// A PostgresException whose SqlState is empty, or an NpgsqlException raised
+						// by the driver itself, is treated as a lost connection. It is logged and
+						// counted, and the call reconnects and tries again. Any other
+						// PostgresException ends the call at once with 0 and is not logged.
+						if(exn == null || (exn).SqlState == String.Empty)
 						{
 							Logger.AddMessage(ex);
 							iter += 1;
