@@ -348,7 +348,7 @@ namespace BDConfigTepl
                     stringSearch = "select sensor.* from sensor ";
                     if (PropertyValue == value0)
                     {
-                        stringSearch += "where sensor.typesensor_sensor is null ";
+                        stringSearch += "inner join property_sensor on sensor.sensorid=property_sensor.sensorid where sensor.typesensor_sensor is null and ";
                     }
                     else
                     {
@@ -468,6 +468,9 @@ namespace BDConfigTepl
                     { return 0; }
                     else
                     {
+                        if (ffds.Rows[0][dateSyncPID] == DBNull.Value)
+                        { return 0; }
+
                         string dsnow = ffds.Rows[0][dateNow].ToString();
 
                         DateTime mm = DateTime.Parse(ffds.Rows[0][dateSyncPID].ToString());
