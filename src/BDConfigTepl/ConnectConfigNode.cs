@@ -681,7 +681,7 @@ namespace BDConfigTepl
         /// Returns false at the first rival config whose PortName equals portname, and hands that
         /// config back through confignode so the caller can name the clash. Returns true with
         /// confignode null when no rival matches, including when the rival list is empty. The
-        /// comparison always reads the PortName property of each rival.
+        /// comparison reads the port property that matches each rival's link type.
         /// </summary>
         private bool CheckUniquePorten(int portname, out ConnectConfigNode confignode)
         {
@@ -690,7 +690,11 @@ namespace BDConfigTepl
             ConnectConfigNode[] childConfigs = GetConnectChildrens(this);
             foreach (ConnectConfigNode childConfig in childConfigs)
             {
-                if (childConfig.PortName == portname)
+                ConnectType.enTypeConnect childType = childConfig.ParentConnect.TypeConnect;
+                int childPort = childType == ConnectType.enTypeConnect.RadioUSB ? childConfig.RadioUSBPortName
+                    : childType == ConnectType.enTypeConnect.RadioLink ? childConfig.RadioLinkPortName
+                    : childConfig.PortName;
+                if (childPort == portname)
                 {
                     confignode = childConfig;
                     return false;
@@ -3846,15 +3850,15 @@ namespace BDConfigTepl
                     AddPropertyUSPD_Times(nod);
                     break;
                 case ConnectType.enTypeConnect.RadioUSB:
-                    AppendPropertyUSPD(nod, ConnectType.enPropertyTypeConnect.RadioUSB_Speed.ToString(), RSInfo.Speed);
-                    AppendPropertyUSPD(nod, ConnectType.enPropertyTypeConnect.RadioUSB_StopBit.ToString(), RSInfo.StopBit);
-                    AppendPropertyUSPD(nod, ConnectType.enPropertyTypeConnect.RadioUSB_Parity.ToString(), RSInfo.Parity ? 1 : 0);
+                    AppendPropertyUSPD(nod, ConnectType.enPropertyTypeConnect.RadioUSB_Speed.ToString(), _RadioUSBInfo.Speed);
+                    AppendPropertyUSPD(nod, ConnectType.enPropertyTypeConnect.RadioUSB_StopBit.ToString(), _RadioUSBInfo.StopBit);
+                    AppendPropertyUSPD(nod, ConnectType.enPropertyTypeConnect.RadioUSB_Parity.ToString(), _RadioUSBInfo.Parity ? 1 : 0);
                     AddPropertyUSPD_Times(nod);
                     break;
                 case ConnectType.enTypeConnect.RadioLink:
-                    AppendPropertyUSPD(nod, ConnectType.enPropertyTypeConnect.RadioLink_Speed.ToString(), RSInfo.Speed);
-                    AppendPropertyUSPD(nod, ConnectType.enPropertyTypeConnect.RadioLink_StopBit.ToString(), RSInfo.StopBit);
-                    AppendPropertyUSPD(nod, ConnectType.enPropertyTypeConnect.RadioLink_Parity.ToString(), RSInfo.Parity ? 1 : 0);
+                    AppendPropertyUSPD(nod, ConnectType.enPropertyTypeConnect.RadioLink_Speed.ToString(), _RadioLink.Speed);
+                    AppendPropertyUSPD(nod, ConnectType.enPropertyTypeConnect.RadioLink_StopBit.ToString(), _RadioLink.StopBit);
+                    AppendPropertyUSPD(nod, ConnectType.enPropertyTypeConnect.RadioLink_Parity.ToString(), _RadioLink.Parity ? 1 : 0);
                     AddPropertyUSPD_Times(nod);
                     break;
                 // USPD_OUT links add no entries.
