@@ -275,7 +275,7 @@ namespace BDConfigTepl
             int objHash = 0;
             if (xmlNode.Attributes != null)
             {
-                int.TryParse(xmlNode.Attributes[AttrObjectHash].Value, out objHash);
+                int.TryParse(xmlNode.Attributes[AttrObjectHash]?.Value, out objHash);
                 if (objHash != 0)
                     Branches.Add(objHash, instance);
             }
