@@ -273,10 +273,14 @@ namespace BDConfigTepl
                 try
                 {
                     // Rewinds the source stream so decryption reads from its start. The result
-                    // buffer is sized to the source length.
+                    // holds exactly the bytes the decryptor returns.
                     mem.Position = 0;
-                    res = new byte[mem.Length];
-                    decStream.Read(res, 0, (int)mem.Length);
+                    MemoryStream outMem = new MemoryStream();
+                    byte[] buf = new byte[mem.Length];
+                    int n;
+                    while ((n = decStream.Read(buf, 0, buf.Length)) > 0)
+                        outMem.Write(buf, 0, n);
+                    res = outMem.ToArray();
                 }
                 catch (Exception)
                 {
