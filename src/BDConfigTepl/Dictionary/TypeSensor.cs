@@ -182,7 +182,7 @@ namespace BDConfigTepl.Dictionary
         #region Override
         public override object Clone()
         {
-            return this;
+            return new TypeSensor(id, displayname, prcomment, _A, _B, _C);
         }
         #endregion
 
