@@ -139,7 +139,7 @@ namespace BDConfigTepl.Dictionary
                                     if (row.IsNull("val"))
                                         row["val"] = string.Empty;
                                     if(row.IsNull("val_2"))
-                                        row["val_2"] = string.Empty;
+                                        row["val_2"] = ((int)default(TypeValueBD)).ToString();
                                     if(row.IsNull("val_4"))
                                         row["val_4"] = false;
                                     // Periods in val become commas before it is stored.
