@@ -152,6 +152,8 @@ namespace BDConfigTepl.Dictionary
                         TypeResourceParameter TRPa = TRGr.NewTypeResourceParameter(curRow.Field<int>("id"), curRow.Field<string>("nam"),
                                         Utils.Db.SafeValue<string>(curRow["can"]), Utils.Db.SafeValue<string>(curRow["dis"]));
                         _CacheResourseParametr.Add(TRPa.id, TRPa);
+                        _CacheResourseGroup[TRGr.DisplayName] = TRGr;
+                        _CacheResourse[TRes.id] = TRes;
                         i++;
                         // Rows of one resource and of one group are expected to follow each other.
                         // A change in idres or nres starts a new node. For example, idres 1, 1, 2,
@@ -164,8 +166,7 @@ namespace BDConfigTepl.Dictionary
                             TRPa = TRGr.NewTypeResourceParameter(curRow.Field<int>("id"), curRow.Field<string>("nam"),
                                             Utils.Db.SafeValue<string>(curRow["can"]), curRow.Field<string>("dis"));
                             _CacheResourseParametr.Add(TRPa.id, TRPa);
-                            // Group and resource caches are filled only from the second row on.
-                            // With a single row they stay empty.
+                            // Group and resource caches are also filled from the first row.
                             _CacheResourseGroup[TRGr.DisplayName] = TRGr;
                             _CacheResourse[TRes.id] = TRes;
                         }
