@@ -139,8 +139,8 @@ namespace BDConfigTepl
 
             public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
             {
-                // The dialog reopens after an unreadable file. Cancelling returns null rather than
-                // the incoming value.
+                // The dialog reopens after an unreadable file. Cancelling returns the incoming
+                // value.
                 while (true)
                 {
                     using (var ofd = new OpenFileDialog())
@@ -167,7 +167,7 @@ namespace BDConfigTepl
                             }
                         }
 
-                        return (null);
+                        return (value);
                     }
                 }
             }
