@@ -81,6 +81,11 @@ namespace BDConfigTepl.Patern
                         node = node.ParentNode as Assessment.Node;
                         node_new = node_new.ParentNode as Assessment.Node;
                     } while (node != pat.RootNode);
+                    if (node_new == null)
+                    {
+                        info = StringDecryptor.GetString(-1711309774);
+                        return false;
+                    }
                 }
 
                 pat.NewNode = pat.SelectNode.Clone() as Assessment.Resource;
