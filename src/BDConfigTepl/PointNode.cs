@@ -197,6 +197,7 @@ namespace BDConfigTepl
                         }
 
                         IgnoreAutoControllersChild = false;
+                        ownerConnect = null;
                         PropertyChangeArg argNull = new PropertyChangeArg(119, value, false, true, false);
                         OnChangProperty(argNull);
                         return;
