@@ -141,6 +141,10 @@ namespace BDConfigTepl.PropertysDevices
             m_Iddb = idbase;
             switch (tproperty)
             {
+                case enAdditionPropDev.AutoCorrectTime:
+                case enAdditionPropDev.ArhivDeltaTime:
+                case enAdditionPropDev.DeltaTime:
+                case enAdditionPropDev.MaxDeltaTime:
                 case enAdditionPropDev.SerialNumbe:
                 case enAdditionPropDev.NumbeAgreement:
                 case enAdditionPropDev.NameDevelop:
