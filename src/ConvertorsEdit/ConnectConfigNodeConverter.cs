@@ -320,7 +320,7 @@ namespace ConvertorsEdit
                             atrr = baseDescriptor.Attributes[typeof(AtrebuteTaget)] as AtrebuteTaget;
                             // The match is by the AtrebuteTaget Type and id, not by name.
                             PropertyDescriptor property = Findproperty(properties, atrr.Type, atrr.id);
-                            property.SetValue(component, value);
+                            property.SetValue(child, value);
                         }
                     }
                 }
