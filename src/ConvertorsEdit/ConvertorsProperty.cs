@@ -220,9 +220,9 @@ namespace ConvertorsEdit
             // SetNewConverter throws.
             var prActionPatt = Findproperty(properties, PropertyNames.NameProperty.ActionValue) as ProvaiderDescript;
             var falseTrue = new string[] { "Не выполняется", "Выполняется" };
-            // Labels and values pair by index, so the first label stores true and the second
-            // stores false; reordering either array swaps what gets saved.
-            var obj = new object[] { true, false };
+            // Labels and values pair by index, so the first label stores false and the second
+            // stores true; reordering either array swaps what gets saved.
+            var obj = new object[] { false, true };
             ListStringConvertor typCon = new ListStringConvertor(falseTrue, obj);
             prActionPatt.SetNewConverter(typCon);
             
