@@ -80,6 +80,7 @@ namespace ConvertorsEdit
             }
 
              //устанавливаем свой конвертор на время локальный для  спец параметров устройства
+            if (node != null)
             foreach (BDConfigTepl.PropertysDevices.PropertyDevBase.enAdditionPropDev key in Enum.GetValues(typeof(BDConfigTepl.PropertysDevices.PropertyDevBase.enAdditionPropDev)))
             {
                 var vall = node.PropertyDevice[key];
