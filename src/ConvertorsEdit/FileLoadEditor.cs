@@ -20,7 +20,7 @@ namespace ConvertorsEdit
         }
         /// <summary>
         /// CheckFileExists is off, so the file is checked only when it is read in FileOk; a missing
-        /// file throws there.
+        /// file is reported there and the dialog stays open.
         /// </summary>
         protected override void InitializeDialog(OpenFileDialog ofd)
         {
@@ -37,16 +37,24 @@ namespace ConvertorsEdit
         void ofd_FileOk(object sender, CancelEventArgs e)
         {
             OpenFileDialog fd = (OpenFileDialog)sender;
+            byte[] data;
+            try
+            {
+                using (FileStream filestrem = File.OpenRead(fd.FileName))
+                {
+                    data = new byte[filestrem.Length];
+                    // A single Read call is relied on to fill the whole buffer.
+                    filestrem.Read(data, 0, data.Length);
+                }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show("Ошибка загрузки файла: " + ex.Message);
+                e.Cancel = true;
+                return;
+            }
             if(_addProp.Parent.LoadFiles.ContainsKey(_addProp))
                 _addProp.Parent.LoadFiles.Remove(_addProp);
-
-            byte[] data;
-            using (FileStream filestrem = File.OpenRead(fd.FileName))
-            {
-                data = new byte[filestrem.Length];
-                // A single Read call is relied on to fill the whole buffer.
-                filestrem.Read(data, 0, data.Length);
-            }
             _addProp.Parent.LoadFiles.Add(_addProp, data);
             fd.FileName = fd.SafeFileName;
           
