@@ -404,8 +404,8 @@ namespace ConvertorsEdit
             {
                 ArrayList lstkeys = new ArrayList();
                 lstkeys.AddRange(Entries.Values);
-                // Every value must be a NodeConfig, and values are ordered by DisplayName. A null
-                // is treated as equal to anything.
+                // NodeConfig values are ordered by DisplayName, other values by their default
+                // comparison. A null is treated as equal to anything.
                 lstkeys.Sort(new NodeNameComparer());
                 return new StandardValuesCollection(lstkeys);
 
@@ -448,6 +448,7 @@ namespace ConvertorsEdit
             {
                 if (a != null && b != null)
                 {
+                    if (!(a is NodeConfig) || !(b is NodeConfig)) return Comparer.Default.Compare(a, b);
                     return String.Compare(((NodeConfig)a).DisplayName, ((NodeConfig)b).DisplayName);
                 }
                 else return 0;
