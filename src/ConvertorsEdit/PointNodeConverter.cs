@@ -254,9 +254,17 @@ namespace ConvertorsEdit
                             {
                                 // Any failure in the search still leaves the current connection in
                                 // the list. The names collected before the failure are kept, and a
-                                // duplicate name here would throw out of GetProperties.
-                                if (ppoint.CurentConnect != null)
-                                    collection_children.Add(ppoint.CurentConnect.DisplayName,ppoint.CurentConnect);
+                                // repeated name gets a suffix as above.
+                                if (ppoint.CurentConnect != null && !collection_children.ContainsValue(ppoint.CurentConnect))
+                                    for (int i_c = 1; i_c < 10000; i_c++)
+                                    {
+                                        string name_connect = i_c > 1 ? ppoint.CurentConnect.DisplayName + "_" + i_c.ToString() : ppoint.CurentConnect.DisplayName;
+                                        if (!collection_children.ContainsKey(name_connect))
+                                        {
+                                            collection_children.Add(name_connect, ppoint.CurentConnect);
+                                            break;
+                                        }
+                                    }
                             }
                             TypeConverter convrt = new SortedListStringConvertor(collection_children);
                             ProvaiderDescript i_connect_point = new ProvaiderDescript(typeof(PointNode), ppoint, descriptor);
