@@ -703,8 +703,12 @@ namespace RG
                     if (cnd == null)
                     {
                         // No matching channel was found up the tree, so a new one is created in
-                        // the Connects of _nodeparent's parent.
-                        Node nod = _nodeparent.ParentNode as Node;
+                        // the Connects of _nodeparent. The places root holds no channels.
+                        Node nod = _nodeparent;
+                        if (nod is Nodes)
+                            return false;
+                        if (nod.Connects == null)
+                            nod.AddConnectionGroup(true);
                         cnd = nod.Connects.NewConnection();
                     }
                 }
