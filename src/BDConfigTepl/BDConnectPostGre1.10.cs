@@ -41,13 +41,12 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    // Only a PostgresException that passes the SqlState check below is logged and
-                    // retried after ReConnect. A plain NpgsqlException (pe is null) and every
-                    // other state return the failure value at once, without logging. Exceptions of
-                    // other types are not caught and reach the caller.
+                    // A plain NpgsqlException (pe is null), such as a lost connection, or a
+                    // PostgresException with an empty SqlState is logged and retried after
+                    // ReConnect. Every other state returns the failure value at once, without
+                    // logging. Exceptions of other types are not caught and reach the caller.
                     PostgresException pe = e as PostgresException;
-                    // все критичные для нас ошибки должны породить PostgresException exception, так что других не надо
-                    if (pe != null && pe.SqlState == string.Empty)
+                    if (pe == null || pe.SqlState == string.Empty)
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -78,8 +77,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     PostgresException pe = e as PostgresException;
-                    // все критичные для нас ошибки должны породить PostgresException exception, так что других не надо
-                    if (pe != null && pe.SqlState == string.Empty)
+                    if (pe == null || pe.SqlState == string.Empty)
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -113,8 +111,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     PostgresException pe = e as PostgresException;
-                    // все критичные для нас ошибки должны породить PostgresException exception, так что других не надо
-                    if (pe != null && pe.SqlState == string.Empty)
+                    if (pe == null || pe.SqlState == string.Empty)
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -148,8 +145,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     PostgresException pe = e as PostgresException;
-                    // все критичные для нас ошибки должны породить PostgresException exception, так что других не надо
-                    if (pe != null && pe.SqlState == string.Empty)
+                    if (pe == null || pe.SqlState == string.Empty)
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -180,8 +176,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     PostgresException pe = e as PostgresException;
-                    // все критичные для нас ошибки должны породить PostgresException exception, так что других не надо
-                    if (pe != null && pe.SqlState == string.Empty)
+                    if (pe == null || pe.SqlState == string.Empty)
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -214,8 +209,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     PostgresException pe = e as PostgresException;
-                    // все критичные для нас ошибки должны породить PostgresException exception, так что других не надо
-                    if (pe != null && pe.SqlState == string.Empty)
+                    if (pe == null || pe.SqlState == string.Empty)
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -247,8 +241,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     PostgresException pe = e as PostgresException;
-                    // все критичные для нас ошибки должны породить PostgresException exception, так что других не надо
-                    if (pe != null && pe.SqlState == string.Empty)
+                    if (pe == null || pe.SqlState == string.Empty)
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -281,8 +274,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     PostgresException pe = e as PostgresException;
-                    // все критичные для нас ошибки должны породить PostgresException exception, так что других не надо
-                    if (pe != null && pe.SqlState == string.Empty)
+                    if (pe == null || pe.SqlState == string.Empty)
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -328,8 +320,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     PostgresException pe = e as PostgresException;
-                    // все критичные для нас ошибки должны породить PostgresException exception, так что других не надо
-                    if (pe != null && pe.SqlState == string.Empty)
+                    if (pe == null || pe.SqlState == string.Empty)
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -362,8 +353,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     PostgresException pe = e as PostgresException;
-                    // все критичные для нас ошибки должны породить PostgresException exception, так что других не надо
-                    if (pe != null && pe.SqlState == string.Empty)
+                    if (pe == null || pe.SqlState == string.Empty)
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -400,8 +390,7 @@ namespace BDConfigTepl
                     catch (NpgsqlException e)
                     {
                         PostgresException pe = e as PostgresException;
-                        // все критичные для нас ошибки должны породить PostgresException exception, так что других не надо
-                        if (pe != null && pe.SqlState == string.Empty)
+                        if (pe == null || pe.SqlState == string.Empty)
                         {
                             Logger.AddMessage(e);
                             iteration++;
@@ -435,8 +424,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     PostgresException pe = e as PostgresException;
-                    // все критичные для нас ошибки должны породить PostgresException exception, так что других не надо
-                    if (pe != null && pe.SqlState == string.Empty)
+                    if (pe == null || pe.SqlState == string.Empty)
                     {
                         Logger.AddMessage(e);
                         iteration++;
@@ -468,8 +456,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     PostgresException pe = e as PostgresException;
-                    // все критичные для нас ошибки должны породить PostgresException exception, так что других не надо
-                    if (pe != null && pe.SqlState == string.Empty)
+                    if (pe == null || pe.SqlState == string.Empty)
                     {
                         Logger.AddMessage(e);
                         iteration++;
@@ -501,8 +488,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     PostgresException pe = e as PostgresException;
-                    // все критичные для нас ошибки должны породить PostgresException exception, так что других не надо
-                    if (pe != null && pe.SqlState == string.Empty)
+                    if (pe == null || pe.SqlState == string.Empty)
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -535,8 +521,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     PostgresException pe = e as PostgresException;
-                    // все критичные для нас ошибки должны породить PostgresException exception, так что других не надо
-                    if (pe != null && pe.SqlState == string.Empty)
+                    if (pe == null || pe.SqlState == string.Empty)
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -570,8 +555,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     PostgresException pe = e as PostgresException;
-                    // все критичные для нас ошибки должны породить PostgresException exception, так что других не надо
-                    if (pe != null && pe.SqlState == string.Empty)
+                    if (pe == null || pe.SqlState == string.Empty)
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -601,8 +585,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     PostgresException pe = e as PostgresException;
-                    // все критичные для нас ошибки должны породить PostgresException exception, так что других не надо
-                    if (pe != null && pe.SqlState == string.Empty)
+                    if (pe == null || pe.SqlState == string.Empty)
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -644,8 +627,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     PostgresException pe = e as PostgresException;
-                    // все критичные для нас ошибки должны породить PostgresException exception, так что других не надо
-                    if (pe != null && pe.SqlState == string.Empty)
+                    if (pe == null || pe.SqlState == string.Empty)
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -677,8 +659,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     PostgresException pe = e as PostgresException;
-                    // все критичные для нас ошибки должны породить PostgresException exception, так что других не надо
-                    if (pe != null && pe.SqlState == string.Empty)
+                    if (pe == null || pe.SqlState == string.Empty)
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -723,8 +704,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     PostgresException pe = e as PostgresException;
-                    // все критичные для нас ошибки должны породить PostgresException exception, так что других не надо
-                    if (pe != null && pe.SqlState == string.Empty)
+                    if (pe == null || pe.SqlState == string.Empty)
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -758,8 +738,7 @@ namespace BDConfigTepl
                     catch (NpgsqlException e)
                     {
                         PostgresException pe = e as PostgresException;
-                        // все критичные для нас ошибки должны породить PostgresException exception, так что других не надо
-                        if (pe != null && pe.SqlState == string.Empty)
+                        if (pe == null || pe.SqlState == string.Empty)
                         {
                             Logger.AddMessage(e);
                             repeat++;
@@ -796,8 +775,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     PostgresException pe = e as PostgresException;
-                    // все критичные для нас ошибки должны породить PostgresException exception, так что других не надо
-                    if (pe != null && pe.SqlState == string.Empty)
+                    if (pe == null || pe.SqlState == string.Empty)
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -830,8 +808,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     PostgresException pe = e as PostgresException;
-                    // все критичные для нас ошибки должны породить PostgresException exception, так что других не надо
-                    if (pe != null && pe.SqlState == string.Empty)
+                    if (pe == null || pe.SqlState == string.Empty)
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -861,8 +838,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     PostgresException pe = e as PostgresException;
-                    // все критичные для нас ошибки должны породить PostgresException exception, так что других не надо
-                    if (pe != null && pe.SqlState == string.Empty)
+                    if (pe == null || pe.SqlState == string.Empty)
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -895,8 +871,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     PostgresException pe = e as PostgresException;
-                    // все критичные для нас ошибки должны породить PostgresException exception, так что других не надо
-                    if (pe != null && pe.SqlState == string.Empty)
+                    if (pe == null || pe.SqlState == string.Empty)
                     {
                         Logger.AddMessage(e);
                         repeat++;

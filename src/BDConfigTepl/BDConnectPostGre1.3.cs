@@ -12,12 +12,12 @@ namespace BDConfigTepl
 	public partial class BDConnectPostGre1 : ConnectBDConfig
 	{
 		/// <summary>
-		/// Every method here uses the same retry loop. It runs a prepared adapter or command. On a
+		/// Every method here uses the same retry loop. It runs a prepared adapter or command. On an
+		/// NpgsqlException that is not a PostgresException, such as a lost connection, or on a
 		/// PostgresException whose SqlState is empty, it logs the error, calls ReConnect and tries
 		/// again, as long as the connection is Open and fewer than three failures have been
-		/// counted. Any other NpgsqlException, including one that is not a PostgresException,
-		/// returns the failure value at once without logging. Exceptions of other types are not
-		/// caught.
+		/// counted. Any other PostgresException returns the failure value at once without logging.
+		/// Exceptions of other types are not caught.
 		/// </summary>
 		public override DsTypeArh.TypeArhivDataTable GetTypesDevice()
 		{
@@ -37,7 +37,7 @@ namespace BDConfigTepl
 				catch (NpgsqlException ex)
 				{
 					PostgresException ex2 = ex as PostgresException;
-					if (ex2 != null && ex2.SqlState == string.Empty)
+					if (ex2 == null || ex2.SqlState == string.Empty)
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -81,7 +81,7 @@ namespace BDConfigTepl
 				catch (NpgsqlException ex)
 				{
 					PostgresException ex2 = ex as PostgresException;
-					if (ex2 != null && ex2.SqlState == string.Empty)
+					if (ex2 == null || ex2.SqlState == string.Empty)
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -115,7 +115,7 @@ namespace BDConfigTepl
 				catch (NpgsqlException ex)
 				{
 					PostgresException ex2 = ex as PostgresException;
-					if (ex2 != null && ex2.SqlState == string.Empty)
+					if (ex2 == null || ex2.SqlState == string.Empty)
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -157,7 +157,7 @@ namespace BDConfigTepl
 				catch (NpgsqlException ex)
 				{
 					PostgresException ex2 = ex as PostgresException;
-					if (ex2 != null && ex2.SqlState == string.Empty)
+					if (ex2 == null || ex2.SqlState == string.Empty)
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -202,7 +202,7 @@ namespace BDConfigTepl
 				catch (NpgsqlException ex)
 				{
 					PostgresException ex2 = ex as PostgresException;
-					if (ex2 != null && ex2.SqlState == string.Empty)
+					if (ex2 == null || ex2.SqlState == string.Empty)
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -236,7 +236,7 @@ namespace BDConfigTepl
 				catch (NpgsqlException ex)
 				{
 					PostgresException ex2 = ex as PostgresException;
-					if (ex2 != null && ex2.SqlState == string.Empty)
+					if (ex2 == null || ex2.SqlState == string.Empty)
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -280,7 +280,7 @@ namespace BDConfigTepl
 				catch (NpgsqlException ex)
 				{
 					PostgresException ex2 = ex as PostgresException;
-					if (ex2 != null && ex2.SqlState == string.Empty)
+					if (ex2 == null || ex2.SqlState == string.Empty)
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -321,7 +321,7 @@ namespace BDConfigTepl
 				catch (NpgsqlException ex)
 				{
 					PostgresException ex2 = ex as PostgresException;
-					if (ex2 != null && ex2.SqlState == string.Empty)
+					if (ex2 == null || ex2.SqlState == string.Empty)
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -361,7 +361,7 @@ namespace BDConfigTepl
 				catch (NpgsqlException ex)
 				{
 					PostgresException ex2 = ex as PostgresException;
-					if (ex2 != null && ex2.SqlState == string.Empty)
+					if (ex2 == null || ex2.SqlState == string.Empty)
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -411,7 +411,7 @@ namespace BDConfigTepl
 				catch (NpgsqlException ex)
 				{
 					PostgresException ex2 = ex as PostgresException;
-					if (ex2 != null && ex2.SqlState == string.Empty)
+					if (ex2 == null || ex2.SqlState == string.Empty)
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -457,7 +457,7 @@ namespace BDConfigTepl
 				catch (NpgsqlException ex)
 				{
 					PostgresException ex2 = ex as PostgresException;
-					if (ex2 != null && ex2.SqlState == string.Empty)
+					if (ex2 == null || ex2.SqlState == string.Empty)
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -494,7 +494,7 @@ namespace BDConfigTepl
 				catch (NpgsqlException ex)
 				{
 					PostgresException ex2 = ex as PostgresException;
-					if (ex2 != null && ex2.SqlState == string.Empty)
+					if (ex2 == null || ex2.SqlState == string.Empty)
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -534,7 +534,7 @@ namespace BDConfigTepl
 				catch (NpgsqlException ex)
 				{
 					PostgresException ex2 = ex as PostgresException;
-					if (ex2 != null && ex2.SqlState == string.Empty)
+					if (ex2 == null || ex2.SqlState == string.Empty)
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -575,7 +575,7 @@ namespace BDConfigTepl
 				catch (NpgsqlException ex)
 				{
 					PostgresException ex2 = ex as PostgresException;
-					if (ex2 != null && ex2.SqlState == string.Empty)
+					if (ex2 == null || ex2.SqlState == string.Empty)
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -614,7 +614,7 @@ namespace BDConfigTepl
 				catch (NpgsqlException ex)
 				{
 					PostgresException ex2 = ex as PostgresException;
-					if (ex2 != null && ex2.SqlState == string.Empty)
+					if (ex2 == null || ex2.SqlState == string.Empty)
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -661,7 +661,7 @@ namespace BDConfigTepl
 				catch (NpgsqlException ex)
 				{
 					PostgresException ex2 = ex as PostgresException;
-					if (ex2 != null && ex2.SqlState == string.Empty)
+					if (ex2 == null || ex2.SqlState == string.Empty)
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -696,7 +696,7 @@ namespace BDConfigTepl
 				catch (NpgsqlException ex)
 				{
 					PostgresException ex2 = ex as PostgresException;
-					if (ex2 != null && ex2.SqlState == string.Empty)
+					if (ex2 == null || ex2.SqlState == string.Empty)
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -743,7 +743,7 @@ namespace BDConfigTepl
 				catch (NpgsqlException ex)
 				{
 					PostgresException ex2 = ex as PostgresException;
-					if (ex2 != null && ex2.SqlState == string.Empty)
+					if (ex2 == null || ex2.SqlState == string.Empty)
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -790,7 +790,7 @@ namespace BDConfigTepl
 				catch (NpgsqlException ex)
 				{
 					PostgresException ex2 = ex as PostgresException;
-					if (ex2 != null && ex2.SqlState == string.Empty)
+					if (ex2 == null || ex2.SqlState == string.Empty)
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -827,7 +827,7 @@ namespace BDConfigTepl
 				catch (NpgsqlException ex)
 				{
 					PostgresException ex2 = ex as PostgresException;
-					if (ex2 != null && ex2.SqlState == string.Empty)
+					if (ex2 == null || ex2.SqlState == string.Empty)
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -866,7 +866,7 @@ namespace BDConfigTepl
 				catch (NpgsqlException ex)
 				{
 					PostgresException ex2 = ex as PostgresException;
-					if (ex2 != null && ex2.SqlState == string.Empty)
+					if (ex2 == null || ex2.SqlState == string.Empty)
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -940,7 +940,7 @@ namespace BDConfigTepl
 				catch (NpgsqlException ex)
 				{
 					PostgresException ex2 = ex as PostgresException;
-					if (ex2 != null && ex2.SqlState == string.Empty)
+					if (ex2 == null || ex2.SqlState == string.Empty)
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -978,7 +978,7 @@ namespace BDConfigTepl
 				catch (NpgsqlException ex)
 				{
 					PostgresException ex2 = ex as PostgresException;
-					if (ex2 != null && ex2.SqlState == string.Empty)
+					if (ex2 == null || ex2.SqlState == string.Empty)
 					{
 						Logger.AddMessage(ex);
 						num++;

@@ -124,7 +124,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     var pse = e as PostgresException;
-                    if (pse != null && pse.SqlState == string.Empty)
+                    if (pse == null || pse.SqlState == string.Empty)
                     {
                         Logger.AddMessage(e);
                         i++;
@@ -193,7 +193,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     var pse = e as PostgresException;
-                    if (pse != null && pse.SqlState == string.Empty)
+                    if (pse == null || pse.SqlState == string.Empty)
                     {
                         Logger.AddMessage(e);
                         i++;
@@ -229,7 +229,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     var pse = e as PostgresException;
-                    if (pse != null && pse.SqlState == string.Empty)
+                    if (pse == null || pse.SqlState == string.Empty)
                     {
                         Logger.AddMessage(e);
                         i++;
@@ -266,7 +266,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     var pse = e as PostgresException;
-                    if (pse != null && pse.SqlState == string.Empty)
+                    if (pse == null || pse.SqlState == string.Empty)
                     {
                         Logger.AddMessage(e);
                         i++;
@@ -304,7 +304,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     var pse = e as PostgresException;
-                    if (pse != null && pse.SqlState == string.Empty)
+                    if (pse == null || pse.SqlState == string.Empty)
                     {
                         Logger.AddMessage(e);
                         i++;
@@ -338,7 +338,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     var pse = e as PostgresException;
-                    if (pse != null && pse.SqlState == string.Empty)
+                    if (pse == null || pse.SqlState == string.Empty)
                     {
                         Logger.AddMessage(e);
                         i++;
@@ -400,7 +400,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     var pse = e as PostgresException;
-                    if (pse != null && pse.SqlState == string.Empty)
+                    if (pse == null || pse.SqlState == string.Empty)
                     {
                         Logger.AddMessage(e);
                         i++;
@@ -436,7 +436,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     var pse = e as PostgresException;
-                    if (pse != null && pse.SqlState == string.Empty)
+                    if (pse == null || pse.SqlState == string.Empty)
                     {
                         Logger.AddMessage(e);
                         i++;
@@ -490,7 +490,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     var pse = e as PostgresException;
-                    if (pse != null && pse.SqlState == string.Empty)
+                    if (pse == null || pse.SqlState == string.Empty)
                     {
                         Logger.AddMessage(e);
                         i++;
@@ -530,7 +530,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     var pse = e as PostgresException;
-                    if (pse != null && pse.SqlState == string.Empty)
+                    if (pse == null || pse.SqlState == string.Empty)
                     {
                         Logger.AddMessage(e);
                         i++;
@@ -586,7 +586,7 @@ namespace BDConfigTepl
                     catch (NpgsqlException e)
                     {
                         PostgresException pse = e as PostgresException;
-                        if (pse != null && pse.SqlState == String.Empty)
+                        if (pse == null || pse.SqlState == String.Empty)
                         {
                             Logger.AddMessage(e);
                             radd++;
@@ -644,7 +644,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     var pse = e as PostgresException;
-                    if (pse != null && pse.SqlState == string.Empty)
+                    if (pse == null || pse.SqlState == string.Empty)
                     {
                         Logger.AddMessage(e);
                         i++;
@@ -683,7 +683,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     var pse = e as PostgresException;
-                    if (pse != null && pse.SqlState == string.Empty)
+                    if (pse == null || pse.SqlState == string.Empty)
                     {
                         Logger.AddMessage(e);
                         i++;
@@ -741,7 +741,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     var pse = e as PostgresException;
-                    if (pse != null && pse.SqlState == string.Empty)
+                    if (pse == null || pse.SqlState == string.Empty)
                     {
                         Logger.AddMessage(e);
                         i++;
@@ -779,7 +779,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     var pse = e as PostgresException;
-                    if (pse != null && pse.SqlState == string.Empty)
+                    if (pse == null || pse.SqlState == string.Empty)
                     {
                         Logger.AddMessage(e);
                         radd++;
@@ -835,7 +835,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     var pse = e as PostgresException;
-                    if (pse != null && pse.SqlState == string.Empty)
+                    if (pse == null || pse.SqlState == string.Empty)
                     {
                         Logger.AddMessage(e);
                         radd++;
@@ -877,7 +877,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     PostgresException pse = e as PostgresException;
-                    if (pse != null && pse.SqlState == String.Empty)
+                    if (pse == null || pse.SqlState == String.Empty)
                     {
                         Logger.AddMessage(e);
                         radd++;
@@ -917,7 +917,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     var pse = e as PostgresException;
-                    if (pse != null && pse.SqlState == string.Empty)
+                    if (pse == null || pse.SqlState == string.Empty)
                     {
                         Logger.AddMessage(e);
                         i++;
@@ -952,7 +952,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     PostgresException pse = e as PostgresException;
-                    if (pse != null && pse.SqlState == String.Empty)
+                    if (pse == null || pse.SqlState == String.Empty)
                     {
                         Logger.AddMessage(e);
                         radd++;
@@ -987,7 +987,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     PostgresException pse = e as PostgresException;
-                    if (pse != null && pse.SqlState == String.Empty)
+                    if (pse == null || pse.SqlState == String.Empty)
                     {
                         Logger.AddMessage(e);
                         radd++;
@@ -1024,7 +1024,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException e)
                 {
                     PostgresException pse = e as PostgresException;
-                    if (pse != null && pse.SqlState == String.Empty)
+                    if (pse == null || pse.SqlState == String.Empty)
                     {
                         Logger.AddMessage(e);
                         radd++;

@@ -41,10 +41,11 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException ex)
                     {
-                        // Only a PostgresException whose SqlState is empty counts as a retryable
-                        // connection failure. Any other NpgsqlException, server errors included,
-                        // ends the call with null and is neither logged nor retried.
-                        if (ex is PostgresException && ((PostgresException)ex).SqlState == String.Empty)
+                        // An NpgsqlException that is not a PostgresException, or a PostgresException
+                        // whose SqlState is empty, counts as a retryable connection failure. Any
+                        // other server error ends the call with null and is neither logged nor
+                        // retried.
+                        if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
                         {
                             Logger.AddMessage(ex);
                             i++;
@@ -129,7 +130,7 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException ex)
                     {
-                        if (ex is PostgresException && ((PostgresException)ex).SqlState == String.Empty)
+                        if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
                         {
                             Logger.AddMessage(ex);
                             i++;
@@ -175,7 +176,7 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException ex)
                     {
-                        if (ex is PostgresException && ((PostgresException)ex).SqlState == String.Empty)
+                        if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
                         {
                             Logger.AddMessage(ex);
                             i++;
@@ -231,7 +232,7 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException ex)
                     {
-                        if (ex is PostgresException && ((PostgresException)ex).SqlState == String.Empty)
+                        if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
                         {
                             Logger.AddMessage(ex);
                             i++;
@@ -284,7 +285,7 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException ex)
                     {
-                        if (ex is PostgresException && ((PostgresException)ex).SqlState == String.Empty)
+                        if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
                         {
                             Logger.AddMessage(ex);
                             i++;
@@ -328,7 +329,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException ex)
                 {
-                    if (ex is PostgresException && ((PostgresException)ex).SqlState == String.Empty)
+                    if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
                     {
                         Logger.AddMessage(ex);
                         i++;
@@ -374,7 +375,7 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException ex)
                     {
-                        if (ex is PostgresException && ((PostgresException)ex).SqlState == String.Empty)
+                        if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
                         {
                             Logger.AddMessage(ex);
                             i++;
@@ -425,7 +426,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException ex)
                 {
-                    if (ex is PostgresException && ((PostgresException)ex).SqlState == String.Empty)
+                    if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
                     {
                         Logger.AddMessage(ex);
                         i++;
@@ -457,7 +458,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException ex)
                 {
-                    if (ex is PostgresException && ((PostgresException)ex).SqlState == String.Empty)
+                    if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
                     {
                         Logger.AddMessage(ex);
                         i++;
@@ -501,7 +502,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException ex)
                 {
-                    if (ex is PostgresException && ((PostgresException)ex).SqlState == String.Empty)
+                    if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
                     {
                         Logger.AddMessage(ex);
                         i++;
@@ -544,7 +545,7 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException ex)
                     {
-                        if (ex is PostgresException && ((PostgresException)ex).SqlState == String.Empty)
+                        if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
                         {
                             Logger.AddMessage(ex);
                             i++;
@@ -593,7 +594,7 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException ex)
                     {
-                        if (ex is PostgresException && ((PostgresException)ex).SqlState == String.Empty)
+                        if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
                         {
                             Logger.AddMessage(ex);
                             i++;
@@ -626,7 +627,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException ex)
                 {
-                    if (ex is PostgresException && ((PostgresException)ex).SqlState == String.Empty)
+                    if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
                     {
                         Logger.AddMessage(ex);
                         i++;
@@ -661,7 +662,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException ex)
                 {
-                    if (ex is PostgresException && ((PostgresException)ex).SqlState == String.Empty)
+                    if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
                     {
                         Logger.AddMessage(ex);
                         i++;
@@ -714,7 +715,7 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException ex)
                     {
-                        if (ex is PostgresException && ((PostgresException)ex).SqlState == String.Empty)
+                        if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
                         {
                             Logger.AddMessage(ex);
                             i++;
@@ -750,7 +751,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException ex)
                 {
-                    if (ex is PostgresException && ((PostgresException)ex).SqlState == String.Empty)
+                    if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
                     {
                         Logger.AddMessage(ex);
                         i++;
@@ -804,7 +805,7 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException ex)
                     {
-                        if (ex is PostgresException && ((PostgresException)ex).SqlState == String.Empty)
+                        if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
                         {
                             Logger.AddMessage(ex);
                             i++;
@@ -850,7 +851,7 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException ex)
                     {
-                        if (ex is PostgresException && ((PostgresException)ex).SqlState == String.Empty)
+                        if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
                         {
                             Logger.AddMessage(ex);
                             i++;
@@ -891,7 +892,7 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException ex)
                     {
-                        if (ex is PostgresException && ((PostgresException)ex).SqlState == String.Empty)
+                        if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
                         {
                             Logger.AddMessage(ex);
                             i++;
@@ -971,7 +972,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException ex)
                 {
-                    if (ex is PostgresException && ((PostgresException)ex).SqlState == String.Empty)
+                    if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
                     {
                         Logger.AddMessage(ex);
                         i++;
@@ -1027,7 +1028,7 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException ex)
                     {
-                        if (ex is PostgresException && ((PostgresException)ex).SqlState == String.Empty)
+                        if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
                         {
                             Logger.AddMessage(ex);
                             i++;

@@ -181,7 +181,7 @@ namespace BDConfigTepl
                     // код состояния ошибки в рамках SQL:
                     PostgresException pgException = er as PostgresException;            
 
-                    if (pgException != null && pgException.SqlState == string.Empty)
+                    if (pgException == null || pgException.SqlState == string.Empty)
                     {
                         Logger.AddMessage(er);
                         sql_err_c++;
@@ -236,7 +236,7 @@ namespace BDConfigTepl
                     // код состояния ошибки в рамках SQL:
                     PostgresException pgException = er as PostgresException;
 
-                    if (pgException != null && pgException.SqlState == string.Empty)
+                    if (pgException == null || pgException.SqlState == string.Empty)
                     {
                         Logger.AddMessage(er);
                         sql_err_c++;
@@ -277,7 +277,7 @@ namespace BDConfigTepl
                     // код состояния ошибки в рамках SQL:
                     PostgresException pgException = er as PostgresException;
 
-                    if (pgException != null && pgException.SqlState == string.Empty)
+                    if (pgException == null || pgException.SqlState == string.Empty)
                     {
                         Logger.AddMessage(er);
                         sql_err_c++;
@@ -314,7 +314,7 @@ namespace BDConfigTepl
                     // код состояния ошибки в рамках SQL:
                     PostgresException pgException = er as PostgresException;
 
-                    if (pgException != null && pgException.SqlState == string.Empty)
+                    if (pgException == null || pgException.SqlState == string.Empty)
                     {
                         Logger.AddMessage(er);
                         sql_err_c++;
@@ -348,7 +348,7 @@ namespace BDConfigTepl
                     // код состояния ошибки в рамках SQL:
                     PostgresException pgException = er as PostgresException;
 
-                    if (pgException != null && pgException.SqlState == string.Empty)
+                    if (pgException == null || pgException.SqlState == string.Empty)
                     {
                         Logger.AddMessage(er);
                         sql_err_c++;
@@ -384,7 +384,7 @@ namespace BDConfigTepl
                     // код состояния ошибки в рамках SQL:
                     PostgresException pgException = er as PostgresException;
 
-                    if (pgException != null && pgException.SqlState == string.Empty)
+                    if (pgException == null || pgException.SqlState == string.Empty)
                     {
                         Logger.AddMessage(er);
                         sql_err_c++;
@@ -420,7 +420,7 @@ namespace BDConfigTepl
                     // код состояния ошибки в рамках SQL:
                     PostgresException pgException = er as PostgresException;
 
-                    if (pgException != null && pgException.SqlState == string.Empty)
+                    if (pgException == null || pgException.SqlState == string.Empty)
                     {
                         Logger.AddMessage(er);
                         sql_err_c++;
@@ -464,7 +464,7 @@ namespace BDConfigTepl
                     // код состояния ошибки в рамках SQL:
                     PostgresException pgException = er as PostgresException;
 
-                    if (pgException != null && pgException.SqlState == string.Empty)
+                    if (pgException == null || pgException.SqlState == string.Empty)
                     {
                         Logger.AddMessage(er);
                         sql_err_c++;
@@ -506,7 +506,7 @@ namespace BDConfigTepl
                     // код состояния ошибки в рамках SQL:
                     PostgresException pgException = er as PostgresException;
 
-                    if (pgException != null && pgException.SqlState == string.Empty)
+                    if (pgException == null || pgException.SqlState == string.Empty)
                     {
                         Logger.AddMessage(er);
                         sql_err_c++;
@@ -550,7 +550,7 @@ namespace BDConfigTepl
                         // код состояния ошибки в рамках SQL:
                         PostgresException pgException = er as PostgresException;
 
-                        if (pgException != null && pgException.SqlState == string.Empty)
+                        if (pgException == null || pgException.SqlState == string.Empty)
                         {
                             Logger.AddMessage(er);
                             sql_err_c++;
@@ -616,7 +616,7 @@ namespace BDConfigTepl
                         // код состояния ошибки в рамках SQL:
                         PostgresException pgException = er as PostgresException;
 
-                        if (pgException != null && pgException.SqlState == string.Empty)
+                        if (pgException == null || pgException.SqlState == string.Empty)
                         {
                             Logger.AddMessage(er);
                             sql_err_c++;
@@ -679,7 +679,7 @@ namespace BDConfigTepl
                         // код состояния ошибки в рамках SQL:
                         PostgresException pgException = er as PostgresException;
 
-                        if (pgException != null && pgException.SqlState == string.Empty)
+                        if (pgException == null || pgException.SqlState == string.Empty)
                         {
                             Logger.AddMessage(er);
                             sql_err_c++;
@@ -751,7 +751,7 @@ namespace BDConfigTepl
                     // код состояния ошибки в рамках SQL:
                     PostgresException pgException = er as PostgresException;
 
-                    if (pgException != null && pgException.SqlState == string.Empty)
+                    if (pgException == null || pgException.SqlState == string.Empty)
                     {
                         Logger.AddMessage(er);
                         sql_err_c++;
@@ -840,7 +840,7 @@ namespace BDConfigTepl
                     // код состояния ошибки в рамках SQL:
                     PostgresException pgException = er as PostgresException;
 
-                    if (pgException != null && pgException.SqlState == string.Empty)
+                    if (pgException == null || pgException.SqlState == string.Empty)
                     {
                         Logger.AddMessage(er);
                         sql_err_c++;
@@ -890,7 +890,7 @@ namespace BDConfigTepl
                     // код состояния ошибки в рамках SQL:
                     PostgresException pgException = er as PostgresException;
 
-                    if (pgException != null && pgException.SqlState == string.Empty)
+                    if (pgException == null || pgException.SqlState == string.Empty)
                     {
                         Logger.AddMessage(er);
                         sql_err_c++;
@@ -926,7 +926,7 @@ namespace BDConfigTepl
                     // код состояния ошибки в рамках SQL:
                     PostgresException pgException = er as PostgresException;
 
-                    if (pgException != null && pgException.SqlState == string.Empty)
+                    if (pgException == null || pgException.SqlState == string.Empty)
                     {
                         Logger.AddMessage(er);
                         sql_err_c++;

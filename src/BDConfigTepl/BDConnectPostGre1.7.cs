@@ -77,7 +77,7 @@ namespace BDConfigTepl
                             // connection and is logged, counted and followed by ReConnect. Any
                             // other NpgsqlException returns false at once without a log entry, and
                             // the outer catch turns every other exception into false as well.
-                            if (pe != null && pe.SqlState == string.Empty)
+                            if (pe == null || pe.SqlState == string.Empty)
                             {
                                 Logger.AddMessage(qq);
                                 r++;
@@ -215,7 +215,7 @@ namespace BDConfigTepl
                     catch (NpgsqlException e)
                     {
                         PostgresException pe = e as PostgresException;
-                        if (pe != null && pe.SqlState == string.Empty)
+                        if (pe == null || pe.SqlState == string.Empty)
                         {
                             Logger.AddMessage(e);
                             i++;
@@ -259,7 +259,7 @@ namespace BDConfigTepl
                     catch (NpgsqlException e)
                     {
                         PostgresException pe = e as PostgresException;
-                        if (pe != null && pe.SqlState == string.Empty)
+                        if (pe == null || pe.SqlState == string.Empty)
                         {
                             Logger.AddMessage(e);
                             i++;
@@ -304,7 +304,7 @@ namespace BDConfigTepl
                     catch (NpgsqlException e)
                     {
                         PostgresException pe = e as PostgresException;
-                        if (pe != null && pe.SqlState == string.Empty)
+                        if (pe == null || pe.SqlState == string.Empty)
                         {
                             Logger.AddMessage(e);
                             i++;
@@ -351,7 +351,7 @@ namespace BDConfigTepl
                     catch (NpgsqlException e)
                     {
                         PostgresException pe = e as PostgresException;
-                        if (pe != null && pe.SqlState == string.Empty)
+                        if (pe == null || pe.SqlState == string.Empty)
                         {
                             Logger.AddMessage(e);
                             i++;
@@ -432,7 +432,7 @@ namespace BDConfigTepl
                         {
                             Logger.AddMessage(pe);
                             PostgresException pe2 = pe as PostgresException;
-                            if (pe2 != null && pe2.SqlState == string.Empty)
+                            if (pe2 == null || pe2.SqlState == string.Empty)
                             {
                                 i++;
                                 ReConnect();
@@ -525,7 +525,7 @@ namespace BDConfigTepl
                         {
                             Logger.AddMessage(pe);
                             PostgresException pe2 = pe as PostgresException;
-                            if (pe2 != null && pe2.SqlState == string.Empty)
+                            if (pe2 == null || pe2.SqlState == string.Empty)
                             {
                                 i++;
                                 ReConnect();
@@ -607,7 +607,7 @@ namespace BDConfigTepl
                     catch (NpgsqlException pe)
                     {
                         PostgresException pe2 = pe as PostgresException;
-                        if (pe2 != null && pe2.SqlState == string.Empty)
+                        if (pe2 == null || pe2.SqlState == string.Empty)
                         {
                             Logger.AddMessage(pe);
                             i++;
@@ -650,7 +650,7 @@ namespace BDConfigTepl
                     catch (NpgsqlException e)
                     {
                         PostgresException pe = e as PostgresException;
-                        if (pe != null && pe.SqlState == string.Empty)
+                        if (pe == null || pe.SqlState == string.Empty)
                         {
                             Logger.AddMessage(e);
                             i++;
@@ -735,7 +735,7 @@ namespace BDConfigTepl
                     catch (NpgsqlException PE)
                     {
                         PostgresException pe2 = PE as PostgresException;
-                        if (pe2 != null && pe2.SqlState == string.Empty)
+                        if (pe2 == null || pe2.SqlState == string.Empty)
                         {
                             Logger.AddMessage(PE);
                             i++;
@@ -765,7 +765,7 @@ namespace BDConfigTepl
                     catch (NpgsqlException pe)
                     {
                         PostgresException pe2 = pe as PostgresException;
-                        if (pe2 != null && pe2.SqlState == string.Empty)
+                        if (pe2 == null || pe2.SqlState == string.Empty)
                         {
                             Logger.AddMessage(pe);
                             i++;
@@ -797,7 +797,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException pe)
                 {
                     PostgresException pe2 = pe as PostgresException;
-                    if (pe2 != null && pe2.SqlState == string.Empty)
+                    if (pe2 == null || pe2.SqlState == string.Empty)
                     {
                         Logger.AddMessage(pe);
                         i++;
@@ -830,7 +830,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException pe)
                 {
                     PostgresException pe2 = pe as PostgresException;
-                    if (pe2 != null && pe2.SqlState == string.Empty)
+                    if (pe2 == null || pe2.SqlState == string.Empty)
                     {
                         Logger.AddMessage(pe);
                         i++;
@@ -859,7 +859,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException pe)
                 {
                     PostgresException pe2 = pe as PostgresException;
-                    if (pe2 != null && pe2.SqlState == string.Empty)
+                    if (pe2 == null || pe2.SqlState == string.Empty)
                     {
                         Logger.AddMessage(pe);
                         i++;
@@ -891,7 +891,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException pe)
                 {
                     PostgresException pe2 = pe as PostgresException;
-                    if (pe2 != null && pe2.SqlState == string.Empty)
+                    if (pe2 == null || pe2.SqlState == string.Empty)
                     {
                         Logger.AddMessage(pe);
                         i++;

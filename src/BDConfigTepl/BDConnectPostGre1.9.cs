@@ -91,7 +91,7 @@ namespace BDConfigTepl
 				catch(NpgsqlException nex)
 				{
 					PostgresException exn = nex as PostgresException;
-					if(exn != null && (exn).SqlState == String.Empty)
+					if(exn == null || (exn).SqlState == String.Empty)
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -132,7 +132,7 @@ namespace BDConfigTepl
 				catch(NpgsqlException nex)
 				{
 					PostgresException exn = nex as PostgresException;
-					if(exn != null && (exn).SqlState == String.Empty)
+					if(exn == null || (exn).SqlState == String.Empty)
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -168,7 +168,7 @@ namespace BDConfigTepl
 				catch(NpgsqlException nex)
 				{
 					PostgresException exn = nex as PostgresException;
-					if(exn != null && (exn).SqlState == String.Empty)
+					if(exn == null || (exn).SqlState == String.Empty)
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -221,7 +221,7 @@ namespace BDConfigTepl
 				catch(NpgsqlException nex)
 				{
 					PostgresException exn = nex as PostgresException;
-					if(exn != null && (exn).SqlState == String.Empty)
+					if(exn == null || (exn).SqlState == String.Empty)
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -270,7 +270,7 @@ namespace BDConfigTepl
 				catch(NpgsqlException nex)
 				{
 					PostgresException exn = nex as PostgresException;
-					if(exn != null && (exn).SqlState == String.Empty)
+					if(exn == null || (exn).SqlState == String.Empty)
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -310,7 +310,7 @@ namespace BDConfigTepl
 				catch(NpgsqlException nex)
 				{
 					PostgresException exn = nex as PostgresException;
-					if(exn != null && (exn).SqlState == String.Empty)
+					if(exn == null || (exn).SqlState == String.Empty)
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -356,7 +356,7 @@ namespace BDConfigTepl
 				catch(NpgsqlException nex)
 				{
 					PostgresException exn = nex as PostgresException;
-					if(exn != null && (exn).SqlState == String.Empty)
+					if(exn == null || (exn).SqlState == String.Empty)
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -399,7 +399,7 @@ namespace BDConfigTepl
 				catch(NpgsqlException nex)
 				{
 					PostgresException exn = nex as PostgresException;
-					if(exn != null && (exn).SqlState == String.Empty)
+					if(exn == null || (exn).SqlState == String.Empty)
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -436,7 +436,7 @@ namespace BDConfigTepl
 				catch(NpgsqlException nex)
 				{
 					PostgresException exn = nex as PostgresException;
-					if(exn != null && (exn).SqlState == String.Empty)
+					if(exn == null || (exn).SqlState == String.Empty)
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -483,7 +483,7 @@ namespace BDConfigTepl
 				catch(NpgsqlException nex)
 				{
 					PostgresException exn = nex as PostgresException;
-					if(exn != null && (exn).SqlState == String.Empty)
+					if(exn == null || (exn).SqlState == String.Empty)
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -525,7 +525,7 @@ namespace BDConfigTepl
 				catch(NpgsqlException nex)
 				{
 					PostgresException exn = nex as PostgresException;
-					if(exn != null && (exn).SqlState == String.Empty)
+					if(exn == null || (exn).SqlState == String.Empty)
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -558,7 +558,7 @@ namespace BDConfigTepl
 				catch(NpgsqlException nex)
 				{
 					PostgresException exn = nex as PostgresException;
-					if(exn != null && (exn).SqlState == String.Empty)
+					if(exn == null || (exn).SqlState == String.Empty)
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -605,7 +605,7 @@ namespace BDConfigTepl
 				catch(NpgsqlException nex)
 				{
 					PostgresException exn = nex as PostgresException;
-					if(exn != null && (exn).SqlState == String.Empty)
+					if(exn == null || (exn).SqlState == String.Empty)
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -651,7 +651,7 @@ namespace BDConfigTepl
 				catch(NpgsqlException nex)
 				{
 					PostgresException exn = nex as PostgresException;
-					if(exn != null && (exn).SqlState == String.Empty)
+					if(exn == null || (exn).SqlState == String.Empty)
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -687,7 +687,7 @@ namespace BDConfigTepl
 				catch(NpgsqlException nex)
 				{
 					PostgresException exn = nex as PostgresException;
-					if(exn != null && (exn).SqlState == String.Empty)
+					if(exn == null || (exn).SqlState == String.Empty)
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -726,7 +726,7 @@ namespace BDConfigTepl
 				catch(NpgsqlException nex)
 				{
 					PostgresException exn = nex as PostgresException;
-					if(exn != null && (exn).SqlState == String.Empty)
+					if(exn == null || (exn).SqlState == String.Empty)
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -765,7 +765,7 @@ namespace BDConfigTepl
 				catch(NpgsqlException nex)
 				{
 					PostgresException exn = nex as PostgresException;
-					if(exn != null && (exn).SqlState == String.Empty)
+					if(exn == null || (exn).SqlState == String.Empty)
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -809,7 +809,7 @@ namespace BDConfigTepl
 				catch(NpgsqlException nex)
 				{
 					PostgresException exn = nex as PostgresException;
-					if(exn != null && (exn).SqlState == String.Empty)
+					if(exn == null || (exn).SqlState == String.Empty)
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -857,7 +857,7 @@ namespace BDConfigTepl
 				catch(NpgsqlException nex)
 				{
 					PostgresException exn = nex as PostgresException;
-					if(exn != null && (exn).SqlState == String.Empty)
+					if(exn == null || (exn).SqlState == String.Empty)
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -894,7 +894,7 @@ namespace BDConfigTepl
 				catch(NpgsqlException nex)
 				{
 					PostgresException exn = nex as PostgresException;
-					if(exn != null && (exn).SqlState == String.Empty)
+					if(exn == null || (exn).SqlState == String.Empty)
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -928,7 +928,7 @@ namespace BDConfigTepl
 				catch(NpgsqlException nex)
 				{
 					PostgresException exn = nex as PostgresException;
-					if(exn != null && (exn).SqlState == String.Empty)
+					if(exn == null || (exn).SqlState == String.Empty)
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -975,7 +975,7 @@ namespace BDConfigTepl
 				catch(NpgsqlException nex)
 				{
 					PostgresException exn = nex as PostgresException;
-					if(exn != null && (exn).SqlState == String.Empty)
+					if(exn == null || (exn).SqlState == String.Empty)
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
