@@ -1,4 +1,7 @@
+using System.ComponentModel;
 using System.Linq;
+using BDConfigTepl;
+using ConvertorsEdit;
 using BDConfigTepl.Dictionary;
 using Storgs;
 using Xunit;
@@ -71,7 +74,8 @@ namespace BDConfigTepl.Tests
             PatternContingency pattern = bd.Dictionaries.PatternsContingency.NewPatternContingency();
             pattern.DisplayName = "Перегрев";
             pattern.Comment = "Температура выше нормы";
-            pattern.ActionValue = false;
+            PropertyDescriptor action = NodeConverterBase.Findproperty(TypeDescriptor.GetConverter(pattern).GetProperties(pattern), PropertyNames.NameProperty.ActionValue);
+            action.SetValue(pattern, action.Converter.ConvertFrom("Не выполняется"));
             pattern.CheckingInterval = 60;
             Assert.Equal(StorageResponce.OK, bd.Save());
 

@@ -248,6 +248,9 @@ namespace BDConfigTepl.Tests
             Node parent = Place(bd, "RG parent");
             Assert.Empty(parent.ChildNod.OfType<Node>());
             Assert.DoesNotContain(Connections(parent), c => c.TypeConnect == ConnectType.enTypeConnect.GSM);
+            // An object with no channel of the type up the tree gets a new one in its parent.
+            Assert.True(new RG.RGConstructor(parent.NewPlace(), false).DoUpdate());
+            Assert.Contains(Connections(parent), c => c.TypeConnect == ConnectType.enTypeConnect.GSM);
         }
 
         private static void Pick(RG.RGPointTask task, string readerId)

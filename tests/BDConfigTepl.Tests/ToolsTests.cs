@@ -107,6 +107,7 @@ namespace BDConfigTepl.Tests
 
             Assert.Empty(connect.SearchPlace("name_place", "Нет такого").Rows);
             Assert.Empty(connect.SearchForFirstSensor(serialNumber, "Нет такого").Rows);
+            Assert.Empty(connect.SearchForFirstSensor(serialNumber, "NULL").Rows);
             Assert.Empty(connect.SearchForDevice(serialNumber, "Нет такого").Rows);
             Assert.Empty(connect.SearchForDevice(-2, "Нет такого").Rows);
         }
