@@ -494,7 +494,7 @@ namespace MainConfig
         }
 
         /// <summary>
-        /// Типы узлов, удаление которых Save записывает в базу (ветви switch после count = DeleteList.Count в ConnectBDConfig.3.cs).
+        /// Типы узлов, удаление которых Save записывает в базу (ветви switch после count = DeleteList.Count в ConnectBDConfig.Save.cs).
         /// </summary>
         private static readonly NodeConfig.TypeNodeConfig[] SavedRemovals =
         {
