@@ -381,10 +381,8 @@ namespace BDConfigTepl
                 da.Fill(dt);
                 return StorageResponce.Ok;
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
-                string ss = ex.Message;
-
                 return StorageResponce.Error;
             }
         }
@@ -413,10 +411,8 @@ namespace BDConfigTepl
                 da.Fill(dt);
                 return StorageResponce.Ok;
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
-                string ss = ex.Message;
-
                 return StorageResponce.Error;
             }
         }
@@ -591,22 +587,22 @@ namespace BDConfigTepl
                 // always ends in Error.
                 if (tab == null) return StorageResponce.Error; ;
                 int temp_plc_id = -1;
-                Storgs.DSResPlc.ResPlcDataTable tt = null;
+                Storgs.DSResPlc.ResPlcDataTable placeRows = null;
                 // Grouping needs rows that arrive contiguous by plc_id. For example plc_id 5,5,7
                 // gives {5: two rows, 7: one row}, while 5,7,5 makes Dictionary.Add throw on the
                 // second 5.
                 foreach (Storgs.DSResPlc.ResPlcRow r in tab.Rows)
                 {
-                    // -1 doubles as "no group yet", so a first row with plc_id -1 would leave tt
-                    // null and fail on AddResPlcRow.
+                    // -1 doubles as "no group yet", so a first row with plc_id -1 would leave
+                    // placeRows null and fail on AddResPlcRow.
                     if (temp_plc_id != r.plc_id)
                     {
                         temp_plc_id = r.plc_id;
-                        tt = new Storgs.DSResPlc.ResPlcDataTable();
-                        CacheTabeParamResPlc.Add(temp_plc_id, tt);
+                        placeRows = new Storgs.DSResPlc.ResPlcDataTable();
+                        CacheTabeParamResPlc.Add(temp_plc_id, placeRows);
 
                     }
-                    tt.AddResPlcRow(r.res_id, r.prp_id, r.NameParametr, r.CommentResParPlc, r.NameResourse, r.NameGroup, r.typ_parm_id, r.plc_id);
+                    placeRows.AddResPlcRow(r.res_id, r.prp_id, r.NameParametr, r.CommentResParPlc, r.NameResourse, r.NameGroup, r.typ_parm_id, r.plc_id);
                 }
                 return StorageResponce.Ok;
             }
@@ -628,17 +624,17 @@ namespace BDConfigTepl
                 if (tab != null)
                 {
                     int temp_plc_id = -1;
-                    List<System.Data.DataRow> tt = null;
+                    List<System.Data.DataRow> sensorRows = null;
                     foreach (DataRow r in tab.Rows)
                     {
                         int dev_id = (int)r[StringDecryptor.GetString(-1711339287)];
                         if (dev_id != temp_plc_id)
                         {
-                            tt = new List<System.Data.DataRow>();
-                            CachSensorTab.Add(dev_id, tt);
+                            sensorRows = new List<System.Data.DataRow>();
+                            CachSensorTab.Add(dev_id, sensorRows);
                             temp_plc_id = dev_id;
                         }
-                        tt.Add(r);
+                        sensorRows.Add(r);
                     }
                     return StorageResponce.Ok;
                 }
@@ -654,8 +650,8 @@ namespace BDConfigTepl
         }
 
         /// <summary>
-        /// Same scheme keyed by place id. Unlike the other caches, a row that arrives while tt is
-        /// still null, meaning a leading id of -1, is logged and skipped instead of throwing.
+        /// Same scheme keyed by place id. Unlike the other caches, a row that arrives while taskRows
+        /// is still null, meaning a leading id of -1, is logged and skipped instead of throwing.
         /// </summary>
         public StorageResponce Prepea_CachTaskTab()
         {
@@ -666,20 +662,20 @@ namespace BDConfigTepl
                 if (tab != null)
                 {
                     int temp_plc_id = -1;
-                    List<System.Data.DataRow> tt = null;
+                    List<System.Data.DataRow> taskRows = null;
                     foreach (DataRow r in tab.Rows)
                     {
                         int pid = (int)r[StringDecryptor.GetString(-1711336200)];
                         if (pid != temp_plc_id)
                         {
-                            tt = new List<System.Data.DataRow>();
-                            CachTaskTab.Add(pid, tt);
+                            taskRows = new List<System.Data.DataRow>();
+                            CachTaskTab.Add(pid, taskRows);
                             temp_plc_id = pid;
                         }
-                        if (tt == null)
+                        if (taskRows == null)
                             Logger.Error(StringDecryptor.GetString(-1711318449));
                         else
-                            tt.Add(r);
+                            taskRows.Add(r);
                     }
                     return StorageResponce.Ok;
                 }
