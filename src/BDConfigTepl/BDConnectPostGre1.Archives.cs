@@ -286,11 +286,11 @@ namespace BDConfigTepl
         {
             lock (ArhLocker)
             {
-                string ss = string.Format(StringDecryptor.GetString(-1711332642), prp_id, typ_arh, dateBegin.ToString(StringDecryptor.GetString(-1711331884)), dateEnd.ToString(StringDecryptor.GetString(-1711331884)));
+                string sql = string.Format(StringDecryptor.GetString(-1711332642), prp_id, typ_arh, dateBegin.ToString(StringDecryptor.GetString(-1711331884)), dateEnd.ToString(StringDecryptor.GetString(-1711331884)));
                 // The cmGetArhiv field is replaced by a new command on every call because the SQL
                 // text is built from the arguments. Both dates use the same format pattern as
                 // InsertArhiv.
-                cmGetArhiv = new NpgsqlCommand(ss, (NpgsqlConnection)dbConnection);
+                cmGetArhiv = new NpgsqlCommand(sql, (NpgsqlConnection)dbConnection);
                 NpgsqlDataAdapter da = new NpgsqlDataAdapter((NpgsqlCommand)cmGetArhiv);
                 DataTable ds = new DataTable();
                 int i = 0;

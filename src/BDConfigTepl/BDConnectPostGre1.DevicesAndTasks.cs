@@ -455,8 +455,8 @@ namespace BDConfigTepl
 
                     // The cast needs the command to return text. A non-string scalar throws
                     // InvalidCastException, which this catch does not handle.
-                    string ss = (string)command.ExecuteScalar();
-                    int[] ids = Utils.StringToArray(ss);
+                    string idsText = (string)command.ExecuteScalar();
+                    int[] ids = Utils.StringToArray(idsText);
                     return ids;
                 }
                 catch (NpgsqlException er)
@@ -742,8 +742,8 @@ namespace BDConfigTepl
                     command.Parameters[StringDecryptor.GetString(-1711326377)].Value = sMagnetTests;
                     command.Parameters[StringDecryptor.GetString(-1711326395)].Value = sOneDays;
 
-                    string ss = (string)command.ExecuteScalar();
-                    int[] ids = Utils.StringToArray(ss);
+                    string idsText = (string)command.ExecuteScalar();
+                    int[] ids = Utils.StringToArray(idsText);
                     return ids;
                 }
                 catch (NpgsqlException er)
@@ -831,8 +831,8 @@ namespace BDConfigTepl
                     command.Parameters[StringDecryptor.GetString(-1711326993)].Value = sDoDates;
                     command.Parameters[StringDecryptor.GetString(-1711326299)].Value = sPeriod;
 
-                    string ss = (string)command.ExecuteScalar();
-                    int[] ids = Utils.StringToArray(ss);
+                    string idsText = (string)command.ExecuteScalar();
+                    int[] ids = Utils.StringToArray(idsText);
                     return ids;
                 }
                 catch (NpgsqlException er)

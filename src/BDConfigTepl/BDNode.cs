@@ -289,11 +289,11 @@ namespace BDConfigTepl
                     m_places = new Assessment.Nodes(m_dictionaries);
                     AddChild(m_places);
 
-                    DateTime bbb = DateTime.Now;
+                    DateTime loadStart = DateTime.Now;
                     res = m_places.GetNodeBase(_bdconnect);
-                    DateTime ddd = DateTime.Now;
+                    DateTime loadEnd = DateTime.Now;
                     Logger.AddMessage("Прочитано объектов за " +
-                    (new TimeSpan(ddd.Ticks - bbb.Ticks)).TotalMilliseconds.ToString() + " миллисекунд");
+                    (new TimeSpan(loadEnd.Ticks - loadStart.Ticks)).TotalMilliseconds.ToString() + " миллисекунд");
 
 
                     // Создадим список всех каналов и точек

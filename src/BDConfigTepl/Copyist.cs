@@ -338,7 +338,7 @@ namespace BDConfigTepl
                                             // Заполнение типов типов ресурсных групп обьекта ресурсных групп
                                             if (instance is BDConfigTepl.Assessment.ResourceGroup)
                                             {
-                                                bool falg = false;
+                                                bool found = false;
                                                 if ((object)parentNodeConfig is BDConfigTepl.Assessment.Resource resurce)
                                                 {
                                                     foreach (var typeRecGroup in resurce.Type.TypeResourceGroups)
@@ -348,7 +348,7 @@ namespace BDConfigTepl
                                                         if (typeRecGroup.DisplayName == displayName)
                                                         {
 															fieldInfo.SetValue(instance, typeRecGroup);
-															falg = true;
+															found = true;
 															break;
 
 														}
@@ -356,7 +356,7 @@ namespace BDConfigTepl
 													}
                                                 }
 
-                                                if (falg)
+                                                if (found)
                                                     continue;
                                             }
                                                 // Присваивание обьектов по ссылке, тип дерева - ключ, id - ключ

@@ -31,12 +31,12 @@ namespace BDConfigTepl
             _BDConnect = bdconnect;
             StorageResponce sr = StorageResponce.Ok;
 
-            DSAnalytics.AnalyticRangesDataTable tt = _BDConnect.GetAnalyticRanges();
+            DSAnalytics.AnalyticRangesDataTable ranges = _BDConnect.GetAnalyticRanges();
 
             // A null table still returns Ok and simply adds no ranges.
-            if (tt != null)
+            if (ranges != null)
             {
-                foreach (DSAnalytics.AnalyticRangesRow tr in tt)
+                foreach (DSAnalytics.AnalyticRangesRow tr in ranges)
                 {
                     // Only metrological ranges are loaded; rows of other range types are skipped.
                     if (tr.range_typ == (int)TypeAnalyticRange.Metrological)

@@ -23,10 +23,10 @@ namespace BDConfigTepl
         public override StorageResponce GetNodeBase(ConnectBDConfig bdconnect)
         {
             _BDConnect = bdconnect;
-            DSAnalytics.AnalyticRangesDataTable tt = _BDConnect.GetAnalyticRanges();
-            if (tt != null)
+            DSAnalytics.AnalyticRangesDataTable ranges = _BDConnect.GetAnalyticRanges();
+            if (ranges != null)
             {
-                foreach (DSAnalytics.AnalyticRangesRow tr in tt)
+                foreach (DSAnalytics.AnalyticRangesRow tr in ranges)
                 {
                     if (tr.range_typ == (int)TypeAnalyticRange.User)
                         AddChild(new UserValueNode(tr.range_id, tr.Name, tr.Minimum, tr.Maximum));

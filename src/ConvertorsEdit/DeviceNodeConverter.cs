@@ -74,19 +74,19 @@ namespace ConvertorsEdit
                     }
                 }
                 // The sorted converter shows the allowed types in name order.
-                NodeConverterBase.SortedListStringConvertor gg = new NodeConverterBase.SortedListStringConvertor(device);
-                ProvaiderDescript bb = Findproperty(col, BDConfigTepl.PropertyNames.NameProperty.TypeDevice) as ProvaiderDescript;
-                bb.SetNewConverter(gg);
+                NodeConverterBase.SortedListStringConvertor typeDeviceConverter = new NodeConverterBase.SortedListStringConvertor(device);
+                ProvaiderDescript typeDeviceDescriptor = Findproperty(col, BDConfigTepl.PropertyNames.NameProperty.TypeDevice) as ProvaiderDescript;
+                typeDeviceDescriptor.SetNewConverter(typeDeviceConverter);
             }
 
              //устанавливаем свой конвертор на время локальный для  спец параметров устройства
             if (node != null)
             foreach (BDConfigTepl.PropertysDevices.PropertyDevBase.enAdditionPropDev key in Enum.GetValues(typeof(BDConfigTepl.PropertysDevices.PropertyDevBase.enAdditionPropDev)))
             {
-                var vall = node.PropertyDevice[key];
-                PropertyDescriptorCollection propCol = TypeDescriptor.GetProperties(vall);
+                var additionProperty = node.PropertyDevice[key];
+                PropertyDescriptorCollection propCol = TypeDescriptor.GetProperties(additionProperty);
 
-                PropertyDescriptor DesCap = propCol.Find("DisplayName", false);
+                PropertyDescriptor displayNameDescriptor = propCol.Find("DisplayName", false);
 
                 string cat = String.Empty;
                
@@ -139,9 +139,9 @@ namespace ConvertorsEdit
                 // used without a null check.
                 Comm =
               BDConfigTepl.NodeConfig.GetAttributeIsEnum(typeof(BDConfigTepl.PropertysDevices.PropertyDevBase.enAdditionPropDev), key, typeof(CommentDescriptAttr)) as CommentDescriptAttr;
-                // The row edits the vall object and takes its caption from vall's DisplayName
-                // descriptor.
-                ProvaiderDescript h = new ProvaiderDescript(typeof(BDConfigTepl.DeviceNode),vall, Comm.Description, cat, Comm.Comment, DesCap, false);
+                // The row edits the additionProperty object and takes its caption from
+                // additionProperty's DisplayName descriptor.
+                ProvaiderDescript h = new ProvaiderDescript(typeof(BDConfigTepl.DeviceNode),additionProperty, Comm.Description, cat, Comm.Comment, displayNameDescriptor, false);
                 h.SetNewConverter(converter);
                 col.Add((PropertyDescriptor)h);
             }

@@ -497,9 +497,9 @@ public class Node : NodeConfig, IconNodeConfig.IFriendlyIconConfig, NodeConfig.I
     Dictionary<TypeResourceGroup, ResourceGroup> groups = new Dictionary<TypeResourceGroup, ResourceGroup>();
     Dictionary<int, Resource> res = new Dictionary<int, Resource>();
     Dictionary<int, ResourceParameter> respars = new Dictionary<int, ResourceParameter>();
-    ResPlcDataTable tt = _BDConnect.GetAssessmentParameters(id);
-    if (tt == null) return StorageResponce.Fail;
-    foreach (ResPlcRow row in tt)
+    ResPlcDataTable parameterRows = _BDConnect.GetAssessmentParameters(id);
+    if (parameterRows == null) return StorageResponce.Fail;
+    foreach (ResPlcRow row in parameterRows)
     {
       TypeResourceParameter respar;
       Resource resource;
@@ -585,12 +585,12 @@ public class Node : NodeConfig, IconNodeConfig.IFriendlyIconConfig, NodeConfig.I
               // respars is keyed by the resource parameter id, so the res_id column must hold that
               // id. Any other value throws KeyNotFoundException.
               respar = respars[(int)rowSensor["res_id"]];
-              string ss;
+              string comment;
               if (rowSensor.IsNull("comment_sen"))
-                ss = string.Empty;
+                comment = string.Empty;
               else
-                ss = (string)rowSensor["comment_sen"];
-              firstSens = new FirstSensor(type, respar, (bool)rowSensor["is_block"], ss, pr_id);
+                comment = (string)rowSensor["comment_sen"];
+              firstSens = new FirstSensor(type, respar, (bool)rowSensor["is_block"], comment, pr_id);
               respar.FirstSen = firstSens;
               lastpr_id = pr_id;
             }
@@ -621,14 +621,14 @@ public class Node : NodeConfig, IconNodeConfig.IFriendlyIconConfig, NodeConfig.I
           int typ_sens_id = (int)rowSensor["typ_sens_id"];
           TypeSensor type = placeType.ParentTypesPlace.ParentDictonary.TypesSensor.GetCacheTypeSensor(typ_sens_id);
           ResourceParameter respar = respars[(int)rowSensor["res_id"]];
-          string ss;
+          string comment;
           if (rowSensor.IsNull("comment_sen"))
-            ss = string.Empty;
+            comment = string.Empty;
           else
-            ss = (string)rowSensor["comment_sen"];
-          FirstSensor ff = new FirstSensor(type, respar, (bool)rowSensor["is_block"], ss, (int)rowSensor["pr_id"]);
-          respar.FirstSen = ff;
-          firstSens.Add(ff.id, ff);
+            comment = (string)rowSensor["comment_sen"];
+          FirstSensor sensor = new FirstSensor(type, respar, (bool)rowSensor["is_block"], comment, (int)rowSensor["pr_id"]);
+          respar.FirstSen = sensor;
+          firstSens.Add(sensor.id, sensor);
         }
 
         // The properties of all sensors are fetched in one query, and each row is mapped back
@@ -639,8 +639,8 @@ public class Node : NodeConfig, IconNodeConfig.IFriendlyIconConfig, NodeConfig.I
         {
           PropertyDevBase.enAdditionPropDev propType = (PropertyDevBase.enAdditionPropDev)(int)row.id_type_property;
 
-          var ff = firstSens[(int)row.s_id];
-          var pro = ff.PropertySensor[propType];
+          var sensor = firstSens[(int)row.s_id];
+          var pro = sensor.PropertySensor[propType];
 
           pro.ID = (int)row.prop_id;
           if (row.IsPropert_ValueNull())

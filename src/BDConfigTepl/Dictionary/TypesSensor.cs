@@ -124,24 +124,24 @@ namespace BDConfigTepl.Dictionary
 			if (bdconnect != null)
 			{
                 _BDConnect = bdconnect;
-                DSSensorTypes.TypeSensorDataTable tt = _BDConnect.GetTypesSensor();
+                DSSensorTypes.TypeSensorDataTable table = _BDConnect.GetTypesSensor();
 
-				if (tt != null)
+				if (table != null)
 				{
-					if (tt.Count > 0)
+					if (table.Count > 0)
 					{
-						for (int i = 0; i < tt.Count; i++)
+						for (int i = 0; i < table.Count; i++)
 						{
 						    // Null coefficients and comments are written into the row first,
 						    // because the typed row accessors used below throw on DBNull. The
 						    // defaults are A = 0, B = 1, C = 0 and an empty comment.
-						    if (tt[i].IsANull()) tt[i].A = 0; 
-						    if (tt[i].IsBNull()) tt[i].B = 1;
-						    if (tt[i].IsCNull()) tt[i].C = 0;
-						    if (tt[i].IsCommentNull()) tt[i].Comment = string.Empty;
+						    if (table[i].IsANull()) table[i].A = 0; 
+						    if (table[i].IsBNull()) table[i].B = 1;
+						    if (table[i].IsCNull()) table[i].C = 0;
+						    if (table[i].IsCommentNull()) table[i].Comment = string.Empty;
 
                             // The children are added without refreshing the id cache.
-                            NewTypeSensor((int)tt[i].sen_id, tt[i].Name, tt[i].Comment, tt[i].A, tt[i].B, tt[i].C);
+                            NewTypeSensor((int)table[i].sen_id, table[i].Name, table[i].Comment, table[i].A, table[i].B, table[i].C);
 						}
 					}
 				}

@@ -386,10 +386,10 @@ namespace BDConfigTepl.Dictionary
             {
                 // The argument is created before the name changes. The event fires after the node
                 // is marked changed.
-                var aa = new PropertyChangeArg(31, value, true);
+                var arg = new PropertyChangeArg(31, value, true);
                 base.DisplayName = value;
                 IsChanged = true;
-                OnChangProperty(aa);
+                OnChangProperty(arg);
             }
         }
         /// <summary>
