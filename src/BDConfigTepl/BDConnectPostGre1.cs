@@ -438,7 +438,7 @@ namespace BDConfigTepl
         /// <returns></returns>
         public override int count_sesion_starter()
         {
-            DataTable ffds;
+            DataTable table;
 
             lock (ArhLocker)
             {
@@ -455,25 +455,25 @@ namespace BDConfigTepl
                     s = "select count(" + this.field_pid_name + "), max(datasync_pid_table)  from " + this.field_pid_table + " where stat_online= true and start_contr_pid_table >= now() - interval '15 seconds';";
 
 
-                    NpgsqlCommand cm1 = new NpgsqlCommand(s, (NpgsqlConnection)BDConnection);
-                    cm1.CommandTimeout = 1024;
+                    NpgsqlCommand sessionCommand = new NpgsqlCommand(s, (NpgsqlConnection)BDConnection);
+                    sessionCommand.CommandTimeout = 1024;
 
-                    NpgsqlDataAdapter gg1 = new NpgsqlDataAdapter(cm1);
+                    NpgsqlDataAdapter adapter = new NpgsqlDataAdapter(sessionCommand);
 
-                    ffds = new DataTable();
+                    table = new DataTable();
 
-                    gg1.Fill(ffds);
+                    adapter.Fill(table);
 
-                    if (ffds.Rows.Count == 0)
+                    if (table.Rows.Count == 0)
                     { return 0; }
                     else
                     {
-                        if (ffds.Rows[0][dateSyncPID] == DBNull.Value)
+                        if (table.Rows[0][dateSyncPID] == DBNull.Value)
                         { return 0; }
 
-                        string dsnow = ffds.Rows[0][dateNow].ToString();
+                        string dsnow = table.Rows[0][dateNow].ToString();
 
-                        DateTime mm = DateTime.Parse(ffds.Rows[0][dateSyncPID].ToString());
+                        DateTime mm = DateTime.Parse(table.Rows[0][dateSyncPID].ToString());
 
                         DateTime nn = DateTime.Parse(dsnow);
 
@@ -489,7 +489,7 @@ namespace BDConfigTepl
                             return 0;
                         }
 
-                        return Convert.ToInt32(ffds.Rows[0][cntPID]);
+                        return Convert.ToInt32(table.Rows[0][cntPID]);
                     }
 
                 }

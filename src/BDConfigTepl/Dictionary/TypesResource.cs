@@ -183,58 +183,58 @@ namespace BDConfigTepl.Dictionary
         /// Creates a group when there is no previous one, when the previous one belongs to another
         /// resource, or when nres differs from its name. Otherwise it keeps the previous group.
         /// </summary>
-        private TypeResourceGroup GetOrCreateGroup(DataRow a, TypeResourceGroup b, TypeResource c)
+        private TypeResourceGroup GetOrCreateGroup(DataRow row, TypeResourceGroup group, TypeResource resource)
         {
-            if (IsNull(b))
+            if (IsNull(group))
             {
-                b = c.NewTypeResourceGroup(a.Field<string>("nres"));
+                group = resource.NewTypeResourceGroup(row.Field<string>("nres"));
             }
-            else if (c.id == b.ParentTypeResource.id)
+            else if (resource.id == group.ParentTypeResource.id)
             {
-                if (!IsSameGroup(a, b))
+                if (!IsSameGroup(row, group))
                 {
-                    b = c.NewTypeResourceGroup(a.Field<string>("nres"));
+                    group = resource.NewTypeResourceGroup(row.Field<string>("nres"));
                 }
             }
             else
             {
-                b = c.NewTypeResourceGroup(a.Field<string>("nres"));
+                group = resource.NewTypeResourceGroup(row.Field<string>("nres"));
             }
-            return b;
+            return group;
         }
 
-        private bool IsSameGroup(DataRow a, TypeResourceGroup b)
+        private bool IsSameGroup(DataRow row, TypeResourceGroup group)
         {
-            return a.Field<string>("nres") == b.DisplayName;
+            return row.Field<string>("nres") == group.DisplayName;
         }
 
         /// <summary>
         /// Creates a resource when there is no previous one or when idres differs from its id.
         /// Otherwise it keeps the previous resource.
         /// </summary>
-        private TypeResource GetOrCreateResource(DataRow a, TypeResource b)
+        private TypeResource GetOrCreateResource(DataRow row, TypeResource resource)
         {
-            if (IsNull(b))
+            if (IsNull(resource))
             {
-                b = NewTypeResource(a.Field<int>("idres"), a.Field<string>("resnam"),
-                        Utils.Db.SafeValue<string>(a["ikon"]), Utils.Db.SafeValue<string>(a["rescan"]));
+                resource = NewTypeResource(row.Field<int>("idres"), row.Field<string>("resnam"),
+                        Utils.Db.SafeValue<string>(row["ikon"]), Utils.Db.SafeValue<string>(row["rescan"]));
             }
-            else if (!IsSameResource(a, b))
+            else if (!IsSameResource(row, resource))
             {
-                b = NewTypeResource(a.Field<int>("idres"), a.Field<string>("resnam"),
-                        Utils.Db.SafeValue<string>(a["ikon"]), Utils.Db.SafeValue<string>(a["rescan"]));
+                resource = NewTypeResource(row.Field<int>("idres"), row.Field<string>("resnam"),
+                        Utils.Db.SafeValue<string>(row["ikon"]), Utils.Db.SafeValue<string>(row["rescan"]));
             }
-            return b;
+            return resource;
         }
 
-        private bool IsSameResource(DataRow a, TypeResource b)
+        private bool IsSameResource(DataRow row, TypeResource resource)
         {
-            return a.Field<int>("idres") == b.id;
+            return row.Field<int>("idres") == resource.id;
         }
 
-        private bool IsNull(object a)
+        private bool IsNull(object value)
         {
-            return a == null;
+            return value == null;
         } 
         #endregion
     }
