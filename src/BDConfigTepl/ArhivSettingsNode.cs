@@ -21,7 +21,7 @@ namespace BDConfigTepl
     /// <summary>
     /// Every setter marks the node changed, even when the new value equals the old one.
     /// </summary>
-    [AtrebuteTaget(54)]
+    [AtrebuteTaget((int)PropertyNames.NameProperty.PeriodicalDepth)]
     public uint PeriodicalDepth
     {
       get
@@ -35,7 +35,7 @@ namespace BDConfigTepl
       }
     }
 
-    [AtrebuteTaget(55)]
+    [AtrebuteTaget((int)PropertyNames.NameProperty.HourlyDepth)]
     public uint HourlyDepth
     {
       get
@@ -49,7 +49,7 @@ namespace BDConfigTepl
       }
     }
 
-    [AtrebuteTaget(56)]
+    [AtrebuteTaget((int)PropertyNames.NameProperty.DailyDepth)]
     public uint DailyDepth
     {
       get
@@ -63,7 +63,7 @@ namespace BDConfigTepl
       }
     }
 
-    [AtrebuteTaget(57)]
+    [AtrebuteTaget((int)PropertyNames.NameProperty.MonthlyDepth)]
     public uint MonthlyDepth
     {
       get
@@ -77,7 +77,7 @@ namespace BDConfigTepl
       }
     }
 
-    [AtrebuteTaget(58)]
+    [AtrebuteTaget((int)PropertyNames.NameProperty.HalfHourlyDepth)]
     public uint HalfHourlyDepth
     {
             get
@@ -91,7 +91,7 @@ namespace BDConfigTepl
       }
     }
 
-    [AtrebuteTaget(59)]
+    [AtrebuteTaget((int)PropertyNames.NameProperty.CustomDepth)]
     public uint CustomDepth
     {
       get

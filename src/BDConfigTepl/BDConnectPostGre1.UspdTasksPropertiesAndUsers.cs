@@ -43,7 +43,7 @@ namespace BDConfigTepl
 						// The weight is the sum of both relation sizes in bytes, for example 8192
 						// + 16384 = 24576.
 						total = total + (long)cm.ExecuteScalar();
-						count = (int)Math.Min(total, (long)int.MaxValue);
+						count = (int)Math.Min(total, int.MaxValue);
 						return count;
 					}
 					catch(NpgsqlException ex)

@@ -137,7 +137,7 @@ namespace BDConfigTepl
             }
         }
 
-        [AtrebuteTaget(7)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.BDDisplayName)]
         [Category("Подключение к базе")]
         [ReadOnly(true)]
         public override string DisplayName

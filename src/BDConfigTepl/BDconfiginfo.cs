@@ -84,7 +84,7 @@ namespace BDConfigTepl
         }
 
         [System.ComponentModel.Category("Подключение к базе")]
-        [ConvertorsEdit.AtrebuteTaget(6)]
+        [ConvertorsEdit.AtrebuteTaget((int)PropertyNames.NameProperty.BDHost)]
         public string host
         {
             get
@@ -98,7 +98,7 @@ namespace BDConfigTepl
         }
 
         [System.ComponentModel.Category("Подключение к базе")]
-        [ConvertorsEdit.AtrebuteTaget(8)]
+        [ConvertorsEdit.AtrebuteTaget((int)PropertyNames.NameProperty.BDPort)]
         public int port
         {
             get
@@ -125,7 +125,7 @@ namespace BDConfigTepl
         }
 
         [System.ComponentModel.Category("Подключение к базе")]
-        [ConvertorsEdit.AtrebuteTaget(9)]
+        [ConvertorsEdit.AtrebuteTaget((int)PropertyNames.NameProperty.BDLogin)]
         public string loginfadmin
         {
             get
@@ -139,7 +139,7 @@ namespace BDConfigTepl
         }
 
         [System.ComponentModel.Category("Подключение к базе")]
-        [ConvertorsEdit.AtrebuteTaget(10)]
+        [ConvertorsEdit.AtrebuteTaget((int)PropertyNames.NameProperty.BDPassword)]
         [System.ComponentModel.PasswordPropertyText(true)]
         public string passwordаdm
         {

@@ -91,7 +91,7 @@ namespace BDConfigTepl
             }
         }
 
-        [ConvertorsEdit.AtrebuteTaget(130)]
+        [ConvertorsEdit.AtrebuteTaget((int)PropertyNames.NameProperty.AnalyticName)]
         public override string DisplayName
         {
             get

@@ -55,7 +55,7 @@ namespace BDConfigTepl
 
         public ResourceParameter ParentParametr { get; }
 
-        [AtrebuteTaget(31)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.PatternContingencyName)]
         public PatternContingency Pattern
         {
             get { return pattern; }

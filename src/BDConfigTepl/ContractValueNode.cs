@@ -15,7 +15,7 @@ namespace BDConfigTepl
         public ContractValueNode(int id, string name, double min, double max) :
             base(id, name, TypeAnalyticParameter.ContractValue, min, max, 0) { }
 
-        [AtrebuteTaget(132)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.MinimumValue)]
         public double MinimumValue
         {
             get { return minVal; }
@@ -26,7 +26,7 @@ namespace BDConfigTepl
             }
         }
 
-        [AtrebuteTaget(133)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.MaximumValue)]
         public double MaximumValue
         {
             get { return maxVal; }

@@ -111,7 +111,7 @@ namespace BDConfigTepl
         /// <summary>
         /// Тип вторичного прибора
         /// </summary>
-        [AtrebuteTaget(108)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.TypeDevice)]
         [Category(CATEGOR_DEVICE)]
         public TypeDevice Type
         {
@@ -168,7 +168,7 @@ namespace BDConfigTepl
         /// <summary>
         /// Комментарий об узле конфигурации
         /// </summary>
-        [AtrebuteTaget(109)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.DeviceComment)]
         [Category(CATEGOR_DEVICE)]
         public string Comment
         {
@@ -190,7 +190,7 @@ namespace BDConfigTepl
         /// <summary>
         /// Пароль
         /// </summary>
-        [AtrebuteTaget(161)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.DevicePassword)]
         [PasswordPropertyTextAttribute(true)]
         public string Password
         {
@@ -310,7 +310,7 @@ namespace BDConfigTepl
         /// <summary>
         /// Сетевой адрес
         /// </summary>
-        [AtrebuteTaget(4)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.DeviceNumber)]
         [Category(CATEGOR_DEVICE)]
         public string Numbe
         {
@@ -664,7 +664,7 @@ namespace BDConfigTepl
         /// <summary>
         /// Параметер связанный с данным устройством
         /// </summary>
-        [AtrebuteTaget(17)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.DataHolder)]
         public ResourceParameter DataHolder
         {
             get { return selectResourceParameterProperty == null ? null : selectResourceParameterProperty.ResourceParameter; }

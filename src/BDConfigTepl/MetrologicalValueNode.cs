@@ -29,7 +29,7 @@ namespace BDConfigTepl
         /// Every set marks the node changed, even when the value is the same. Min is not checked
         /// against max.
         /// </summary>
-        [AtrebuteTaget(132)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.MinimumValue)]
         public double MinimumValue
         {
             get { return minVal; }
@@ -43,7 +43,7 @@ namespace BDConfigTepl
         /// <summary>
         /// Every set marks the node changed, even when the value is the same.
         /// </summary>
-        [AtrebuteTaget(133)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.MaximumValue)]
         public double MaximumValue
         {
             get { return maxVal; }

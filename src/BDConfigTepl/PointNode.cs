@@ -152,7 +152,7 @@ namespace BDConfigTepl
         public override string DisplayName => resourceparameter != null ?
                     resourceparameter.ParentResourceGroup.ParentResource.ParentNod.DisplayName + StringDecryptor.GetString(-1711335076) + resourceparameter.ParentResourceGroup.ParentResource.DisplayName + StringDecryptor.GetString(-1711335076) + resourceparameter.ParentResourceGroup.DisplayName + StringDecryptor.GetString(-1711335076) + resourceparameter.DisplayName : StringDecryptor.GetString(-1711309399);
 
-        [ConvertorsEdit.AtrebuteTaget(119), System.ComponentModel.Category(CategoryPointNode)]
+        [ConvertorsEdit.AtrebuteTaget((int)PropertyNames.NameProperty.PlacePoint), System.ComponentModel.Category(CategoryPointNode)]
         public Assessment.Node NodeOwnerConnects
         {
             get
@@ -245,7 +245,7 @@ namespace BDConfigTepl
             }
         }
 
-        [ConvertorsEdit.AtrebuteTaget(115), System.ComponentModel.Category(CategoryPointNode)]
+        [ConvertorsEdit.AtrebuteTaget((int)PropertyNames.NameProperty.ConnectPoint), System.ComponentModel.Category(CategoryPointNode)]
         public ConnectNode CurentConnect
         {
             get => conect; set
@@ -276,7 +276,7 @@ namespace BDConfigTepl
             }
         }
        
-        [ConvertorsEdit.AtrebuteTaget(118), System.ComponentModel.Category(CategoryPointNode)]
+        [ConvertorsEdit.AtrebuteTaget((int)PropertyNames.NameProperty.ConnectConfigPoint), System.ComponentModel.Category(CategoryPointNode)]
         public ConnectConfigNode CurrentConfigNode
         {
             get => config; set
@@ -305,7 +305,7 @@ namespace BDConfigTepl
             }
         }
 
-        [ConvertorsEdit.AtrebuteTaget(113), System.ComponentModel.Category(CategoryPointNode)]
+        [ConvertorsEdit.AtrebuteTaget((int)PropertyNames.NameProperty.DevicePoint), System.ComponentModel.Category(CategoryPointNode)]
         public DeviceNode CurrentDevice
         {
             get => device; set
@@ -345,7 +345,7 @@ namespace BDConfigTepl
             }
         }
 
-        [ConvertorsEdit.AtrebuteTaget(114), System.ComponentModel.Category(CategoryPointNode)]
+        [ConvertorsEdit.AtrebuteTaget((int)PropertyNames.NameProperty.ParametrDevicePoint), System.ComponentModel.Category(CategoryPointNode)]
         public DeviceParametr SelectDeviceParametr
         {
             get => deviceparametr; set

@@ -24,7 +24,7 @@ namespace BDConfigTepl
         /// </summary>
         string m_remotingHost = "localhost";
 
-        [AtrebuteTaget(35)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.RemotingHost)]
         public string remotingHost
         {
             get { return m_remotingHost; }
@@ -38,7 +38,7 @@ namespace BDConfigTepl
 
         int m_remotingPort = 9090;
 
-        [AtrebuteTaget(36)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.RemotingPort)]
         public int remotingPort
         {
             get { return m_remotingPort; }
@@ -51,7 +51,7 @@ namespace BDConfigTepl
 
         UInt16 m_APIPort = 9000;
 
-        [AtrebuteTaget(159)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.APIPort)]
         public UInt16 APIPort
         {
             get { return m_APIPort; }
@@ -64,7 +64,7 @@ namespace BDConfigTepl
 
         bool m_APIUSE = false;
 
-        [AtrebuteTaget(160)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.APIUSE)]
         [System.ComponentModel.TypeConverter(typeof(ConvertorsEdit.TeplBooleanConverter))]
         public bool APIUSE
         {
@@ -78,7 +78,7 @@ namespace BDConfigTepl
 
         bool m_remotingAutoStart = false;
 
-        [AtrebuteTaget(37)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.RemotingAutoStart)]
         [System.ComponentModel.TypeConverter(typeof(ConvertorsEdit.TeplBooleanConverter))]
         public bool remotingAutoStart
         {

@@ -94,7 +94,7 @@ namespace BDConfigTepl
         /// <summary>
         /// Тип задания на провокацию
         /// </summary>
-        [AtrebuteTaget(150)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.TestSabotag)]
         [System.ComponentModel.Category("Нештатные ситуации")]
         public TypeSabotag TestMagnet
         {
@@ -120,7 +120,7 @@ namespace BDConfigTepl
         /// <summary>
         /// Порт на который устанавливается магнит
         /// </summary>
-        [AtrebuteTaget(151)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.ChannelSabotag)]
         [System.ComponentModel.Category("Нештатные ситуации")]
         public byte ChannelMagnetTest
         {

@@ -78,7 +78,7 @@ namespace BDConfigTepl
             }
         }
 
-        [AtrebuteTaget(116)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.USPDName)]
         public string Name
         {
             get

@@ -99,7 +99,7 @@ namespace BDConfigTepl
 
         #region Сериализуемые Свойства класса
 
-        [AtrebuteTaget(88)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.UserGroupName)]
         public string Name
         {
             get => name;
@@ -114,7 +114,7 @@ namespace BDConfigTepl
             }
         }
 
-        [AtrebuteTaget(87)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.UserGroupComment)]
         public string Comment
         { 
             get => comment;

@@ -110,21 +110,21 @@ namespace BDConfigTepl
             set { groups = value; IsChanged = true; IsGroupsChanged = true; }
         }
 
-        [AtrebuteTaget(187)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.UserName)]
         public string Name
         {
             get { return name; }
             set { name = value; IsChanged = true; }
         }
 
-        [AtrebuteTaget(188)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.UserFamili)]
         public string Famali
         {
             get { return famali; }
             set { famali = value; IsChanged = true; }
         }
 
-        [AtrebuteTaget(189)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.UserLogin)]
         public string Login
         {
             get { return login; }
@@ -136,7 +136,7 @@ namespace BDConfigTepl
             }
         }
 
-        [AtrebuteTaget(190)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.UserPassword)]
         [PasswordPropertyText(true)]
         public string Password
         {
@@ -144,49 +144,49 @@ namespace BDConfigTepl
             set { password = value; IsChanged = true; }
         }
 
-        [AtrebuteTaget(191)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.StartVisibleDate)]
         public DateTime StartVisibleDate
         {
             get { return startVisibleDate; }
             set { startVisibleDate = value; IsChanged = true; IsAdditionalPropertiesChanged = true; }
         }
 
-        [AtrebuteTaget(192)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.EndVisibleDate)]
         public DateTime EndVisibleDate
         {
             get { return endVisibleDate; }
             set { endVisibleDate = value; IsChanged = true; IsAdditionalPropertiesChanged = true; }
         }
 
-        [AtrebuteTaget(193)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.UserComment)]
         public string Comment
         {
             get { return comment; }
             set { comment = value; IsChanged = true; }
         }
 
-        [AtrebuteTaget(194)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.EditRight)]
         public bool EditRight
         {
             get { return GetRight(EditBit); }
             set { SetRight(EditBit, value); }
         }
 
-        [AtrebuteTaget(195)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.ContingencyViewRight)]
         public bool ContingencyViewRight
         {
             get { return GetRight(ContingencyViewBit); }
             set { SetRight(ContingencyViewBit, value); }
         }
 
-        [AtrebuteTaget(196)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.ViewReadErrorRight)]
         public bool ViewReadErrorRight
         {
             get { return GetRight(ViewReadErrorBit); }
             set { SetRight(ViewReadErrorBit, value); }
         }
 
-        [AtrebuteTaget(197)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.CurrentValuesViewRight)]
         public bool CurrentValuesViewRight
         {
             get { return GetRight(CurrentValuesViewBit); }

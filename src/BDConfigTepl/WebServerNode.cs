@@ -54,7 +54,7 @@ namespace BDConfigTepl
         /// <summary>
         /// База веб-сервера; null - не задана. Выбор сразу записывается в файл настроек.
         /// </summary>
-        [AtrebuteTaget(208)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.BDNameWeb)]
         public BDNode BDName
         {
             get { return bdNode; }

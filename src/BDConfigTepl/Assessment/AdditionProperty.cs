@@ -79,7 +79,7 @@ namespace BDConfigTepl.Assessment
         /// <summary>
         /// Имя свойства
         /// </summary>
-        [AtrebuteTaget(74)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.AdditionPropertyName)]
         public string Name
         {
             get { return type_prop.DisplayName; }
@@ -102,7 +102,7 @@ namespace BDConfigTepl.Assessment
         /// <summary>
         /// Значение свойства(Объектной модели)
         /// </summary>
-        [AtrebuteTaget(14)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.Value)]
         public object Value
         {
             get

@@ -108,7 +108,7 @@ namespace BDConfigTepl.Assessment
 
 
 
-        [ConvertorsEdit.AtrebuteTaget(94)]
+        [ConvertorsEdit.AtrebuteTaget((int)PropertyNames.NameProperty.TypeResourePlace)]
         public TypeResource Type
         {
             get
@@ -291,7 +291,7 @@ namespace BDConfigTepl.Assessment
 
         public ResourceGroup() : base(NodeConfig.TypeNodeConfig.GroupParametrRes) { }
 
-        [ConvertorsEdit.AtrebuteTaget(94)]
+        [ConvertorsEdit.AtrebuteTaget((int)PropertyNames.NameProperty.TypeResourePlace)]
         public ResourceGroup(TypeResourceGroup trgr) : base(NodeConfig.TypeNodeConfig.GroupParametrRes)
         {
             typegroup = trgr;
@@ -307,7 +307,7 @@ namespace BDConfigTepl.Assessment
             }
         }
 
-        [ConvertorsEdit.AtrebuteTaget(98)]
+        [ConvertorsEdit.AtrebuteTaget((int)PropertyNames.NameProperty.NameGroupParametrRes)]
         public TypeResourceGroup Type
         {
             get
@@ -465,7 +465,7 @@ namespace BDConfigTepl.Assessment
         string Commentst = string.Empty;
 
         [System.ComponentModel.Category("Диапазоны")]
-        [ConvertorsEdit.AtrebuteTaget(135)]
+        [ConvertorsEdit.AtrebuteTaget((int)PropertyNames.NameProperty.UserValueName)]
         public UserValueNode UserValue
         {
             get
@@ -486,7 +486,7 @@ namespace BDConfigTepl.Assessment
         }
 
         [System.ComponentModel.Category("Диапазоны")]
-        [ConvertorsEdit.AtrebuteTaget(136)]
+        [ConvertorsEdit.AtrebuteTaget((int)PropertyNames.NameProperty.MetrologicalValueName)]
         public MetrologicalValueNode MetrologicalValue
         {
             get
@@ -508,7 +508,7 @@ namespace BDConfigTepl.Assessment
         }
 
         [System.ComponentModel.Category("Диапазоны")]
-        [ConvertorsEdit.AtrebuteTaget(134)]
+        [ConvertorsEdit.AtrebuteTaget((int)PropertyNames.NameProperty.ContractValueName)]
         public ContractValueNode ContractValue
         {
             get
@@ -556,7 +556,7 @@ namespace BDConfigTepl.Assessment
 
 
 
-        [ConvertorsEdit.AtrebuteTaget(100)]
+        [ConvertorsEdit.AtrebuteTaget((int)PropertyNames.NameProperty.CommentParametrResourse)]
         [System.ComponentModel.Category("\rОсновные свойства")]
         public string Comment
         {
@@ -571,7 +571,7 @@ namespace BDConfigTepl.Assessment
             }
         }
 
-        [ConvertorsEdit.AtrebuteTaget(99)]
+        [ConvertorsEdit.AtrebuteTaget((int)PropertyNames.NameProperty.NameParametrResourse)]
         [System.ComponentModel.Category("\rОсновные свойства")]
         public TypeResourceParameter Type
         {
@@ -606,7 +606,7 @@ namespace BDConfigTepl.Assessment
             }
         }
 
-        [ConvertorsEdit.AtrebuteTaget(31)]
+        [ConvertorsEdit.AtrebuteTaget((int)PropertyNames.NameProperty.PatternContingencyName)]
         [System.ComponentModel.Category("\rОсновные свойства")]
         public PatternContingency ContingencyPattern
         {
@@ -691,7 +691,7 @@ namespace BDConfigTepl.Assessment
             }
         }
 
-        [ConvertorsEdit.AtrebuteTaget(101)]
+        [ConvertorsEdit.AtrebuteTaget((int)PropertyNames.NameProperty.TypeSensorParametrResourse)]
         [System.ComponentModel.Category("\rОсновные свойства")]
         public TypeSensor TypeFirstSen
         {
@@ -736,7 +736,7 @@ namespace BDConfigTepl.Assessment
             }
         }
 
-        [ConvertorsEdit.AtrebuteTaget(122)]
+        [ConvertorsEdit.AtrebuteTaget((int)PropertyNames.NameProperty.ResourceParameterID)]
         [System.ComponentModel.Category("\rОсновные свойства")]
         public int ResourceParameterID
         {

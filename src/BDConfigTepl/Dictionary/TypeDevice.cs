@@ -116,7 +116,7 @@ namespace BDConfigTepl.Dictionary
             }
         }
 
-        [AtrebuteTaget(146)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.TypeDeviceVisible)]
         [TypeConverter(typeof(TeplBooleanConverter))]
         public bool Visible
         {
@@ -143,7 +143,7 @@ namespace BDConfigTepl.Dictionary
         }
 
         [TypeConverter(typeof(TeplBooleanConverter))]
-        [AtrebuteTaget(158)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.IotTransiver)]
         [ReadOnly(true)]
         public bool IotTransiver
         {
@@ -168,7 +168,7 @@ namespace BDConfigTepl.Dictionary
 
         [TypeConverter(typeof(TeplBooleanConverter))]
         [ReadOnly(true)]
-        [AtrebuteTaget(165)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.IsBacNetDevice)]
         public bool IsBacNetDevice
         {
             get
@@ -191,7 +191,7 @@ namespace BDConfigTepl.Dictionary
         }
 
         [TypeConverter(typeof(TeplBooleanConverter))]
-        [AtrebuteTaget(166)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.IsTeleOffisDevice)]
         [ReadOnly(true)]
         public bool IsTeleOffisDevice
         {

@@ -55,7 +55,7 @@ namespace BDConfigTepl.Dictionary
         /// <summary>
         ///     Коментарий
         /// </summary>
-        [AtrebuteTaget(93)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.DeviceParameterGroupComment)]
         [ReadOnly(true)]
         public string Comment
         {
@@ -73,7 +73,7 @@ namespace BDConfigTepl.Dictionary
         ///     Имя группы
         /// </summary>
         [ReadOnly(true)]
-        [AtrebuteTaget(92)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.DeviceParameterGroupName)]
         public override string DisplayName
         {
             set

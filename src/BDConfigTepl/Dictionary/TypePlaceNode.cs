@@ -74,7 +74,7 @@ namespace BDConfigTepl.Dictionary
             }
         }
         //наименование
-        [AtrebuteTaget(72)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.TypePlaceName)]
         public override string DisplayName
         {
             get
@@ -97,7 +97,7 @@ namespace BDConfigTepl.Dictionary
             }
         }
         //комментарий
-        [AtrebuteTaget(73)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.TypePlaceComment)]
         public string Comment
         {
             get

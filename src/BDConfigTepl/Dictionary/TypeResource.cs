@@ -41,7 +41,7 @@ namespace BDConfigTepl.Dictionary
 			get { return (TypesResource)ParentNode; }
 		}
 
-		[ConvertorsEdit.AtrebuteTaget(79)]
+		[ConvertorsEdit.AtrebuteTaget((int)PropertyNames.NameProperty.TypeResourceComment)]
 		public string Comment
 		{
 			// Comment edits mark the node changed but raise no OnChangProperty, unlike
@@ -53,7 +53,7 @@ namespace BDConfigTepl.Dictionary
 				isChanged = true;
 			}
 		}
-		[ConvertorsEdit.AtrebuteTaget(82)]
+		[ConvertorsEdit.AtrebuteTaget((int)PropertyNames.NameProperty.TypeResourceName)]
 		[TeplXmlSerialize()]
 		public override string DisplayName
 		{
@@ -131,7 +131,7 @@ namespace BDConfigTepl.Dictionary
 			get { return m_Childs.Cast<TypeResourceParameter>().ToArray(); }
 		}
 
-		[ConvertorsEdit.AtrebuteTaget(83)]
+		[ConvertorsEdit.AtrebuteTaget((int)PropertyNames.NameProperty.TypeResourceGroupName)]
 		public override string DisplayName
 		{
 			get

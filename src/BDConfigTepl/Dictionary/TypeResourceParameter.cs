@@ -50,7 +50,7 @@ namespace BDConfigTepl.Dictionary
         }
         
         //комментарии
-        [AtrebuteTaget(81)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.TypeResourceParameterComment)]
         public string Comment
         {
             get
@@ -68,7 +68,7 @@ namespace BDConfigTepl.Dictionary
         /// <summary>
         /// Null after the parameterless constructor.
         /// </summary>
-        [AtrebuteTaget(162)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.ResIndefer)]
         public string ResIndefer
         {
             get
@@ -77,7 +77,7 @@ namespace BDConfigTepl.Dictionary
             }
         }
         //Название
-        [AtrebuteTaget(84)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.TypeResourceParameterName)]
         public override string DisplayName
         {
             get

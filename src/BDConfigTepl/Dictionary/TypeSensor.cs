@@ -69,7 +69,7 @@ namespace BDConfigTepl.Dictionary
 
         #region Свойства
         //комментарий к типу датчика
-        [AtrebuteTaget(89)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.TypeSensorComment)]
         public string Comment
         {
             get
@@ -84,7 +84,7 @@ namespace BDConfigTepl.Dictionary
             }
         }
         //наименование типа датчика
-        [AtrebuteTaget(44)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.TypeSensorName)]
         public override string DisplayName
         {
             get
@@ -117,7 +117,7 @@ namespace BDConfigTepl.Dictionary
             }
         }
         //коэф A  в Rdatchik / (R0 (TGdatchik + B)) + A * (TGdatchik + C))
-        [AtrebuteTaget(40)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.FirstValue)]
         public float FirstValue
         {
             get
@@ -133,7 +133,7 @@ namespace BDConfigTepl.Dictionary
             }
         }
         //коэф B в Rdatchik / (R0 (TGdatchik + B)) + A * (TGdatchik + C))
-        [AtrebuteTaget(41)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.SecondValue)]
         public float SecondValue
         {
             get
@@ -148,7 +148,7 @@ namespace BDConfigTepl.Dictionary
             }
         }
         //коэф C в Rdatchik / (R0 (TGdatchik + B)) + A * (TGdatchik + C))
-        [AtrebuteTaget(42)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.ThirdValue)]
         public float ThirdValue
         {
             get

@@ -68,7 +68,7 @@ namespace BDConfigTepl.Dictionary
         /// <summary>
         /// Комментарий
         /// </summary>
-        [AtrebuteTaget(126)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.DevicePatternComment)]
         public string Comment
         {
             get
@@ -84,7 +84,7 @@ namespace BDConfigTepl.Dictionary
         }
 
         [ReadOnly(true)]
-        [AtrebuteTaget(125)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.DeviceContingencyPattern)]
         public override string DisplayName
         {
             get
@@ -104,7 +104,7 @@ namespace BDConfigTepl.Dictionary
         /// <summary> 
         /// Сообщение аварии
         /// </summary>
-        [AtrebuteTaget(123)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.DeviceAccidentComment)]
         public string AccidentComment
         {
             get
@@ -121,7 +121,7 @@ namespace BDConfigTepl.Dictionary
         /// <summary>
         /// Комментарий нормы
         /// </summary>
-        [AtrebuteTaget(124)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.DeviceNormComment)]
         [ReadOnly(true)]
         public string NormComment
         {
@@ -359,7 +359,7 @@ namespace BDConfigTepl.Dictionary
         /// <summary>
         /// комментарий
         /// </summary>
-        [AtrebuteTaget(85)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.PatternContingencyComment)]
         public string Comment
         {
             get
@@ -375,7 +375,7 @@ namespace BDConfigTepl.Dictionary
         /// <summary>
         /// Название
         /// </summary>
-        [AtrebuteTaget(31)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.PatternContingencyName)]
         public override string DisplayName
         {
             get
@@ -395,7 +395,7 @@ namespace BDConfigTepl.Dictionary
         /// <summary>
         /// Состояние выполнения
         /// </summary>
-        [AtrebuteTaget(27)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.ActionValue)]
         public bool ActionValue
         {
             get
@@ -411,7 +411,7 @@ namespace BDConfigTepl.Dictionary
         /// <summary>
         /// Сообщение об ошибке
         /// </summary>
-        [AtrebuteTaget(28)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.AccidentComment)]
         public string AccidentComment
         {
             get
@@ -427,7 +427,7 @@ namespace BDConfigTepl.Dictionary
         /// <summary>
         /// Сообщение при удачной проверке
         /// </summary>
-        [AtrebuteTaget(29)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.NormComment)]
         public string NormComment
         {
             get
@@ -443,7 +443,7 @@ namespace BDConfigTepl.Dictionary
         /// <summary>
         /// Интервал выполнения проверки
         /// </summary>
-        [AtrebuteTaget(30)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.CheckingInterval)]
         public int CheckingInterval
         {
             get

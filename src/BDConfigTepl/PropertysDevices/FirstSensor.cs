@@ -53,7 +53,7 @@ namespace BDConfigTepl.PropertysDevices
             get { return propertySensor; }
         }
 
-        [AtrebuteTaget(101)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.TypeSensorParametrResourse)]
         public TypeSensor Type
         {
             get { return type; }
@@ -69,7 +69,7 @@ namespace BDConfigTepl.PropertysDevices
         /// <summary>
         /// Коэффициенты датчика включены (в БД 1/0)
         /// </summary>
-        [AtrebuteTaget(186)]
+        [AtrebuteTaget((int)PropertyNames.NameProperty.OnKof)]
         public bool OnKoff
         {
             get { return onKoff; }
