@@ -150,7 +150,7 @@ namespace BDConfigTepl
             // next Connect; property id 7 matches the attribute.
             set
             {
-                PropertyChangeArg pcargs = new PropertyChangeArg(7, value, true);
+                PropertyChangeArg pcargs = new PropertyChangeArg((int)PropertyNames.NameProperty.BDDisplayName, value, true);
                 BdIndo.ConnectBase.bdName = value;
                 OnChangProperty(pcargs);
             }

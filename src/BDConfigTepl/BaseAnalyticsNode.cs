@@ -102,7 +102,7 @@ namespace BDConfigTepl
             // attribute.
             set
             {
-                PropertyChangeArg pcargs = new PropertyChangeArg(130, value, true);
+                PropertyChangeArg pcargs = new PropertyChangeArg((int)PropertyNames.NameProperty.AnalyticName, value, true);
 
                 base.DisplayName = value;
 

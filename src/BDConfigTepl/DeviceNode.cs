@@ -161,7 +161,7 @@ namespace BDConfigTepl
                     }
                 }
                 // The code 108 matches the AtrebuteTaget of this property.
-                OnChangProperty(new PropertyChangeArg(108, value, true, false, false));
+                OnChangProperty(new PropertyChangeArg((int)PropertyNames.NameProperty.TypeDevice, value, true, false, false));
                 IsChanged = true;
             }
         }
@@ -182,7 +182,7 @@ namespace BDConfigTepl
                 if (value != comment)
                 {
                     comment = value;
-                    OnChangProperty(new PropertyChangeArg(109, value, true, false, false));
+                    OnChangProperty(new PropertyChangeArg((int)PropertyNames.NameProperty.DeviceComment, value, true, false, false));
                     IsChanged = true;
                 }
             }
@@ -323,7 +323,7 @@ namespace BDConfigTepl
                 if (value != netAddress)
                 {
                     netAddress = value;
-                    OnChangProperty(new PropertyChangeArg(4, value, true, false, false));
+                    OnChangProperty(new PropertyChangeArg((int)PropertyNames.NameProperty.DeviceNumber, value, true, false, false));
                     IsChanged = true;
                 }
             }
@@ -614,7 +614,7 @@ namespace BDConfigTepl
                 bool IsChanged = selectResourceParameterProperty != value;
                 selectResourceParameterProperty = value;
                 if (IsChanged)
-                    OnChangProperty(new PropertyChangeArg(17, value, false, false, true));
+                    OnChangProperty(new PropertyChangeArg((int)PropertyNames.NameProperty.DataHolder, value, false, false, true));
             }
         }
 

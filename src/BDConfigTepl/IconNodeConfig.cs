@@ -58,7 +58,7 @@ namespace BDConfigTepl
                 // change.
                 icon = value;
                 IsChanged = true;
-                OnChangProperty(new PropertyChangeArg(153, value, false, true, false));
+                OnChangProperty(new PropertyChangeArg((int)PropertyNames.NameProperty.PmIcon, value, false, true, false));
             }
         }
 

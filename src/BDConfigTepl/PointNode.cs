@@ -198,7 +198,7 @@ namespace BDConfigTepl
 
                         IgnoreAutoControllersChild = false;
                         ownerConnect = null;
-                        PropertyChangeArg argNull = new PropertyChangeArg(119, value, false, true, false);
+                        PropertyChangeArg argNull = new PropertyChangeArg((int)PropertyNames.NameProperty.PlacePoint, value, false, true, false);
                         OnChangProperty(argNull);
                         return;
                     }
@@ -219,7 +219,7 @@ namespace BDConfigTepl
                                 CurentConnect = nNode.Connects[0];
 
                                 ownerConnect = value;
-                                PropertyChangeArg arg2 = new PropertyChangeArg(119, value, false, true, false);
+                                PropertyChangeArg arg2 = new PropertyChangeArg((int)PropertyNames.NameProperty.PlacePoint, value, false, true, false);
                                 OnChangProperty(arg2);
 
                             }
@@ -238,7 +238,7 @@ namespace BDConfigTepl
                     // also raises its own 113 event before the 119 event.
                     CurentConnect = null;
                     ownerConnect = value;
-                    PropertyChangeArg arg3 = new PropertyChangeArg(119, value, false, true, false);
+                    PropertyChangeArg arg3 = new PropertyChangeArg((int)PropertyNames.NameProperty.PlacePoint, value, false, true, false);
                     OnChangProperty(arg3);
                     IgnoreAutoControllersChild = false;
                 }
@@ -326,7 +326,7 @@ namespace BDConfigTepl
                         SelectDeviceParametr = null;
                         if (IgnoreAutoControllersChild == false)
                         {
-                            PropertyChangeArg arg = new PropertyChangeArg(113, value, false, true, false);
+                            PropertyChangeArg arg = new PropertyChangeArg((int)PropertyNames.NameProperty.DevicePoint, value, false, true, false);
                             OnChangProperty(arg);
                         }
                         return;
@@ -336,7 +336,7 @@ namespace BDConfigTepl
                         SelectDeviceParametr = null;
                         if (IgnoreAutoControllersChild == false)
                         {
-                            PropertyChangeArg arg = new PropertyChangeArg(113, value, false, true, false);
+                            PropertyChangeArg arg = new PropertyChangeArg((int)PropertyNames.NameProperty.DevicePoint, value, false, true, false);
                             OnChangProperty(arg);
                         }
                     }
@@ -391,7 +391,7 @@ namespace BDConfigTepl
                         _BDConnect.DeleteList.Add(this);
                     }
 
-                    PropertyChangeArg arg = new PropertyChangeArg(114, value, false, true, false);
+                    PropertyChangeArg arg = new PropertyChangeArg((int)PropertyNames.NameProperty.ParametrDevicePoint, value, false, true, false);
                     OnChangProperty(arg);
 
                     IsChanged = true;

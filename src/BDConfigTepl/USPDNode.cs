@@ -341,7 +341,7 @@ namespace BDConfigTepl
 					displayname = value;
 					// 116 matches this property's ATagetAttribute id, so listeners can map the
 					// event back to Name.
-					PropertyChangeArg arg = new PropertyChangeArg(116, value, true);
+					PropertyChangeArg arg = new PropertyChangeArg((int)PropertyNames.NameProperty.USPDName, value, true);
 					OnChangProperty(arg);
 					IsChanged = true;
 				}
@@ -546,7 +546,7 @@ namespace BDConfigTepl
 							break;
 					}
 					// 117 matches the ATagetAttribute id on this property.
-					PropertyChangeArg arg = new PropertyChangeArg(117, value, false, true, false);
+					PropertyChangeArg arg = new PropertyChangeArg((int)PropertyNames.NameProperty.TypeInterfaceUSPDNode, value, false, true, false);
 					OnChangProperty(arg);
 				}
 			}

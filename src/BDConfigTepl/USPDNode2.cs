@@ -90,7 +90,7 @@ namespace BDConfigTepl
                 if(value!= displayname)
                 {
                     displayname = value;
-                    PropertyChangeArg prg = new PropertyChangeArg(116, value, true);
+                    PropertyChangeArg prg = new PropertyChangeArg((int)PropertyNames.NameProperty.USPDName, value, true);
                     OnChangProperty(prg);
                     IsChanged = true;
                 }

@@ -106,7 +106,7 @@ namespace BDConfigTepl
             set
             {
                 // The argument is built with the same tag as this property's attribute.
-                PropertyChangeArg chArg = new PropertyChangeArg(88, value, true);
+                PropertyChangeArg chArg = new PropertyChangeArg((int)PropertyNames.NameProperty.UserGroupName, value, true);
 
                 name = value;
                 isChanged = true;

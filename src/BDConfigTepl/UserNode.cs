@@ -132,7 +132,7 @@ namespace BDConfigTepl
             {
                 login = value;
                 IsChanged = true;
-                OnChangProperty(new PropertyChangeArg(189, value, true));
+                OnChangProperty(new PropertyChangeArg((int)PropertyNames.NameProperty.UserLogin, value, true));
             }
         }
 

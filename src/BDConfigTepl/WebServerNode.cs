@@ -73,7 +73,7 @@ namespace BDConfigTepl
                     settings.Set(Settings.SV_DB_PASS, info == null ? string.Empty : info.PasswordAdm);
                     settings.Apply();
                 }
-                OnChangProperty(new PropertyChangeArg(208, value));
+                OnChangProperty(new PropertyChangeArg((int)PropertyNames.NameProperty.BDNameWeb, value));
             }
         }
     }

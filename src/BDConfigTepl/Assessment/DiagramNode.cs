@@ -121,8 +121,8 @@ namespace BDConfigTepl.Assessment
                     return;
                 typeresource = value;
 
-                OnChangProperty(new PropertyChangeArg(94, value, true, false, false));
-                OnChangProperty(new PropertyChangeArg(153, value, false, false, false));
+                OnChangProperty(new PropertyChangeArg((int)PropertyNames.NameProperty.TypeResourePlace, value, true, false, false));
+                OnChangProperty(new PropertyChangeArg((int)PropertyNames.NameProperty.PmIcon, value, false, false, false));
                 IsChanged = true;
 
                 foreach (ResourceGroup rn in GroupParametrs.Reverse())
@@ -147,8 +147,8 @@ namespace BDConfigTepl.Assessment
                     typeresource = tpr;
 
 
-                    OnChangProperty(new PropertyChangeArg(94, value, true, false, false));
-                    OnChangProperty(new PropertyChangeArg(153, value, false, false, false));
+                    OnChangProperty(new PropertyChangeArg((int)PropertyNames.NameProperty.TypeResourePlace, value, true, false, false));
+                    OnChangProperty(new PropertyChangeArg((int)PropertyNames.NameProperty.PmIcon, value, false, false, false));
 
                     IsChanged = true;
 
@@ -320,7 +320,7 @@ namespace BDConfigTepl.Assessment
                 {
                     typegroup = value;
 
-                    var ch = new PropertyChangeArg(98, value, true, false, false);
+                    var ch = new PropertyChangeArg((int)PropertyNames.NameProperty.NameGroupParametrRes, value, true, false, false);
                     OnChangProperty(ch);
                     IsChanged = true;
 
@@ -477,7 +477,7 @@ namespace BDConfigTepl.Assessment
                 if (value != userValueNode)
                 {
                     userValueNode = value;
-                    var ch = new PropertyChangeArg(135, value, true, false, false);
+                    var ch = new PropertyChangeArg((int)PropertyNames.NameProperty.UserValueName, value, true, false, false);
                     OnChangProperty(ch);
                     IsChanged = true;
                     rangesChanged = true;
@@ -498,7 +498,7 @@ namespace BDConfigTepl.Assessment
                 if (value != metrologicalValueNode)
                 {
                     metrologicalValueNode = value;
-                    var ch = new PropertyChangeArg(136, value, true, false, false);
+                    var ch = new PropertyChangeArg((int)PropertyNames.NameProperty.MetrologicalValueName, value, true, false, false);
                     OnChangProperty(ch);
                     IsChanged = true;
                     rangesChanged = true;
@@ -520,7 +520,7 @@ namespace BDConfigTepl.Assessment
                 if (value != contractValueNode)
                 {
                     contractValueNode = value;
-                    var ch = new PropertyChangeArg(134, value, true, false, false);
+                    var ch = new PropertyChangeArg((int)PropertyNames.NameProperty.ContractValueName, value, true, false, false);
                     OnChangProperty(ch);
                     IsChanged = true;
                     rangesChanged = true;
@@ -584,7 +584,7 @@ namespace BDConfigTepl.Assessment
                 if (value != typeresourceparameter)
                 {
                     typeresourceparameter = value;
-                    PropertyChangeArg par = new PropertyChangeArg(99, value, true, false, false);
+                    PropertyChangeArg par = new PropertyChangeArg((int)PropertyNames.NameProperty.NameParametrResourse, value, true, false, false);
                     OnChangProperty(par);
                     IsChanged = true;
                 }
@@ -644,7 +644,7 @@ namespace BDConfigTepl.Assessment
 
                 if (flagchang)
                 {
-                    var ch = new PropertyChangeArg(31, value, false, true, false);
+                    var ch = new PropertyChangeArg((int)PropertyNames.NameProperty.PatternContingencyName, value, false, true, false);
                     OnChangProperty(ch);
 
                 }
@@ -730,7 +730,7 @@ namespace BDConfigTepl.Assessment
 
                 if (flagchang)
                 {
-                    var ch = new PropertyChangeArg(101, value, false, true, false);
+                    var ch = new PropertyChangeArg((int)PropertyNames.NameProperty.TypeSensorParametrResourse, value, false, true, false);
                     OnChangProperty(ch);
                 }
             }

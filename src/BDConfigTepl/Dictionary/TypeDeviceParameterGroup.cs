@@ -86,7 +86,7 @@ namespace BDConfigTepl.Dictionary
 
                 // Raises a change event for target 92, matching the attribute on this property, so
                 // listeners can refresh the shown name.
-                OnChangProperty(new PropertyChangeArg(92, value, true));
+                OnChangProperty(new PropertyChangeArg((int)PropertyNames.NameProperty.DeviceParameterGroupName, value, true));
             }
             get => base.DisplayName;
         }

@@ -86,7 +86,7 @@ namespace BDConfigTepl.Dictionary
             set
             {
                 //создаем аргументы изменения
-                PropertyChangeArg arg = new PropertyChangeArg(72, value,
+                PropertyChangeArg arg = new PropertyChangeArg((int)PropertyNames.NameProperty.TypePlaceName, value,
                     true);
                 //сохраняем во внутренней переменной
                 base.DisplayName = value;
@@ -109,7 +109,7 @@ namespace BDConfigTepl.Dictionary
                 //сохраняем во внутренней переменной
                 _Comment = value;
                 //создаем аргументы изменения
-                PropertyChangeArg arg = new PropertyChangeArg(73, value
+                PropertyChangeArg arg = new PropertyChangeArg((int)PropertyNames.NameProperty.TypePlaceComment, value
                     );
 
                 //вызываем событие на изменение

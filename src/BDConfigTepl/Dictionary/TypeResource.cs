@@ -65,7 +65,7 @@ namespace BDConfigTepl.Dictionary
 			{
 				// The change argument is built before base.DisplayName is assigned, with the same
 				// tag 82 as the property attribute.
-				PropertyChangeArg arg = new PropertyChangeArg(82, value, true);
+				PropertyChangeArg arg = new PropertyChangeArg((int)PropertyNames.NameProperty.TypeResourceName, value, true);
 				base.DisplayName = value;
 				this.isChanged = true;
 				OnChangProperty(arg);
@@ -140,7 +140,7 @@ namespace BDConfigTepl.Dictionary
 			}
 			set
 			{
-				PropertyChangeArg arg = new PropertyChangeArg(83, value, true);
+				PropertyChangeArg arg = new PropertyChangeArg((int)PropertyNames.NameProperty.TypeResourceGroupName, value, true);
 				base.DisplayName = value;
 				// Renaming the group marks every child parameter changed rather than the group
 				// itself.

@@ -88,7 +88,7 @@ namespace BDConfigTepl.Dictionary
             set
             {
                 //создаем аргументы изменения
-                PropertyChangeArg arg = new PropertyChangeArg(84, value,
+                PropertyChangeArg arg = new PropertyChangeArg((int)PropertyNames.NameProperty.TypeResourceParameterName, value,
                     true);
                 //сохраняем во внутренней переменной
                 base.DisplayName = value;

@@ -94,7 +94,7 @@ namespace BDConfigTepl.Dictionary
             set
             {
                 //создаем аргументы изменения
-                PropertyChangeArg arg = new PropertyChangeArg(44, value,
+                PropertyChangeArg arg = new PropertyChangeArg((int)PropertyNames.NameProperty.TypeSensorName, value,
                     true);
                 //сохраняем во внутренней переменной
                 base.DisplayName = value;

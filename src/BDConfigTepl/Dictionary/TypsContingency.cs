@@ -95,7 +95,7 @@ namespace BDConfigTepl.Dictionary
             {
                 // The event argument is built first. It is raised only after the name is stored
                 // and the node is marked changed.
-                var var_temp = new PropertyChangeArg(125, value, true);
+                var var_temp = new PropertyChangeArg((int)PropertyNames.NameProperty.DeviceContingencyPattern, value, true);
                 base.DisplayName = value;
                 IsChanged = true;
                 OnChangProperty(var_temp);
@@ -386,7 +386,7 @@ namespace BDConfigTepl.Dictionary
             {
                 // The argument is created before the name changes. The event fires after the node
                 // is marked changed.
-                var arg = new PropertyChangeArg(31, value, true);
+                var arg = new PropertyChangeArg((int)PropertyNames.NameProperty.PatternContingencyName, value, true);
                 base.DisplayName = value;
                 IsChanged = true;
                 OnChangProperty(arg);

@@ -62,7 +62,7 @@ namespace BDConfigTepl.PropertysDevices
                 if (value == type) return;
                 type = value;
                 IsChanged = true;
-                OnChangProperty(new PropertyChangeArg(101, value));
+                OnChangProperty(new PropertyChangeArg((int)PropertyNames.NameProperty.TypeSensorParametrResourse, value));
             }
         }
 
