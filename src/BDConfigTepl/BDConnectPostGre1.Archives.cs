@@ -72,12 +72,11 @@ namespace BDConfigTepl
                         }
                         catch (NpgsqlException qq)
                         {
-                            PostgresException pe = qq as PostgresException;
                             // Only a PostgresException with an empty SqlState counts as a lost
                             // connection and is logged, counted and followed by ReConnect. Any
                             // other NpgsqlException returns false at once without a log entry, and
                             // the outer catch turns every other exception into false as well.
-                            if (pe == null || pe.SqlState == string.Empty)
+                            if (IsLostConnection(qq))
                             {
                                 Logger.AddMessage(qq);
                                 r++;
@@ -214,8 +213,7 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException e)
                     {
-                        PostgresException pe = e as PostgresException;
-                        if (pe == null || pe.SqlState == string.Empty)
+                        if (IsLostConnection(e))
                         {
                             Logger.AddMessage(e);
                             i++;
@@ -258,8 +256,7 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException e)
                     {
-                        PostgresException pe = e as PostgresException;
-                        if (pe == null || pe.SqlState == string.Empty)
+                        if (IsLostConnection(e))
                         {
                             Logger.AddMessage(e);
                             i++;
@@ -303,8 +300,7 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException e)
                     {
-                        PostgresException pe = e as PostgresException;
-                        if (pe == null || pe.SqlState == string.Empty)
+                        if (IsLostConnection(e))
                         {
                             Logger.AddMessage(e);
                             i++;
@@ -350,8 +346,7 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException e)
                     {
-                        PostgresException pe = e as PostgresException;
-                        if (pe == null || pe.SqlState == string.Empty)
+                        if (IsLostConnection(e))
                         {
                             Logger.AddMessage(e);
                             i++;
@@ -431,8 +426,7 @@ namespace BDConfigTepl
                         catch (NpgsqlException pe)
                         {
                             Logger.AddMessage(pe);
-                            PostgresException pe2 = pe as PostgresException;
-                            if (pe2 == null || pe2.SqlState == string.Empty)
+                            if (IsLostConnection(pe))
                             {
                                 i++;
                                 ReConnect();
@@ -524,8 +518,7 @@ namespace BDConfigTepl
                         catch (NpgsqlException pe)
                         {
                             Logger.AddMessage(pe);
-                            PostgresException pe2 = pe as PostgresException;
-                            if (pe2 == null || pe2.SqlState == string.Empty)
+                            if (IsLostConnection(pe))
                             {
                                 i++;
                                 ReConnect();
@@ -606,8 +599,7 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException pe)
                     {
-                        PostgresException pe2 = pe as PostgresException;
-                        if (pe2 == null || pe2.SqlState == string.Empty)
+                        if (IsLostConnection(pe))
                         {
                             Logger.AddMessage(pe);
                             i++;
@@ -649,8 +641,7 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException e)
                     {
-                        PostgresException pe = e as PostgresException;
-                        if (pe == null || pe.SqlState == string.Empty)
+                        if (IsLostConnection(e))
                         {
                             Logger.AddMessage(e);
                             i++;
@@ -734,8 +725,7 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException PE)
                     {
-                        PostgresException pe2 = PE as PostgresException;
-                        if (pe2 == null || pe2.SqlState == string.Empty)
+                        if (IsLostConnection(PE))
                         {
                             Logger.AddMessage(PE);
                             i++;
@@ -764,8 +754,7 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException pe)
                     {
-                        PostgresException pe2 = pe as PostgresException;
-                        if (pe2 == null || pe2.SqlState == string.Empty)
+                        if (IsLostConnection(pe))
                         {
                             Logger.AddMessage(pe);
                             i++;
@@ -796,8 +785,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException pe)
                 {
-                    PostgresException pe2 = pe as PostgresException;
-                    if (pe2 == null || pe2.SqlState == string.Empty)
+                    if (IsLostConnection(pe))
                     {
                         Logger.AddMessage(pe);
                         i++;
@@ -829,8 +817,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException pe)
                 {
-                    PostgresException pe2 = pe as PostgresException;
-                    if (pe2 == null || pe2.SqlState == string.Empty)
+                    if (IsLostConnection(pe))
                     {
                         Logger.AddMessage(pe);
                         i++;
@@ -858,8 +845,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException pe)
                 {
-                    PostgresException pe2 = pe as PostgresException;
-                    if (pe2 == null || pe2.SqlState == string.Empty)
+                    if (IsLostConnection(pe))
                     {
                         Logger.AddMessage(pe);
                         i++;
@@ -890,8 +876,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException pe)
                 {
-                    PostgresException pe2 = pe as PostgresException;
-                    if (pe2 == null || pe2.SqlState == string.Empty)
+                    if (IsLostConnection(pe))
                     {
                         Logger.AddMessage(pe);
                         i++;

@@ -45,7 +45,7 @@ namespace BDConfigTepl
                         // whose SqlState is empty, counts as a retryable connection failure. Any
                         // other server error ends the call with null and is neither logged nor
                         // retried.
-                        if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
+                        if (IsLostConnection(ex))
                         {
                             Logger.AddMessage(ex);
                             i++;
@@ -130,7 +130,7 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException ex)
                     {
-                        if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
+                        if (IsLostConnection(ex))
                         {
                             Logger.AddMessage(ex);
                             i++;
@@ -176,7 +176,7 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException ex)
                     {
-                        if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
+                        if (IsLostConnection(ex))
                         {
                             Logger.AddMessage(ex);
                             i++;
@@ -232,7 +232,7 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException ex)
                     {
-                        if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
+                        if (IsLostConnection(ex))
                         {
                             Logger.AddMessage(ex);
                             i++;
@@ -285,7 +285,7 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException ex)
                     {
-                        if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
+                        if (IsLostConnection(ex))
                         {
                             Logger.AddMessage(ex);
                             i++;
@@ -329,7 +329,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException ex)
                 {
-                    if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
+                    if (IsLostConnection(ex))
                     {
                         Logger.AddMessage(ex);
                         i++;
@@ -375,7 +375,7 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException ex)
                     {
-                        if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
+                        if (IsLostConnection(ex))
                         {
                             Logger.AddMessage(ex);
                             i++;
@@ -426,7 +426,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException ex)
                 {
-                    if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
+                    if (IsLostConnection(ex))
                     {
                         Logger.AddMessage(ex);
                         i++;
@@ -458,7 +458,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException ex)
                 {
-                    if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
+                    if (IsLostConnection(ex))
                     {
                         Logger.AddMessage(ex);
                         i++;
@@ -502,7 +502,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException ex)
                 {
-                    if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
+                    if (IsLostConnection(ex))
                     {
                         Logger.AddMessage(ex);
                         i++;
@@ -545,7 +545,7 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException ex)
                     {
-                        if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
+                        if (IsLostConnection(ex))
                         {
                             Logger.AddMessage(ex);
                             i++;
@@ -594,7 +594,7 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException ex)
                     {
-                        if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
+                        if (IsLostConnection(ex))
                         {
                             Logger.AddMessage(ex);
                             i++;
@@ -627,7 +627,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException ex)
                 {
-                    if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
+                    if (IsLostConnection(ex))
                     {
                         Logger.AddMessage(ex);
                         i++;
@@ -662,7 +662,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException ex)
                 {
-                    if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
+                    if (IsLostConnection(ex))
                     {
                         Logger.AddMessage(ex);
                         i++;
@@ -715,7 +715,7 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException ex)
                     {
-                        if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
+                        if (IsLostConnection(ex))
                         {
                             Logger.AddMessage(ex);
                             i++;
@@ -751,7 +751,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException ex)
                 {
-                    if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
+                    if (IsLostConnection(ex))
                     {
                         Logger.AddMessage(ex);
                         i++;
@@ -805,7 +805,7 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException ex)
                     {
-                        if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
+                        if (IsLostConnection(ex))
                         {
                             Logger.AddMessage(ex);
                             i++;
@@ -851,7 +851,7 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException ex)
                     {
-                        if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
+                        if (IsLostConnection(ex))
                         {
                             Logger.AddMessage(ex);
                             i++;
@@ -892,7 +892,7 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException ex)
                     {
-                        if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
+                        if (IsLostConnection(ex))
                         {
                             Logger.AddMessage(ex);
                             i++;
@@ -972,7 +972,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException ex)
                 {
-                    if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
+                    if (IsLostConnection(ex))
                     {
                         Logger.AddMessage(ex);
                         i++;
@@ -1028,7 +1028,7 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException ex)
                     {
-                        if (!(ex is PostgresException) || ((PostgresException)ex).SqlState == String.Empty)
+                        if (IsLostConnection(ex))
                         {
                             Logger.AddMessage(ex);
                             i++;

@@ -140,9 +140,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException er)
                 {
                     // код состояния ошибки в рамках SQL:
-                    PostgresException pgException = er as PostgresException;
-
-                    if (pgException == null || pgException.SqlState == string.Empty)
+                    if (IsLostConnection(er))
                     {
                         Logger.AddMessage(er);
                         sql_err_c++;
@@ -179,9 +177,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException er)
                 {
                     // код состояния ошибки в рамках SQL:
-                    PostgresException pgException = er as PostgresException;            
-
-                    if (pgException == null || pgException.SqlState == string.Empty)
+                    if (IsLostConnection(er))
                     {
                         Logger.AddMessage(er);
                         sql_err_c++;
@@ -234,9 +230,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException er)
                 {
                     // код состояния ошибки в рамках SQL:
-                    PostgresException pgException = er as PostgresException;
-
-                    if (pgException == null || pgException.SqlState == string.Empty)
+                    if (IsLostConnection(er))
                     {
                         Logger.AddMessage(er);
                         sql_err_c++;
@@ -275,9 +269,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException er)
                 {
                     // код состояния ошибки в рамках SQL:
-                    PostgresException pgException = er as PostgresException;
-
-                    if (pgException == null || pgException.SqlState == string.Empty)
+                    if (IsLostConnection(er))
                     {
                         Logger.AddMessage(er);
                         sql_err_c++;
@@ -312,9 +304,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException er)
                 {
                     // код состояния ошибки в рамках SQL:
-                    PostgresException pgException = er as PostgresException;
-
-                    if (pgException == null || pgException.SqlState == string.Empty)
+                    if (IsLostConnection(er))
                     {
                         Logger.AddMessage(er);
                         sql_err_c++;
@@ -346,9 +336,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException er)
                 {
                     // код состояния ошибки в рамках SQL:
-                    PostgresException pgException = er as PostgresException;
-
-                    if (pgException == null || pgException.SqlState == string.Empty)
+                    if (IsLostConnection(er))
                     {
                         Logger.AddMessage(er);
                         sql_err_c++;
@@ -382,9 +370,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException er)
                 {
                     // код состояния ошибки в рамках SQL:
-                    PostgresException pgException = er as PostgresException;
-
-                    if (pgException == null || pgException.SqlState == string.Empty)
+                    if (IsLostConnection(er))
                     {
                         Logger.AddMessage(er);
                         sql_err_c++;
@@ -418,9 +404,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException er)
                 {
                     // код состояния ошибки в рамках SQL:
-                    PostgresException pgException = er as PostgresException;
-
-                    if (pgException == null || pgException.SqlState == string.Empty)
+                    if (IsLostConnection(er))
                     {
                         Logger.AddMessage(er);
                         sql_err_c++;
@@ -462,9 +446,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException er)
                 {
                     // код состояния ошибки в рамках SQL:
-                    PostgresException pgException = er as PostgresException;
-
-                    if (pgException == null || pgException.SqlState == string.Empty)
+                    if (IsLostConnection(er))
                     {
                         Logger.AddMessage(er);
                         sql_err_c++;
@@ -504,9 +486,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException er)
                 {
                     // код состояния ошибки в рамках SQL:
-                    PostgresException pgException = er as PostgresException;
-
-                    if (pgException == null || pgException.SqlState == string.Empty)
+                    if (IsLostConnection(er))
                     {
                         Logger.AddMessage(er);
                         sql_err_c++;
@@ -548,9 +528,7 @@ namespace BDConfigTepl
                     catch (NpgsqlException er)
                     {
                         // код состояния ошибки в рамках SQL:
-                        PostgresException pgException = er as PostgresException;
-
-                        if (pgException == null || pgException.SqlState == string.Empty)
+                        if (IsLostConnection(er))
                         {
                             Logger.AddMessage(er);
                             sql_err_c++;
@@ -614,9 +592,7 @@ namespace BDConfigTepl
                     catch (NpgsqlException er)
                     {
                         // код состояния ошибки в рамках SQL:
-                        PostgresException pgException = er as PostgresException;
-
-                        if (pgException == null || pgException.SqlState == string.Empty)
+                        if (IsLostConnection(er))
                         {
                             Logger.AddMessage(er);
                             sql_err_c++;
@@ -677,9 +653,7 @@ namespace BDConfigTepl
                     catch (NpgsqlException er)
                     {
                         // код состояния ошибки в рамках SQL:
-                        PostgresException pgException = er as PostgresException;
-
-                        if (pgException == null || pgException.SqlState == string.Empty)
+                        if (IsLostConnection(er))
                         {
                             Logger.AddMessage(er);
                             sql_err_c++;
@@ -749,9 +723,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException er)
                 {
                     // код состояния ошибки в рамках SQL:
-                    PostgresException pgException = er as PostgresException;
-
-                    if (pgException == null || pgException.SqlState == string.Empty)
+                    if (IsLostConnection(er))
                     {
                         Logger.AddMessage(er);
                         sql_err_c++;
@@ -838,9 +810,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException er)
                 {
                     // код состояния ошибки в рамках SQL:
-                    PostgresException pgException = er as PostgresException;
-
-                    if (pgException == null || pgException.SqlState == string.Empty)
+                    if (IsLostConnection(er))
                     {
                         Logger.AddMessage(er);
                         sql_err_c++;
@@ -888,9 +858,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException er)
                 {
                     // код состояния ошибки в рамках SQL:
-                    PostgresException pgException = er as PostgresException;
-
-                    if (pgException == null || pgException.SqlState == string.Empty)
+                    if (IsLostConnection(er))
                     {
                         Logger.AddMessage(er);
                         sql_err_c++;
@@ -924,9 +892,7 @@ namespace BDConfigTepl
                 catch (NpgsqlException er)
                 {
                     // код состояния ошибки в рамках SQL:
-                    PostgresException pgException = er as PostgresException;
-
-                    if (pgException == null || pgException.SqlState == string.Empty)
+                    if (IsLostConnection(er))
                     {
                         Logger.AddMessage(er);
                         sql_err_c++;

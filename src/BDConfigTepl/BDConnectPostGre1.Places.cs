@@ -79,12 +79,11 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException e)
                     {
-                        var pse = e as PostgresException;
                         // An NpgsqlException that is not a PostgresException, such as a connection
                         // failure, or a PostgresException with an empty SqlState, is logged and
                         // retried. A PostgresException with any other SqlState goes to the else
                         // branch and ends the call at once.
-                        if (pse == null || pse.SqlState == String.Empty)
+                        if (IsLostConnection(e))
                         {
                             Logger.AddMessage(e);
                             i++;
@@ -123,8 +122,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    var pse = e as PostgresException;
-                    if (pse == null || pse.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         i++;
@@ -192,8 +190,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    var pse = e as PostgresException;
-                    if (pse == null || pse.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         i++;
@@ -228,8 +225,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    var pse = e as PostgresException;
-                    if (pse == null || pse.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         i++;
@@ -265,8 +261,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    var pse = e as PostgresException;
-                    if (pse == null || pse.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         i++;
@@ -303,8 +298,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    var pse = e as PostgresException;
-                    if (pse == null || pse.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         i++;
@@ -337,8 +331,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    var pse = e as PostgresException;
-                    if (pse == null || pse.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         i++;
@@ -399,8 +392,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    var pse = e as PostgresException;
-                    if (pse == null || pse.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         i++;
@@ -435,8 +427,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    var pse = e as PostgresException;
-                    if (pse == null || pse.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         i++;
@@ -489,8 +480,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    var pse = e as PostgresException;
-                    if (pse == null || pse.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         i++;
@@ -529,8 +519,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    var pse = e as PostgresException;
-                    if (pse == null || pse.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         i++;
@@ -585,8 +574,7 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException e)
                     {
-                        PostgresException pse = e as PostgresException;
-                        if (pse == null || pse.SqlState == String.Empty)
+                        if (IsLostConnection(e))
                         {
                             Logger.AddMessage(e);
                             radd++;
@@ -643,8 +631,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    var pse = e as PostgresException;
-                    if (pse == null || pse.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         i++;
@@ -682,8 +669,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    var pse = e as PostgresException;
-                    if (pse == null || pse.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         i++;
@@ -740,8 +726,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    var pse = e as PostgresException;
-                    if (pse == null || pse.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         i++;
@@ -778,8 +763,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    var pse = e as PostgresException;
-                    if (pse == null || pse.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         radd++;
@@ -834,8 +818,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    var pse = e as PostgresException;
-                    if (pse == null || pse.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         radd++;
@@ -876,8 +859,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    PostgresException pse = e as PostgresException;
-                    if (pse == null || pse.SqlState == String.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         radd++;
@@ -916,8 +898,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    var pse = e as PostgresException;
-                    if (pse == null || pse.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         i++;
@@ -951,8 +932,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    PostgresException pse = e as PostgresException;
-                    if (pse == null || pse.SqlState == String.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         radd++;
@@ -986,8 +966,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    PostgresException pse = e as PostgresException;
-                    if (pse == null || pse.SqlState == String.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         radd++;
@@ -1023,8 +1002,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    PostgresException pse = e as PostgresException;
-                    if (pse == null || pse.SqlState == String.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         radd++;

@@ -36,8 +36,7 @@ namespace BDConfigTepl
 				}
 				catch (NpgsqlException ex)
 				{
-					PostgresException ex2 = ex as PostgresException;
-					if (ex2 == null || ex2.SqlState == string.Empty)
+					if (IsLostConnection(ex))
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -80,8 +79,7 @@ namespace BDConfigTepl
 				}
 				catch (NpgsqlException ex)
 				{
-					PostgresException ex2 = ex as PostgresException;
-					if (ex2 == null || ex2.SqlState == string.Empty)
+					if (IsLostConnection(ex))
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -114,8 +112,7 @@ namespace BDConfigTepl
 				}
 				catch (NpgsqlException ex)
 				{
-					PostgresException ex2 = ex as PostgresException;
-					if (ex2 == null || ex2.SqlState == string.Empty)
+					if (IsLostConnection(ex))
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -156,8 +153,7 @@ namespace BDConfigTepl
 				}
 				catch (NpgsqlException ex)
 				{
-					PostgresException ex2 = ex as PostgresException;
-					if (ex2 == null || ex2.SqlState == string.Empty)
+					if (IsLostConnection(ex))
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -201,8 +197,7 @@ namespace BDConfigTepl
 				}
 				catch (NpgsqlException ex)
 				{
-					PostgresException ex2 = ex as PostgresException;
-					if (ex2 == null || ex2.SqlState == string.Empty)
+					if (IsLostConnection(ex))
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -235,8 +230,7 @@ namespace BDConfigTepl
 				}
 				catch (NpgsqlException ex)
 				{
-					PostgresException ex2 = ex as PostgresException;
-					if (ex2 == null || ex2.SqlState == string.Empty)
+					if (IsLostConnection(ex))
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -279,8 +273,7 @@ namespace BDConfigTepl
 				}
 				catch (NpgsqlException ex)
 				{
-					PostgresException ex2 = ex as PostgresException;
-					if (ex2 == null || ex2.SqlState == string.Empty)
+					if (IsLostConnection(ex))
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -320,8 +313,7 @@ namespace BDConfigTepl
 				}
 				catch (NpgsqlException ex)
 				{
-					PostgresException ex2 = ex as PostgresException;
-					if (ex2 == null || ex2.SqlState == string.Empty)
+					if (IsLostConnection(ex))
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -360,8 +352,7 @@ namespace BDConfigTepl
 				}
 				catch (NpgsqlException ex)
 				{
-					PostgresException ex2 = ex as PostgresException;
-					if (ex2 == null || ex2.SqlState == string.Empty)
+					if (IsLostConnection(ex))
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -410,8 +401,7 @@ namespace BDConfigTepl
 				}
 				catch (NpgsqlException ex)
 				{
-					PostgresException ex2 = ex as PostgresException;
-					if (ex2 == null || ex2.SqlState == string.Empty)
+					if (IsLostConnection(ex))
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -456,8 +446,7 @@ namespace BDConfigTepl
 				}
 				catch (NpgsqlException ex)
 				{
-					PostgresException ex2 = ex as PostgresException;
-					if (ex2 == null || ex2.SqlState == string.Empty)
+					if (IsLostConnection(ex))
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -493,8 +482,7 @@ namespace BDConfigTepl
 				}
 				catch (NpgsqlException ex)
 				{
-					PostgresException ex2 = ex as PostgresException;
-					if (ex2 == null || ex2.SqlState == string.Empty)
+					if (IsLostConnection(ex))
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -533,8 +521,7 @@ namespace BDConfigTepl
 				}
 				catch (NpgsqlException ex)
 				{
-					PostgresException ex2 = ex as PostgresException;
-					if (ex2 == null || ex2.SqlState == string.Empty)
+					if (IsLostConnection(ex))
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -574,8 +561,7 @@ namespace BDConfigTepl
 				}
 				catch (NpgsqlException ex)
 				{
-					PostgresException ex2 = ex as PostgresException;
-					if (ex2 == null || ex2.SqlState == string.Empty)
+					if (IsLostConnection(ex))
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -613,8 +599,7 @@ namespace BDConfigTepl
 				}
 				catch (NpgsqlException ex)
 				{
-					PostgresException ex2 = ex as PostgresException;
-					if (ex2 == null || ex2.SqlState == string.Empty)
+					if (IsLostConnection(ex))
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -660,8 +645,7 @@ namespace BDConfigTepl
 				}
 				catch (NpgsqlException ex)
 				{
-					PostgresException ex2 = ex as PostgresException;
-					if (ex2 == null || ex2.SqlState == string.Empty)
+					if (IsLostConnection(ex))
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -695,8 +679,7 @@ namespace BDConfigTepl
 				}
 				catch (NpgsqlException ex)
 				{
-					PostgresException ex2 = ex as PostgresException;
-					if (ex2 == null || ex2.SqlState == string.Empty)
+					if (IsLostConnection(ex))
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -742,8 +725,7 @@ namespace BDConfigTepl
 				}
 				catch (NpgsqlException ex)
 				{
-					PostgresException ex2 = ex as PostgresException;
-					if (ex2 == null || ex2.SqlState == string.Empty)
+					if (IsLostConnection(ex))
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -789,8 +771,7 @@ namespace BDConfigTepl
 				}
 				catch (NpgsqlException ex)
 				{
-					PostgresException ex2 = ex as PostgresException;
-					if (ex2 == null || ex2.SqlState == string.Empty)
+					if (IsLostConnection(ex))
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -826,8 +807,7 @@ namespace BDConfigTepl
 				}
 				catch (NpgsqlException ex)
 				{
-					PostgresException ex2 = ex as PostgresException;
-					if (ex2 == null || ex2.SqlState == string.Empty)
+					if (IsLostConnection(ex))
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -865,8 +845,7 @@ namespace BDConfigTepl
 				}
 				catch (NpgsqlException ex)
 				{
-					PostgresException ex2 = ex as PostgresException;
-					if (ex2 == null || ex2.SqlState == string.Empty)
+					if (IsLostConnection(ex))
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -939,8 +918,7 @@ namespace BDConfigTepl
 				}
 				catch (NpgsqlException ex)
 				{
-					PostgresException ex2 = ex as PostgresException;
-					if (ex2 == null || ex2.SqlState == string.Empty)
+					if (IsLostConnection(ex))
 					{
 						Logger.AddMessage(ex);
 						num++;
@@ -977,8 +955,7 @@ namespace BDConfigTepl
 				}
 				catch (NpgsqlException ex)
 				{
-					PostgresException ex2 = ex as PostgresException;
-					if (ex2 == null || ex2.SqlState == string.Empty)
+					if (IsLostConnection(ex))
 					{
 						Logger.AddMessage(ex);
 						num++;

@@ -41,12 +41,10 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    // A plain NpgsqlException (pe is null), such as a lost connection, or a
-                    // PostgresException with an empty SqlState is logged and retried after
+                    // A lost connection (see IsLostConnection) is logged and retried after
                     // ReConnect. Every other state returns the failure value at once, without
                     // logging. Exceptions of other types are not caught and reach the caller.
-                    PostgresException pe = e as PostgresException;
-                    if (pe == null || pe.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -76,8 +74,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    PostgresException pe = e as PostgresException;
-                    if (pe == null || pe.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -110,8 +107,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    PostgresException pe = e as PostgresException;
-                    if (pe == null || pe.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -144,8 +140,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    PostgresException pe = e as PostgresException;
-                    if (pe == null || pe.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -175,8 +170,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    PostgresException pe = e as PostgresException;
-                    if (pe == null || pe.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -208,8 +202,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    PostgresException pe = e as PostgresException;
-                    if (pe == null || pe.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -240,8 +233,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    PostgresException pe = e as PostgresException;
-                    if (pe == null || pe.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -273,8 +265,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    PostgresException pe = e as PostgresException;
-                    if (pe == null || pe.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -319,8 +310,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    PostgresException pe = e as PostgresException;
-                    if (pe == null || pe.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -352,8 +342,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    PostgresException pe = e as PostgresException;
-                    if (pe == null || pe.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -389,8 +378,7 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException e)
                     {
-                        PostgresException pe = e as PostgresException;
-                        if (pe == null || pe.SqlState == string.Empty)
+                        if (IsLostConnection(e))
                         {
                             Logger.AddMessage(e);
                             iteration++;
@@ -423,8 +411,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    PostgresException pe = e as PostgresException;
-                    if (pe == null || pe.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         iteration++;
@@ -455,8 +442,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    PostgresException pe = e as PostgresException;
-                    if (pe == null || pe.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         iteration++;
@@ -487,8 +473,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    PostgresException pe = e as PostgresException;
-                    if (pe == null || pe.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -520,8 +505,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    PostgresException pe = e as PostgresException;
-                    if (pe == null || pe.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -554,8 +538,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    PostgresException pe = e as PostgresException;
-                    if (pe == null || pe.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -584,8 +567,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    PostgresException pe = e as PostgresException;
-                    if (pe == null || pe.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -626,8 +608,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    PostgresException pe = e as PostgresException;
-                    if (pe == null || pe.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -658,8 +639,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    PostgresException pe = e as PostgresException;
-                    if (pe == null || pe.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -703,8 +683,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    PostgresException pe = e as PostgresException;
-                    if (pe == null || pe.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -737,8 +716,7 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException e)
                     {
-                        PostgresException pe = e as PostgresException;
-                        if (pe == null || pe.SqlState == string.Empty)
+                        if (IsLostConnection(e))
                         {
                             Logger.AddMessage(e);
                             repeat++;
@@ -774,8 +752,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    PostgresException pe = e as PostgresException;
-                    if (pe == null || pe.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -807,8 +784,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    PostgresException pe = e as PostgresException;
-                    if (pe == null || pe.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -837,8 +813,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    PostgresException pe = e as PostgresException;
-                    if (pe == null || pe.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         repeat++;
@@ -870,8 +845,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    PostgresException pe = e as PostgresException;
-                    if (pe == null || pe.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         repeat++;

@@ -69,7 +69,7 @@ namespace BDConfigTepl
                         // connection, or a PostgresException with an empty SqlState is logged and
                         // retried. Any other PostgresException ends the method at once with the
                         // failure value and is not logged.
-                        if (!(e is PostgresException sqlException) || sqlException.SqlState == string.Empty)
+                        if (IsLostConnection(e))
                         {
                             Logger.AddMessage(e);
                             connectCount++;
@@ -133,7 +133,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    if (!(e is PostgresException sqlException) || sqlException.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         connectCount++;
@@ -184,7 +184,7 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException e)
                     {
-                        if (!(e is PostgresException sqlException) || sqlException.SqlState == string.Empty)
+                        if (IsLostConnection(e))
                         {
                             Logger.AddMessage(e);
                             connectCount++;
@@ -234,7 +234,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    if (!(e is PostgresException sqlException) || sqlException.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         connectCount++;
@@ -277,7 +277,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    if (!(e is PostgresException sqlException) || sqlException.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         connectCount++;
@@ -341,7 +341,7 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException e)
                     {
-                        if (!(e is PostgresException sqlException) || sqlException.SqlState == string.Empty)
+                        if (IsLostConnection(e))
                         {
                             Logger.AddMessage(e);
                             connectCount++;
@@ -402,7 +402,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    if (!(e is PostgresException sqlException) || sqlException.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         connectCount++;
@@ -440,7 +440,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    if (!(e is PostgresException sqlException) || sqlException.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         connectCount++;
@@ -499,7 +499,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    if (!(e is PostgresException sqlException) || sqlException.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         connectCount++;
@@ -552,7 +552,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    if (!(e is PostgresException sqlException) || sqlException.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         connectCount++;
@@ -605,7 +605,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    if (!(e is PostgresException sqlException) || sqlException.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         connectCount++;
@@ -639,7 +639,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    if (!(e is PostgresException sqlException) || sqlException.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         connectCount++;
@@ -696,7 +696,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    if (!(e is PostgresException sqlException) || sqlException.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         connectCount++;
@@ -753,7 +753,7 @@ namespace BDConfigTepl
                     }
                     catch (NpgsqlException e)
                     {
-                        if (!(e is PostgresException sqlException) || sqlException.SqlState == string.Empty)
+                        if (IsLostConnection(e))
                         {
                             Logger.AddMessage(e);
                             connectCount++;
@@ -804,7 +804,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    if (!(e is PostgresException sqlException) || sqlException.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         connectCount++;
@@ -858,7 +858,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    if (!(e is PostgresException sqlException) || sqlException.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         connectCount++;
@@ -895,7 +895,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    if (!(e is PostgresException sqlException) || sqlException.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         connectCount++;
@@ -937,7 +937,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    if (!(e is PostgresException sqlException) || sqlException.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         connectCount++;
@@ -982,7 +982,7 @@ namespace BDConfigTepl
                 }
                 catch (NpgsqlException e)
                 {
-                    if (!(e is PostgresException sqlException) || sqlException.SqlState == string.Empty)
+                    if (IsLostConnection(e))
                     {
                         Logger.AddMessage(e);
                         connectCount++;

@@ -48,12 +48,11 @@ namespace BDConfigTepl
 					}
 					catch(NpgsqlException ex)
 					{
-						PostgresException exn = ex as PostgresException;
 						// A PostgresException whose SqlState is empty, or an NpgsqlException raised
 						// by the driver itself, is treated as a lost connection. It is logged and
 						// counted, and the call reconnects and tries again. Any other
 						// PostgresException ends the call at once with 0 and is not logged.
-						if(exn == null || (exn).SqlState == String.Empty)
+						if(IsLostConnection(ex))
 						{
 							Logger.AddMessage(ex);
 							iter += 1;
@@ -90,8 +89,7 @@ namespace BDConfigTepl
 				}
 				catch(NpgsqlException nex)
 				{
-					PostgresException exn = nex as PostgresException;
-					if(exn == null || (exn).SqlState == String.Empty)
+					if(IsLostConnection(nex))
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -131,8 +129,7 @@ namespace BDConfigTepl
 				}
 				catch(NpgsqlException nex)
 				{
-					PostgresException exn = nex as PostgresException;
-					if(exn == null || (exn).SqlState == String.Empty)
+					if(IsLostConnection(nex))
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -167,8 +164,7 @@ namespace BDConfigTepl
 				}
 				catch(NpgsqlException nex)
 				{
-					PostgresException exn = nex as PostgresException;
-					if(exn == null || (exn).SqlState == String.Empty)
+					if(IsLostConnection(nex))
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -220,8 +216,7 @@ namespace BDConfigTepl
 				
 				catch(NpgsqlException nex)
 				{
-					PostgresException exn = nex as PostgresException;
-					if(exn == null || (exn).SqlState == String.Empty)
+					if(IsLostConnection(nex))
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -269,8 +264,7 @@ namespace BDConfigTepl
 				}
 				catch(NpgsqlException nex)
 				{
-					PostgresException exn = nex as PostgresException;
-					if(exn == null || (exn).SqlState == String.Empty)
+					if(IsLostConnection(nex))
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -309,8 +303,7 @@ namespace BDConfigTepl
 				}
 				catch(NpgsqlException nex)
 				{
-					PostgresException exn = nex as PostgresException;
-					if(exn == null || (exn).SqlState == String.Empty)
+					if(IsLostConnection(nex))
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -355,8 +348,7 @@ namespace BDConfigTepl
 				}
 				catch(NpgsqlException nex)
 				{
-					PostgresException exn = nex as PostgresException;
-					if(exn == null || (exn).SqlState == String.Empty)
+					if(IsLostConnection(nex))
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -398,8 +390,7 @@ namespace BDConfigTepl
 				
 				catch(NpgsqlException nex)
 				{
-					PostgresException exn = nex as PostgresException;
-					if(exn == null || (exn).SqlState == String.Empty)
+					if(IsLostConnection(nex))
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -435,8 +426,7 @@ namespace BDConfigTepl
 				}
 				catch(NpgsqlException nex)
 				{
-					PostgresException exn = nex as PostgresException;
-					if(exn == null || (exn).SqlState == String.Empty)
+					if(IsLostConnection(nex))
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -482,8 +472,7 @@ namespace BDConfigTepl
 				}
 				catch(NpgsqlException nex)
 				{
-					PostgresException exn = nex as PostgresException;
-					if(exn == null || (exn).SqlState == String.Empty)
+					if(IsLostConnection(nex))
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -524,8 +513,7 @@ namespace BDConfigTepl
 				}
 				catch(NpgsqlException nex)
 				{
-					PostgresException exn = nex as PostgresException;
-					if(exn == null || (exn).SqlState == String.Empty)
+					if(IsLostConnection(nex))
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -557,8 +545,7 @@ namespace BDConfigTepl
 				}
 				catch(NpgsqlException nex)
 				{
-					PostgresException exn = nex as PostgresException;
-					if(exn == null || (exn).SqlState == String.Empty)
+					if(IsLostConnection(nex))
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -604,8 +591,7 @@ namespace BDConfigTepl
 				
 				catch(NpgsqlException nex)
 				{
-					PostgresException exn = nex as PostgresException;
-					if(exn == null || (exn).SqlState == String.Empty)
+					if(IsLostConnection(nex))
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -650,8 +636,7 @@ namespace BDConfigTepl
 				}
 				catch(NpgsqlException nex)
 				{
-					PostgresException exn = nex as PostgresException;
-					if(exn == null || (exn).SqlState == String.Empty)
+					if(IsLostConnection(nex))
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -686,8 +671,7 @@ namespace BDConfigTepl
 				}
 				catch(NpgsqlException nex)
 				{
-					PostgresException exn = nex as PostgresException;
-					if(exn == null || (exn).SqlState == String.Empty)
+					if(IsLostConnection(nex))
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -725,8 +709,7 @@ namespace BDConfigTepl
 				}
 				catch(NpgsqlException nex)
 				{
-					PostgresException exn = nex as PostgresException;
-					if(exn == null || (exn).SqlState == String.Empty)
+					if(IsLostConnection(nex))
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -764,8 +747,7 @@ namespace BDConfigTepl
 				}
 				catch(NpgsqlException nex)
 				{
-					PostgresException exn = nex as PostgresException;
-					if(exn == null || (exn).SqlState == String.Empty)
+					if(IsLostConnection(nex))
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -808,8 +790,7 @@ namespace BDConfigTepl
 				}
 				catch(NpgsqlException nex)
 				{
-					PostgresException exn = nex as PostgresException;
-					if(exn == null || (exn).SqlState == String.Empty)
+					if(IsLostConnection(nex))
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -856,8 +837,7 @@ namespace BDConfigTepl
 				
 				catch(NpgsqlException nex)
 				{
-					PostgresException exn = nex as PostgresException;
-					if(exn == null || (exn).SqlState == String.Empty)
+					if(IsLostConnection(nex))
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -893,8 +873,7 @@ namespace BDConfigTepl
 				}
 				catch(NpgsqlException nex)
 				{
-					PostgresException exn = nex as PostgresException;
-					if(exn == null || (exn).SqlState == String.Empty)
+					if(IsLostConnection(nex))
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -927,8 +906,7 @@ namespace BDConfigTepl
 				}
 				catch(NpgsqlException nex)
 				{
-					PostgresException exn = nex as PostgresException;
-					if(exn == null || (exn).SqlState == String.Empty)
+					if(IsLostConnection(nex))
 					{
 						Logger.AddMessage(nex);
 						iter += 1;
@@ -974,8 +952,7 @@ namespace BDConfigTepl
 				
 				catch(NpgsqlException nex)
 				{
-					PostgresException exn = nex as PostgresException;
-					if(exn == null || (exn).SqlState == String.Empty)
+					if(IsLostConnection(nex))
 					{
 						Logger.AddMessage(nex);
 						iter += 1;

@@ -574,6 +574,17 @@ namespace BDConfigTepl
         }
 
         /// <summary>
+        /// The retry test of every database call: a lost connection, which Npgsql raises as an
+        /// NpgsqlException that is not a PostgresException, or a PostgresException with an empty
+        /// SqlState. Any other server error is not retried.
+        /// </summary>
+        private static bool IsLostConnection(NpgsqlException e)
+        {
+            PostgresException pe = e as PostgresException;
+            return pe == null || pe.SqlState == string.Empty;
+        }
+
+        /// <summary>
         /// Метод для устложения проблем инекорректности данных попадающих в строку запроса с помощью функции Format, а именно
         /// значения в классах могут иметь значение null, но данные значения для стлбцов таблиц могут иметь значения по умолчанию. Соответсвенто метод заменяет такие значения
         /// если они должны быть вставленны в базу данных
