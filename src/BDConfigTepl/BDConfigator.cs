@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using Logging;
 using System.Collections.Generic;
@@ -141,6 +142,8 @@ namespace BDConfigTepl
             {
                 FileStream FS = new FileStream(FileName, FileMode.Open);
                 BinaryFormatter binFormat = new BinaryFormatter();
+                // Only the types a project file holds are read; any other type stops the load.
+                binFormat.Binder = new ProjectTypesBinder();
                 object ob = binFormat.Deserialize(FS);
 
                 try
@@ -164,6 +167,20 @@ namespace BDConfigTepl
                 Logger.AddMessage("Ошибка при загрузке файла" + er.Message);
                 return null;
 
+            }
+        }
+
+        private sealed class ProjectTypesBinder : SerializationBinder
+        {
+            private static readonly Type[] projectTypes = { typeof(InfoProject), typeof(System.Collections.ArrayList), typeof(BDInfo),
+                typeof(BDCommentInfo), typeof(BDConnectInfo), typeof(BDConfigTablesInfo), typeof(List<int>) };
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                foreach (Type type in projectTypes)
+                    if (type.FullName == typeName)
+                        return type;
+                throw new SerializationException(typeName);
             }
         }
 

@@ -35,7 +35,7 @@ namespace BDConfigTepl.Tests
         }
 
         [Fact]
-        public void LoadingAMissingFileOrATextFileKeepsTheDatabases()
+        public void LoadingAMissingFileATextFileOrAFileOfAnotherTypeKeepsTheDatabases()
         {
             var configurator = new BDConfigator();
             configurator.RootNodes.AddBase(new BDInfo());
@@ -44,7 +44,26 @@ namespace BDConfigTepl.Tests
             File.WriteAllText(text, "not a project");
             Assert.False(configurator.LoadProject(text));
             File.Delete(text);
+            // A file of another serializable type is refused before that type is built.
+            text = Path.GetTempFileName();
+            using (FileStream stream = File.Create(text))
+                new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(stream, new OtherType());
+            Assert.False(configurator.LoadProject(text));
+            Assert.False(OtherType.Read);
+            File.Delete(text);
             Assert.Single(configurator.RootNodes.ChildNod);
+        }
+
+        [System.Serializable]
+        public class OtherType
+        {
+            public static bool Read;
+
+            [System.Runtime.Serialization.OnDeserialized]
+            private void Deserialized(System.Runtime.Serialization.StreamingContext context)
+            {
+                Read = true;
+            }
         }
     }
 }
