@@ -115,8 +115,6 @@ namespace BDConfigTepl
         /// </summary>
         public override DataTable Get_IoT_reciver_cache(uint transiv)
         {
-            command = (NpgsqlCommand)cmGet_IoT_reciver_cache;
-
             int counter = 0;
 
             lock (ArhLocker)
