@@ -218,7 +218,7 @@ namespace BDConfigTepl
                                     {
                                         ((BDConfigTepl.Dictionary.TypePlaceAdditionProperty)InsertList[firstIndex + j]).id = id[j];
                                     }
-                                    if (obj.typ == NodeConfig.TypeNodeConfig.PropertysTypePlace && i_obj < count)
+                                    if (obj.typ == NodeConfig.TypeNodeConfig.PropertyTypePlace && i_obj < count)
                                     {
                                         continue;
                                     }
