@@ -237,9 +237,8 @@ namespace BDConfigTepl
 
 
                     if (_mobileUsage && (value == null || !ConnectType.IsMobileSupport(value.TypeConnect)))
-                        MobileUsage = true;
-                    else
-                        IsChanged = true;
+                        _mobileUsage = false;
+                    IsChanged = true;
                 }
             }
         }

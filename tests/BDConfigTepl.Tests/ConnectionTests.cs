@@ -36,7 +36,11 @@ namespace BDConfigTepl.Tests
             ConnectNode tcp = group.NewConnection();
             tcp.Name = "tcp";
             PropertyDescriptorCollection grid = TypeDescriptor.GetConverter(tcp).GetProperties(tcp);
+            NodeConverterBase.Findproperty(grid, PropertyNames.NameProperty.ConnectionType).SetValue(tcp, bd.Dictionaries.TypesConnect.ConnectGSM);
+            tcp.MobileUsage = true;
+            // A type without mobile support clears mobile use.
             NodeConverterBase.Findproperty(grid, PropertyNames.NameProperty.ConnectionType).SetValue(tcp, bd.Dictionaries.TypesConnect.ConnectTCP);
+            Assert.False(tcp.MobileUsage);
             ConnectConfigNode rsConfig = rs.NewCongiguration();
             Assert.NotEqual(0, rsConfig.PortName); // a free port, counted from 1
             rsConfig.PortName = 7;
