@@ -105,7 +105,7 @@ namespace BDConfigTepl
         {
             get
             {
-                return typeDevice.id;
+                return typeDevice == null ? -1 : typeDevice.id;
             }
         }
         /// <summary>
@@ -416,6 +416,9 @@ namespace BDConfigTepl
         /// </summary>
         public override StorageResponce GetNodeBase(ConnectBDConfig bdconnect)
         {
+            // A device whose type is not in the dictionary has no parameters to build.
+            if (typeDevice == null)
+                return base.GetNodeBase(bdconnect);
 
             foreach (var group in typeDevice.GroupsParametr)
             {

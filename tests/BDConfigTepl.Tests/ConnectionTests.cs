@@ -87,6 +87,19 @@ namespace BDConfigTepl.Tests
             Assert.Equal("21", u1.ChildNod.OfType<ConnectNode>().Single()[0].Devices.Single().Numbe);
             // The type-1 configuration XML: connection, configuration, device.
             Assert.Equal("21", u1.GetStruct().SelectSingleNode("/Configuration/TepElement/TepElement/TepElement/@NetAddres").Value);
+            // A device whose type is gone from the dictionary loads, and is written with type -1.
+            using (var connection = new Npgsql.NpgsqlConnection(db.ConnectionString))
+            {
+                connection.Open();
+                var command = new Npgsql.NpgsqlCommand("update device set typedevice_device = @type where deviceid = @id", connection);
+                command.Parameters.AddWithValue("type", 999);
+                command.Parameters.AddWithValue("id", u1.ChildNod.OfType<ConnectNode>().Single()[0].Devices.Single().id);
+                command.ExecuteNonQuery();
+                USPDNode orphan = db.Connect().Places.ChildNod.OfType<Node>().Single(p => p.id == place.id).ChildNod.OfType<USPDNode>().Single();
+                Assert.Equal("-1", orphan.GetStruct().SelectSingleNode("/Configuration/TepElement/TepElement/TepElement/@TypeDevice").Value);
+                command.Parameters["type"].Value = 1;
+                command.ExecuteNonQuery();
+            }
             USPDNode2 u2 = loaded.ChildNod.OfType<USPDNode2>().Single();
             Assert.Equal(new object[] { "u2", "127.0.0.1", uspd2.Port, "admin", "secret" }, new object[] { u2.Name, u2.API_IPAddress, u2.Port, u2.Login, u2.Paswprd });
             Assert.Equal("22", u2.Connects.Single()[0].Devices.Single().Numbe);
