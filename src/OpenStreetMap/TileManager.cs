@@ -24,8 +24,8 @@ namespace OpenStreetMap
 
 		/// <summary>
 		/// Builds the two shared placeholder tiles. Index 0 is the grey "Loading ..." image handed
-		/// out while a tile is pending. Index 1 is the red "No Way!" image stored when downloaded
-		/// data can't be read as an image.
+		/// out while a tile is pending. Index 1 is the red "No Way!" image stored when a tile can't
+		/// be downloaded or read as an image.
 		/// </summary>
 		static TileManager()
 		{
@@ -324,9 +324,9 @@ namespace OpenStreetMap
 							currentItem.Zoom, currentItem.X, currentItem.Y);
 
 						// Stores the image on the list entry. With c true the entry is also
-						// removed, so the next GetTile for that tile queues it again. Tiles read
-						// from disk and the error image take that path. Downloaded tiles stay in
-						// the list and are served from memory.
+						// removed, so the next GetTile for that tile queues it again. The error
+						// image takes that path. Tiles read from disk or downloaded stay in the
+						// list and are served from memory.
 						Action<Bitmap, bool> action = (r, c) =>
 						{
 							currentItem.Image = r;
@@ -345,7 +345,7 @@ namespace OpenStreetMap
 							try
 							{
 								// Load tile from cache
-								action(new Bitmap(filename), true);
+								action(new Bitmap(filename), false);
 
 								// Go to next cycle
 								continue;
@@ -359,8 +359,8 @@ namespace OpenStreetMap
 							}
 						}
 						
-						// If the request fails, stream stays null and the entry keeps a null
-						// Image, so it stays pending and is taken again on a later pass.
+						// If the request fails, stream stays null and the entry gets the error
+						// image, so the tile is asked for again on its next GetTile.
 						Stream stream = null;
 						try
 						{
@@ -377,6 +377,7 @@ namespace OpenStreetMap
 						catch (ThreadAbortException) { break; }
 						catch
 						{
+							action(noWayTile[1], true);
 						}
 
 						// Convert into image

@@ -197,7 +197,8 @@ namespace BDConfigTepl.Tests
             Assert.IsType<PointF>(new ComponentResourceManager(typeof(GeoCoordDialog)).GetObject("map.CenterCoord"));
             Assert.IsType<Bitmap>(new ComponentResourceManager(typeof(OpenStreetMapViewer)).GetObject("s2583654498"));
 
-            // The four tiles of the dialog's first view (zoom 1) all come from a local tile server.
+            // The four tiles of the dialog's first view (zoom 1) come from the disk cache (0, 0) and a
+            // local tile server, which refuses the tiles of zoom 2.
             var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -207,6 +208,7 @@ namespace BDConfigTepl.Tests
             server.Start();
             var png = new MemoryStream();
             new Bitmap(256, 256).Save(png, ImageFormat.Png);
+            int refused = 0;
             new Thread(() =>
             {
                 while (server.IsListening)
@@ -214,6 +216,13 @@ namespace BDConfigTepl.Tests
                     try
                     {
                         HttpListenerContext request = server.GetContext();
+                        if (request.Request.Url.AbsolutePath.StartsWith("/2/"))
+                        {
+                            Interlocked.Increment(ref refused);
+                            request.Response.StatusCode = 404;
+                            request.Response.Close();
+                            continue;
+                        }
                         request.Response.ContentLength64 = png.Length;
                         request.Response.OutputStream.Write(png.ToArray(), 0, (int)png.Length);
                         request.Response.Close();
@@ -221,13 +230,25 @@ namespace BDConfigTepl.Tests
                     catch (HttpListenerException) { }
                 }
             }) { IsBackground = true }.Start();
-            var tiles = new TileManager("http://127.0.0.1:" + port);
+            string cache = Path.Combine(Path.GetTempPath(), "tiles" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(cache);
+            new Bitmap(256, 256).Save(Path.Combine(cache, "Zoom1x0x0.png"), ImageFormat.Png);
+            var tiles = new TileManager("http://127.0.0.1:" + port, cache);
             Func<TileItem[]> view = () => new[] { tiles.GetTile(1, 0, 0), tiles.GetTile(1, 0, 1), tiles.GetTile(1, 1, 0), tiles.GetTile(1, 1, 1) };
             Bitmap loading = view()[0].Image;
             for (int wait = 0; wait < 100 && view().Any(t => t.Image == loading); wait++)
                 Thread.Sleep(100);
             Assert.All(view(), t => Assert.NotSame(loading, t.Image));
+            // A refused tile is not asked for again until it is requested again.
+            tiles.GetTile(2, 0, 0);
+            for (int wait = 0; wait < 50 && refused == 0; wait++)
+                Thread.Sleep(100);
+            Thread.Sleep(500);
+            int asked = refused;
+            Thread.Sleep(500);
+            Assert.Equal(asked, refused);
             tiles.FinalizePool();
+            Directory.Delete(cache, true);
             server.Stop();
 
             Node place = SavedPlace("Карта");
