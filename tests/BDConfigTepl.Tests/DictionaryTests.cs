@@ -195,6 +195,8 @@ namespace BDConfigTepl.Tests
             types.GetDeviceByID(1).AllParameters.Single(p => p.id == 3).SupportDataInfo = 33;
             types.GetDeviceByID(12).AllParameters.Single(p => p.id == 8).SupportDataInfo = 88;
             types.GetDeviceByID(2).AddParameter(100, "Без группы", "", "X", 0).SupportDataInfo = 7;
+            // Loaded back, device 2 has this parameter neither directly nor in its group 3: it is skipped.
+            types.GetDeviceByID(2).AddParameter(3, "Не в группе", "", "Y", 0).SupportDataInfo = 5;
             Assert.True(types.ModelSaveToFile(file = System.IO.Path.Combine(dir, "model.bin")));
             types = db.Connect().Dictionaries.TypesDevice;
             TypeDeviceParameter direct = types.GetDeviceByID(2).AddParameter(100, "Без группы", "", "X", 0);

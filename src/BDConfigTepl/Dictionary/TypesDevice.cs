@@ -566,7 +566,7 @@ namespace BDConfigTepl.Dictionary
                                         {
                                             var searchingGrp = (TypeDevice)x;
                                             TypeDeviceParameterGroup grp = null;
-                                            while (grpId != searchingGrp.id)
+                                            while (searchingGrp != null && grpId != searchingGrp.id)
                                             {
                                                 grp = searchingGrp.GroupsParametr.FirstOrDefault(
                                                     g => g.id == int.Parse(arrStr[plength - 1]));
@@ -698,7 +698,7 @@ namespace BDConfigTepl.Dictionary
                             if (null != nulacttion)
                                 nulacttion();
                             _InsertScript("INSERT INTO typ_property(id, typ_dev, nam, fiz, grp, can, val_3, typA) VALUES ( {0}, {1}, '{2}', '{3}',  {4}, '{5}', {6}, {7});", false,
-                                param.id, DevIndex, SqlText(param.DisplayName), SqlText(Convert.ToString(param.ReaderId)), groupid > 0 ? groupid.ToString() : "NULL", SqlText(param.Comment), param.SupportDataInfo, param.SortOrder);
+                                ++ParamMaxIndex, DevIndex, SqlText(param.DisplayName), SqlText(Convert.ToString(param.ReaderId)), groupid > 0 ? groupid.ToString() : "NULL", SqlText(param.Comment), param.SupportDataInfo, param.SortOrder);
                         }
                         else
                         {
@@ -756,6 +756,8 @@ namespace BDConfigTepl.Dictionary
                             }, grp.id);
 
                         }
+                        foreach (TypeDeviceParameterGroup subgroup in grp.GroupsParametr)
+                            SaveGroup(subgroup, lvl + 1);
                     };
 
                     foreach (TypeDeviceParameterGroup grp in dev.GroupsParametr)
