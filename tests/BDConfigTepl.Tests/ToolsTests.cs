@@ -232,7 +232,7 @@ namespace BDConfigTepl.Tests
             }) { IsBackground = true }.Start();
             string cache = Path.Combine(Path.GetTempPath(), "tiles" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(cache);
-            new Bitmap(256, 256).Save(Path.Combine(cache, "Zoom1x0x0.png"), ImageFormat.Png);
+            File.WriteAllBytes(Path.Combine(cache, "Zoom1x0x0.png"), png.ToArray());
             var tiles = new TileManager("http://127.0.0.1:" + port, cache);
             Func<TileItem[]> view = () => new[] { tiles.GetTile(1, 0, 0), tiles.GetTile(1, 0, 1), tiles.GetTile(1, 1, 0), tiles.GetTile(1, 1, 1) };
             Bitmap loading = view()[0].Image;
